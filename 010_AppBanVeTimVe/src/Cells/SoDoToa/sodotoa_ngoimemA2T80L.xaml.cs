@@ -1,0 +1,41 @@
+using Infra.Common.Form.Helpers;
+
+using AppBanVe.Common;
+
+using Newtonsoft.Json;
+using Prism.Common;
+using Prism.Navigation;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using AppBanVe.TimVe.ViewModels;
+using AppBanVe.TimVe;
+using static AppBanVe.Common.TypeResult;
+using Plugin.InputKit.Shared.Controls;
+using static Infra.Common.Form.Controls.StyleClass;
+using static Infra.Common.Form.Controls.SetEvent;
+using static Infra.Common.Form.Controls.DropDown;
+using static Infra.Common.Form.Controls.Checkbox;
+using Prism.Navigation.Xaml;
+using AppBanVe.TimVe.ApiFunc;
+using static Infra.Common.Form.Helpers.MessageBox;
+using static Infra.Common.Form.Behaviors.MultiChoiceBehavior;
+using Prism.Services;
+using Infra.Common.Form;
+using DataType = Infra.Common.Form.Controls.DataType;
+namespace AppBanVe.TimVe.Cells.SoDoToa
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class sodotoa_ngoimemA2T80L : ViewCell
+    {
+        #region Khai báo biến
+        /// <summary>
+        /// Lets the cell reach the train-details screen's view model. The default is null until a
+        /// binding supplies it. Every change runs OnParentContextPropertyChanged. TwoWay means a
+        /// value set on the cell is written back to the bound source. The "ParentContext" name must
+        /// match the bindings that target it.
+        /// </summary>
+        public static readonly BindableProperty ParentContextProperty = BindableProperty.Create("ParentContext", typeof(object), typeof(object), null, BindingMode.TwoWay, null, OnParentContextPropertyChanged);
+
+        #endregion
+    }
+}
