@@ -9,6 +9,11 @@ namespace Infra.Common.Adapter
     {
         PostJsonAsync = 0,
         GetAsync,
-        URLEnclosePost
+        URLEnclosePost,
+        POST,
+        GET,
+        Post,
+        APIPOST,
+        APIGET
     }
 }

@@ -65,11 +65,14 @@ namespace Infra.Common.Events
 
         public Object Data { get; set; }
 
+        public string SourceRequest { get; set; }
+
         /// <summary>
         /// The second argument becomes Message; Data defaults to null.
         /// </summary>
-        public BackGrndMsg(string _code, string _toppic, Object _data = null)
+        public BackGrndMsg(string _code, string _toppic = null, Object _data = null, string sourceRequest = null)
         {
+            SourceRequest = sourceRequest;
             Code = _code;
             Message = _toppic;
             Data = _data;

@@ -10,13 +10,18 @@ namespace Infra.Common.Views
     public enum TabStatusValues : Int16
     {
         Intactive = 0,
-        Active
+        Active,
+        Normal = Intactive,
+        Selected = Active
     }
 
     public enum TabActionValues : Int16
     {
         LostActive = 0,
         ReActive,
-        OnActive
+        OnActive,
+        Unselected = LostActive,
+        Reselected = ReActive,
+        Selected = OnActive
     }
 }
