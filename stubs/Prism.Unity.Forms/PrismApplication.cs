@@ -1,0 +1,93 @@
+// Stand-in for Prism.Unity.Forms: Prism.Unity.PrismApplication, the application base that builds the Unity
+// container, the Prism services and the modules, then hands over to the app's OnInitialized.
+using System.Linq;
+using Prism.AppModel;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Modularity;
+using Prism.Navigation;
+using Prism.Services;
+using Unity;
+using Xamarin.Forms;
+
+namespace Prism.Unity
+{
+    public abstract class PrismApplication : Application
+    {
+        /// <summary>
+        /// Start-up order: container and Prism services; initializer.RegisterTypes; RegisterTypes;
+        /// ConfigureModuleCatalog; every WhenAvailable module's RegisterTypes, then every one's OnInitialized (catalog
+        /// order); OnInitialized.
+        /// </summary>
+        protected PrismApplication(IPlatformInitializer initializer = null)
+        {
+            PrismRuntime.Reset();
+            var container = new UnityContainerExtension(new UnityContainer());
+            PrismRuntime.Container = container;
+            Container = container;
+
+            container.RegisterInstance(typeof(IContainerProvider), container);
+            container.RegisterInstance(typeof(IContainerRegistry), container);
+            container.RegisterInstance(typeof(IEventAggregator), new EventAggregator());
+            container.RegisterInstance(typeof(IPageDialogService), new PageDialogService());
+            container.RegisterInstance(typeof(IDependencyService), new Prism.Services.DependencyService());
+            container.RegisterInstance(typeof(IModuleCatalog), new ModuleCatalog());
+            container.Instance.RegisterFactory<INavigationService>(c => new PageNavigationService());
+
+            initializer?.RegisterTypes(container);
+            RegisterTypes(container);
+
+            var catalog = (ModuleCatalog)container.Resolve<IModuleCatalog>();
+            ConfigureModuleCatalog(catalog);
+            var modules = catalog.Modules.Where(m => m.Value == InitializationMode.WhenAvailable).Select(m => m.Key).ToList();
+            var instances = new IModule[modules.Count];
+            for (int i = 0; i < modules.Count; i++)
+            {
+                instances[i] = (IModule)container.Resolve(modules[i]);
+                instances[i].RegisterTypes(container);
+            }
+            foreach (var module in instances)
+                module.OnInitialized(container);
+
+            NavigationService = container.Resolve<INavigationService>();
+            ModalPopped += (sender, e) => PageNavigationService.OnModalPopped(e.Modal);
+            OnInitialized();
+        }
+
+        protected IContainerProvider Container { get; }
+
+        /// <summary>Acts from the page the user sees; "/Name" replaces the main page.</summary>
+        protected INavigationService NavigationService { get; set; }
+
+        protected abstract void OnInitialized();
+
+        protected abstract void RegisterTypes(IContainerRegistry containerRegistry);
+
+        protected virtual void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
+        {
+        }
+
+        protected override void OnSleep()
+        {
+            base.OnSleep();
+            foreach (var aware in LifecycleAware())
+                aware.OnSleep();
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            foreach (var aware in LifecycleAware())
+                aware.OnResume();
+        }
+
+        private System.Collections.Generic.List<IApplicationLifecycleAware> LifecycleAware()
+        {
+            var top = PageTree.Top;
+            if (top == null)
+                return new System.Collections.Generic.List<IApplicationLifecycleAware>();
+            return PageTree.Chain(top).SelectMany(p => new object[] { p, p.BindingContext }).Distinct()
+                .OfType<IApplicationLifecycleAware>().ToList();
+        }
+    }
+}
