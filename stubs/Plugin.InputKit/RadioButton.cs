@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms.InputKit (Plugin.InputKit.Shared.Controls.RadioButton): our own small
+// Stand-in for the Plugin.InputKit library (Plugin.InputKit.Shared.Controls.RadioButton): our own small
 // replacement, written from the app's use.
 using System;
 using Xamarin.Forms;
