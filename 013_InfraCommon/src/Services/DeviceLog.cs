@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using MonkeyCache;
 using MonkeyCache.FileStore;
-using PanCardView.Extensions;
 
 namespace Infra.Common.Services
 {

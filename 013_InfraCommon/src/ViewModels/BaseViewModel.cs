@@ -9,7 +9,6 @@ using Prism.Navigation;
 using Prism.Navigation.TabbedPages;
 using Prism.Services;
 
-using Prism.Services.Dialogs;
 
 namespace Infra.Common.ViewModels
 {

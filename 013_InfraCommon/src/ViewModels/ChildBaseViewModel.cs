@@ -10,7 +10,6 @@ using Infra.Common.Controls;
 using Xamarin.Forms;
 using Infra.Common.Views;
 using Plugin.Badge.Abstractions;
-using Prism.Services.Dialogs;
 
 namespace Infra.Common.ViewModels
 {

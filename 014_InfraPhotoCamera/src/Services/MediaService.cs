@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Infra.Common.Extensions;
 using Infra.PhotoCamera.Models;
 using Infra.PhotoCamera.Views;
 using Plugin.Permissions;

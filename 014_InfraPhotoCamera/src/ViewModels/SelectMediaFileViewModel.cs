@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Infra.Common.Extensions;
 using Infra.Common.ViewModels;
 using Infra.PhotoCamera.Models;
 using Prism.Commands;

@@ -1,5 +1,4 @@
 using Infra.Common.Controls;
-using Infra.Common.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
