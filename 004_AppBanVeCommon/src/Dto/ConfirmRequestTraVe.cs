@@ -1,0 +1,20 @@
+namespace AppBanVe.Common.Dto
+{
+    /// <summary>
+    /// Body of api/TraVeOnline/ConfirmRequestTraVe: confirms a return request.
+    /// </summary>
+    public class ConfirmRequestTraVeInput
+    {
+        public string BookingCode { get; set; }
+        public int MaBBTraVe { get; set; }
+    }
+
+    /// <summary>
+    /// Status 1 = tickets returned; otherwise Message tells why.
+    /// </summary>
+    public class ConfirmRequestTraVeOutput
+    {
+        public int Status { get; set; }
+        public string Message { get; set; }
+    }
+}
