@@ -38,6 +38,7 @@ public class SystemSettings
     public int GiaBaoHiem = 1000;            // insurance per ticket, VND
     public int ChanBanTruocGio = 30;         // minutes before departure when holding stops
     public int SoChoToiDa = 4;               // seats one booking may hold per train
+    public int SoNgayMoBan = 90;             // days ahead that sale is open
     public string Hotline;
 }
 
