@@ -8,12 +8,12 @@ using Newtonsoft.Json.Linq;
 
 namespace AppBanVe.Backend;
 
-public static class BackendServer
+public static partial class BackendServer
 {
     public const int DefaultPort = 5080;
 
     /// <summary>Builds the program. Address from --urls, else env APPBANVE_PORT (default 5080), always 127.0.0.1.
-    /// dataFile defaults to data.json beside the program.</summary>
+    /// dataFile defaults to --data (or env APPBANVE_DATA), else data.json beside the program.</summary>
     public static WebApplication Build(string[] args, string dataFile = null)
     {
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args ?? Array.Empty<string>(), ContentRootPath = AppContext.BaseDirectory });
@@ -23,7 +23,8 @@ public static class BackendServer
             builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
         }
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
-        var state = new State(Store.Load(dataFile ?? Path.Combine(AppContext.BaseDirectory, "data.json")));
+        dataFile ??= builder.Configuration["data"] ?? Environment.GetEnvironmentVariable("APPBANVE_DATA") ?? Path.Combine(AppContext.BaseDirectory, "data.json");
+        var state = new State(Store.Load(dataFile));
         builder.Services.AddSingleton(state);
         var app = builder.Build();
         app.Use(async (ctx, next) =>
@@ -44,10 +45,15 @@ public static class BackendServer
         FilesRoutes.Map(app, state);
         StoreRoutes.Map(app, state);
         WebRoutes.Map(app, state);
+        MapHub(app, state);
         app.Lifetime.ApplicationStarted.Register(state.StartClock);
         app.Lifetime.ApplicationStopping.Register(state.StopClock);
         return app;
     }
+
+    /// <summary>The ticket hub under /msg/ (written separately) implements this in its own file of this partial class;
+    /// it listens to SeatEvents.SeatChanged. Without an implementation the call compiles away.</summary>
+    static partial void MapHub(WebApplication app, State state);
 }
 
 public enum Auth { None, Optional, Required }
@@ -131,7 +137,7 @@ public static class Api
         return t.Length == 0 || t.Equals("null", StringComparison.OrdinalIgnoreCase) ? null : t;
     }
 
-    public static string Html(string s) => System.Net.WebUtility.HtmlEncode(s ?? "");
+    public static string Html(string s) => (s ?? "").Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
     public static IResult Page(string title, string body) => Results.Content(
         $"<!DOCTYPE html><html lang=\"vi\"><head><meta charset=\"utf-8\"><title>{Html(title)}</title></head><body><h1>{Html(title)}</h1>{body}</body></html>",
         "text/html; charset=utf-8");

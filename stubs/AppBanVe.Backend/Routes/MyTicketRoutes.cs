@@ -103,7 +103,7 @@ public static class MyTicketRoutes
     }
 
     /// <summary>A booking by its code, proven by the buyer's phone or e-mail (live bookings, then sold history).</summary>
-    static (BookingPerson, List<Ticket>, string) Lookup(State s, LookupInput i)
+    public static (BookingPerson, List<Ticket>, string) Lookup(State s, LookupInput i)
     {
         if (string.IsNullOrWhiteSpace(i.BookingCode)) return (null, null, "Chưa nhập mã đặt chỗ");
         if (string.IsNullOrWhiteSpace(i.Mobile) && string.IsNullOrWhiteSpace(i.Email)) return (null, null, "Cần nhập số điện thoại hoặc email người mua");
