@@ -14,7 +14,7 @@ namespace AppBanVe.Host
             var app = System.Type.GetType("AppBanVe.App, AppBanVe", true);
             app.GetProperty("ScreenHeight")?.SetValue(null, (int)Screen.Bounds.Height);
             app.GetProperty("ScreenWidth")?.SetValue(null, (int)Screen.Bounds.Width);
-            return (Application)Activator.CreateInstance(app, new object[] { null });
+            return (Application)Activator.CreateInstance(app, new object[] { new HostInitializer() });
         });
     }
 }
