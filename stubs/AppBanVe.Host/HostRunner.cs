@@ -287,8 +287,8 @@ namespace AppBanVe.Host
         }
 
         /// <summary>
-        /// The back key: an open dialog is cancelled; an open popup gets it first; then the page
-        /// (a navigation page pops itself); an unhandled back closes the top modal page.
+        /// The back key: an open dialog is cancelled; an open popup gets it first; then the
+        /// activity's own handling (ActivityBack), else Xamarin.Forms' (BaseBack).
         /// </summary>
         static void BackNow()
         {
@@ -300,17 +300,23 @@ namespace AppBanVe.Host
                 if (!popup.SendBackButtonPressed()) Popups.Pop();
                 return;
             }
-            if (Back(Screen.Root())) return;
+            if (ActivityBack == null) BaseBack();
+            else ActivityBack();
+        }
+
+        /// <summary>The activity's back handling (MainActivity.OnBackPressed on the phone), which calls BaseBack when it lets the key through.</summary>
+        internal static Action ActivityBack;
+
+        /// <summary>Xamarin.Forms' back: the shown page (a navigation page pops itself), else the top modal page closes, else the app leaves the screen.</summary>
+        internal static void BaseBack()
+        {
+            var root = Screen.Root();
+            if (root != null && root.SendBackButtonPressed()) return;
             var main = Application.Current?.MainPage;
             if (main != null && main.Navigation.ModalStack.Count > 0) { main.Navigation.PopModalAsync(); return; }
             HostPlatform.QuitRequested = true;
             HostPlatform.Output?.Invoke("[host] back on the first page: the app goes to the background");
         }
-
-        /// <summary>The activity's back handling before Xamarin.Forms' own (MainActivity.OnBackPressed on the phone); true when handled.</summary>
-        internal static Func<Page, bool> ActivityBack = page => page.SendBackButtonPressed();
-
-        static bool Back(Page root) => root != null && ActivityBack(root);
 
         /// <summary>Counts HTTP requests in flight, so that a command waits for the answers the app asked for.</summary>
         sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
