@@ -33,6 +33,7 @@ namespace AppBanVe.Host
     {
         public static readonly Rectangle Bounds = new Rectangle(0, 0, 360, 640);
         static readonly List<Page> shown = new List<Page>();
+        static readonly HashSet<string> syncErrors = new HashSet<string>();
         static readonly ConditionalWeakTable<BindableObject, List<KeyValuePair<object, View>>> rows = new ConditionalWeakTable<BindableObject, List<KeyValuePair<object, View>>>();
         static readonly ConditionalWeakTable<VisualElement, object> focusHooked = new ConditionalWeakTable<VisualElement, object>();
         /// <summary>Called after each sync with the page on top (the host's camera uses it).</summary>
@@ -86,20 +87,27 @@ namespace AppBanVe.Host
         {
             if (Application.Current == null) return;
             var now = Visible();
-            Realize(Root());
-            foreach (var p in Popups.Stack()) Realize(p);
-            foreach (var gone in shown.Where(p => !now.Contains(p)).Reverse().ToList())
-                gone.SendDisappearing();
-            foreach (var p in now.Where(p => !shown.Contains(p)).ToList())
-            {
-                if (!(p.Parent is Page) && p.Bounds != Bounds) p.Layout(Bounds);
-                p.SendAppearing();
-            }
+            var gone = shown.Where(p => !now.Contains(p)).Reverse().ToList();
+            var come = now.Where(p => !shown.Contains(p)).ToList();
             shown.Clear();
             shown.AddRange(now);
+            // each step on its own, as each renderer's call is: a fault in one is reported and the rest go on
+            void Step(Action a)
+            {
+                try { a(); }
+                catch (Exception e) { if (syncErrors.Add(e.ToString())) HostPlatform.ReportError(e); }
+            }
+            Step(() => Realize(Root()));
+            foreach (var p in Popups.Stack()) Step(() => Realize(p));
+            foreach (var p in gone) Step(p.SendDisappearing);
+            foreach (var p in come)
+            {
+                if (!(p.Parent is Page) && p.Bounds != Bounds) Step(() => p.Layout(Bounds));
+                Step(p.SendAppearing);
+            }
             var main = Application.Current.MainPage;
-            if (main != null && main.Bounds != Bounds) main.Layout(Bounds);
-            OnTop?.Invoke(now.LastOrDefault());
+            if (main != null && main.Bounds != Bounds) Step(() => main.Layout(Bounds));
+            Step(() => OnTop?.Invoke(now.LastOrDefault()));
         }
 
         public static Screen Capture()
