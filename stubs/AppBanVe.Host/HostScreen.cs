@@ -134,9 +134,9 @@ namespace AppBanVe.Host
             s.Page = popup ?? Leaf(root);
             int modals = Application.Current.MainPage.Navigation.ModalStack.Count;
             s.text.AppendLine("== " + (popup != null ? "popup " : modals > 0 ? "modal " : "") + Title(s.Page) + " (" + s.Page.GetType().Name + ")" + (s.Page.IsBusy ? " (busy)" : "") + " ==");
-            foreach (var t in s.Page.ToolbarItems)
-                s.Add(t, "Toolbar " + Quote(t.Text), t.Text, null, new List<string>(), 0);
             var lines = new List<string>();
+            foreach (var t in s.Page.ToolbarItems)
+                s.Add(t, "Toolbar" + Named(t) + " " + Quote(t.Text), t.Text, null, lines, 0);
             s.Walk(s.Page, lines, 0);
             foreach (var l in lines) s.text.AppendLine(l);
             return s;
@@ -151,18 +151,15 @@ namespace AppBanVe.Host
 
         static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(sp => sp.Text)) : l.Text;
 
-        void Add(Element e, string token, string text, string placeholder, List<string> sink, int depth, Element list = null, int row = -1, object item = null)
+        void Add(Element e, string token, string text, string placeholder, List<string> sink, int depth)
         {
-            Items.Add(new ScreenItem { Element = e, Name = e.StyleId, Text = text, Placeholder = placeholder, List = list, Row = row, RowItem = item });
+            Items.Add(new ScreenItem { Element = e, Name = e.StyleId, Text = text, Placeholder = placeholder });
             if (token != null) sink.Add(new string(' ', depth * 2) + token);
         }
 
         void Walk(Element e, List<string> sink, int depth)
         {
-            if (e is VisualElement ve)
-            {
-                if (!ve.IsVisible) return;
-            }
+            if (e is VisualElement ve && !ve.IsVisible) return;
             string name = Named(e), tap = Tappable(e) ? " (tap)" : "", off = e is VisualElement v && !v.IsEnabled ? " (disabled)" : "";
             switch (e)
             {
@@ -221,7 +218,7 @@ namespace AppBanVe.Host
                         int first = Items.Count;
                         if (cell is ViewCell vc && vc.View != null) Walk(vc.View, parts, 0);
                         else if (cell is TextCell tc) { parts.Add(Quote(tc.Text)); if (!string.IsNullOrEmpty(tc.Detail)) parts.Add(Quote(tc.Detail)); }
-                        Add(cell, new string(' ', depth * 2 + 2) + i + ": " + string.Join(" | ", parts.Select(x => x.Trim())), string.Join(" ", Items.Skip(first).Select(x => x.Text).Where(x => x != null)), null, sink, 0, lv, i, cell.BindingContext);
+                        Add(cell, new string(' ', depth * 2 + 2) + i + ": " + string.Join(" | ", parts.Select(x => x.Trim())), string.Join(" ", Items.Skip(first).Select(x => x.Text).Where(x => x != null)), null, sink, 0);
                         foreach (var it in Items.Skip(first)) { it.List = lv; it.Row = i; it.RowItem = cell.BindingContext; }
                         Items[Items.Count - 1].IsRow = true;
                     }
@@ -240,7 +237,7 @@ namespace AppBanVe.Host
                     var parts = new List<string>();
                     int first = Items.Count;
                     Walk(view, parts, 0);
-                    Add(view, new string(' ', depth * 2 + 2) + i + ": " + string.Join(" | ", parts.Select(x => x.Trim())), string.Join(" ", Items.Skip(first).Select(x => x.Text).Where(x => x != null)), null, sink, 0, e, i, items[i]);
+                    Add(view, new string(' ', depth * 2 + 2) + i + ": " + string.Join(" | ", parts.Select(x => x.Trim())), string.Join(" ", Items.Skip(first).Select(x => x.Text).Where(x => x != null)), null, sink, 0);
                     foreach (var it in Items.Skip(first)) { it.List = e; it.Row = i; it.RowItem = items[i]; }
                     Items[Items.Count - 1].IsRow = true;
                 }
