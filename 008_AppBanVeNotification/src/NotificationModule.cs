@@ -4,13 +4,17 @@ using Prism.Modularity;
 using Xamarin.Forms;
 using AppBanVe.Notification.Services;
 using Prism.Mvvm;
-using AppBanVe.Notification.ViewModels;
 using Xamarin.Forms.Xaml;
 
 namespace AppBanVe.Notification
 {
     public partial class NotificationModule : IModule
     {
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<INotificationService, NotificationService>();
+        }
+
         /// <summary>
         /// Prism calls this once the module is loaded and the container is ready.
         /// </summary>

@@ -1,4 +1,3 @@
-using AppBanVe.Common.Controls.Popups;
 using AppBanVe.Common.Helpers;
 using AppBanVe.Common.Models;
 using AppBanVe.Common.Services;

@@ -2,7 +2,6 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Infra.Common.Views;
-using static AppBanVe.Common.Constants.AppEnums;
 
 namespace AppBanVe.VeBoSung.Views
 {
