@@ -37,5 +37,7 @@ namespace AppBanVe.Common.Models
         {
             get { return TienTra.ToString("#,###,##0") + " đ"; }
         }
+
+        public long InvoiceMasterId { get; set; }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 
 namespace AppBanVe.VeBoSung.Models
 {
@@ -7,10 +6,8 @@ namespace AppBanVe.VeBoSung.Models
     /// One other receipt/payment (vé bổ sung): the form's fields, the body of InsertVeBoSung and the
     /// record GetVeBSByID reads back. TienThu is in thousands of đồng.
     /// </summary>
-    public class VeBoSungItem : INotifyPropertyChanged
+    public class VeBoSungItem : AppBanVe.Common.Models.BaseModel
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-
         public long ID { get; set; }
         public long? TicketID { get; set; }
         public string MacTau { get; set; }
@@ -38,11 +35,6 @@ namespace AppBanVe.VeBoSung.Models
         public string TienThuText
         {
             get { return TienThu.HasValue ? (TienThu.Value * 1000L).ToString("N0") + " đồng" : ""; }
-        }
-
-        public void RaisePropertyChange(string propertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

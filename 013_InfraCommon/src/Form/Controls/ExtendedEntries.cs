@@ -10,7 +10,8 @@ namespace Infra.Common.Form.Controls
         Search = 0,
         Send,
         Done,
-        Go
+        Go,
+        Next
     }
 
     public enum KeyboardTypes

@@ -14,5 +14,15 @@ namespace Infra.Common.Form.Controls
         {
             Focused += (s, e) => FocusControl.FocusedObject = this;
         }
+
+        public int ConerRadius { get; set; }
+        public int PadingLeft { get; set; }
+        public int PadingTop { get; set; }
+        public int PadingBottom { get; set; }
+        public int PadingRight { get; set; }
+        public Color BorderColor { get; set; }
+        public int BorderWidth { get; set; }
+        public KeyboardTypes KeyboardType { get; set; }
+        public KeyboardActions KeyboardAction { get; set; }
     }
 }
