@@ -1,3 +1,5 @@
+using Prism.Ioc;
+
 namespace AppBanVe.Report
 {
     public partial class ReportModule : Prism.Modularity.IModule
@@ -7,6 +9,15 @@ namespace AppBanVe.Report
         /// </summary>
         public void OnInitialized(Prism.Ioc.IContainerProvider containerProvider)
         {
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<Services.IReportDataService, Services.ReportDataService>();
+            containerRegistry.RegisterSingleton<Services.IReportService, Services.ReportService>();
+            containerRegistry.RegisterForNavigation<Views.BaoCaoNhanhPage, ViewModels.BaoCaoNhanhPageViewModel>("BaoCaoNhanhPage");
+            containerRegistry.RegisterForNavigation<Views.DanhSachVeBanKhachHangPage, ViewModels.DanhSachVeBanKhachHangPageViewModel>("DanhSachVeBanKhachHangPage");
+            containerRegistry.RegisterForNavigation<Views.DanhSachVeBanChiTietPage, ViewModels.DanhSachVeBanChiTietPageViewModel>("DanhSachVeBanChiTietPage");
         }
     }
 }

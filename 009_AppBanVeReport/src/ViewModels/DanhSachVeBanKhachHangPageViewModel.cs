@@ -11,6 +11,7 @@ using Prism.Events;
 using Prism.Navigation;
 using Xamarin.Essentials;
 using Prism.Services;
+using NavigationMode = Prism.Navigation.NavigationMode;
 using Infra.Common.Config;
 
 namespace AppBanVe.Report.ViewModels

@@ -1,21 +1,17 @@
 using Infra.Common.Views;
 using System;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace AppBanVe.Report.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DanhSachVeBanChiTietPage : ChildContentPage
     {
+        private DanhSachVeBanChiTietPage cov;
         private static readonly Color PrimaryColor = Color.FromHex("#2FA4E7");
         private static readonly Color LightGrayColor = Color.FromHex("#F0F0F0");
         private static readonly Color SeparatorColor = Color.FromHex("#CCD0D4");
-
-        public DanhSachVeBanChiTietPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Children are stacked in the order they are added: header, tabs, then the info scroll
@@ -209,7 +205,8 @@ namespace AppBanVe.Report.Views
         {
             // Throws if the key is missing from the application resources or holds another type,
             // so every style and font key used here must be defined before this page is built.
-            return (T)Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<T> onPlatform ? (T)onPlatform.Platforms.First(p => p.Platform.Contains(Device.Android)).Value : (T)value;
         }
 
         private static StackLayout CreateTab(string text, string commandPath)

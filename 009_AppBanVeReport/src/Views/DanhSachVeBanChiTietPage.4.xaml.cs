@@ -1,6 +1,4 @@
 using Prism.Navigation;
-using AppBanVe.Mlib.Requests;
-using AppBanVe.Mlib.Responses;
 using AppBanVe.Report.Models;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
@@ -8,7 +6,6 @@ using Xamarin.Essentials;
 
 namespace AppBanVe.Report.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DanhSachVeBanChiTietPage : Infra.Common.Views.ChildContentPage
     {
         private const string LabelStyleKey = "MedBold";
@@ -18,7 +15,7 @@ namespace AppBanVe.Report.Views
         /// column and the ticket details in the two star columns. The result is a ViewCell,
         /// returned as object.
         /// </summary>
-        private object LoadVeBanTemplate()
+        private object LoadDataTemplate()
         {
             var grid = new Grid
             {
