@@ -31,7 +31,7 @@ public class Store
 
 public class SystemSettings
 {
-    public string DataVersion;
+    public int DataVersion;                  // catalogue version; the app reloads catalogues when it changes
     public int ThoiGianGiuVe = 600;          // seconds a seat stays held (XinVe)
     public int ThoiGianGiuVeOnline = 900;    // seconds an online-paid booking waits for payment
     public int ThoiGianGiuVeTraSau = 1800;   // seconds an unpaid (pay later) booking keeps its seats

@@ -28,9 +28,6 @@ public class Segment
 public static class Trains
 {
     static readonly DateTime Epoch = new(2020, 1, 1);
-    static State S;   // set once by TimVeRoutes.Map
-    public static void Use(State s) => S = s;
-
     public static int RunId(int trainIndex, DateTime originDate) => (10 + trainIndex) * 100000 + (originDate.Date - Epoch).Days;
 
     public static Seat SeatOf(long ticketId)
@@ -40,7 +37,7 @@ public static class Trains
         return new Seat(run, cho / 1000, cho % 1000);
     }
 
-    static Segment Make(int trainIndex, DateTime originDate, int from, int to)
+    static Segment Make(State S, int trainIndex, DateTime originDate, int from, int to)
     {
         var t = S.Data.Trains[trainIndex];
         var xp = originDate.Date + t.GioXP;
@@ -53,7 +50,7 @@ public static class Trains
     }
 
     /// <summary>Every train stopping at gaDi then gaDen whose departure from gaDi falls on the given date.</summary>
-    public static List<Segment> Search(string gaDi, string gaDen, DateTime date)
+    public static List<Segment> Search(State S, string gaDi, string gaDen, DateTime date)
     {
         var list = new List<Segment>();
         for (int i = 0; i < S.Data.Trains.Count; i++)
@@ -64,29 +61,29 @@ public static class Trains
             if (from < 0 || to <= from) continue;
             for (int back = 0; back <= 3; back++)
             {
-                var seg = Make(i, date.Date.AddDays(-back), from, to);
+                var seg = Make(S, i, date.Date.AddDays(-back), from, to);
                 if (seg.NgayDi.Date == date.Date) list.Add(seg);
             }
         }
         return list.OrderBy(x => x.NgayDi).ToList();
     }
 
-    public static Segment Segment(int dmTauId)
+    public static Segment Segment(State S, int dmTauId)
     {
         int run = dmTauId / 100, from = dmTauId / 10 % 10, to = dmTauId % 10, idx = run / 100000 - 10;
         if (idx < 0 || idx >= S.Data.Trains.Count || to <= from || to >= S.Data.Trains[idx].Stops.Count) return null;
-        return Make(idx, Epoch.AddDays(run % 100000), from, to);
+        return Make(S, idx, Epoch.AddDays(run % 100000), from, to);
     }
 
     /// <summary>The whole run (origin to terminus) of a physical train.</summary>
-    public static Segment Run(int runId)
+    public static Segment Run(State S, int runId)
     {
         int idx = runId / 100000 - 10;
         if (idx < 0 || idx >= S.Data.Trains.Count) return null;
-        return Make(idx, Epoch.AddDays(runId % 100000), 0, S.Data.Trains[idx].Stops.Count - 1);
+        return Make(S, idx, Epoch.AddDays(runId % 100000), 0, S.Data.Trains[idx].Stops.Count - 1);
     }
 
-    public static CoachType Coach(Segment seg, int toaNo) =>
+    public static CoachType Coach(State S, Segment seg, int toaNo) =>
         toaNo >= 1 && toaNo <= seg.Train.Toa.Count ? S.Data.CoachTypes.FirstOrDefault(c => c.ToaXe == seg.Train.Toa[toaNo - 1]) : null;
 
     /// <summary>Seat type by position: berths of a compartment go two per tier (1-2 lower, 3-4 upper...).</summary>
@@ -97,22 +94,22 @@ public static class Trains
         return k == 1 ? c.LoaiCho[0] : c.LoaiCho[(seat.Index - 1) % (2 * k) / 2];
     }
 
-    public static IEnumerable<Seat> Seats(Segment seg, int toaNo)
+    public static IEnumerable<Seat> Seats(State S, Segment seg, int toaNo)
     {
-        var c = Coach(seg, toaNo);
+        var c = Coach(S, seg, toaNo);
         if (c == null) yield break;
         for (int i = 1; i <= c.SoCho; i++) yield return new Seat(seg.RunId, toaNo, i);
         for (int i = 1; i <= c.SoGhePhu; i++) yield return new Seat(seg.RunId, toaNo, 500 + i);
     }
 
-    public static bool SeatExists(Segment seg, Seat seat)
+    public static bool SeatExists(State S, Segment seg, Seat seat)
     {
-        var c = Coach(seg, seat.ToaNo);
+        var c = Coach(S, seg, seat.ToaNo);
         return c != null && seat.RunId == seg.RunId && (seat.IsExtra ? seat.ChoSo <= c.SoGhePhu : seat.Index >= 1 && seat.Index <= c.SoCho);
     }
 
     /// <summary>Fare in thousand VND for a seat type over the segment's distance.</summary>
-    public static int Fare(Segment seg, string loaiCho)
+    public static int Fare(State S, Segment seg, string loaiCho)
     {
         var t = S.SeatType(loaiCho);
         return t == null ? 0 : Math.Max(20, (int)Math.Round(seg.Km * t.GiaKm / 1000.0));

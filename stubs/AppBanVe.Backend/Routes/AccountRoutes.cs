@@ -67,7 +67,8 @@ public static class AccountRoutes
             if (d == null) s.Data.Devices.Add(d = new Device { DeviceKey = c.In.DeviceKey, Status = 3 });
             d.Manufacturer = c.In.Manufacturer; d.Model = c.In.Model; d.Platform = c.In.Platform; d.PlatformVersion = c.In.PlatformVersion;
             d.SerialNumber = c.In.SerialNumber; d.IMEI = c.In.IMEI;
-            d.DeviceName ??= string.Join(" ", new[] { c.In.Manufacturer, c.In.Model }.Where(x => !string.IsNullOrWhiteSpace(x))) is { Length: > 0 } n ? n : c.In.DeviceKey;
+            var name = string.Join(" ", new[] { c.In.Manufacturer, c.In.Model }.Where(x => !string.IsNullOrWhiteSpace(x)));
+            d.DeviceName ??= name.Length > 0 ? name : c.In.DeviceKey;
             return Api.Ok(new { d.DeviceKey, d.DeviceName, d.Status, d.Manufacturer, d.Model, d.Platform, d.PlatformVersion }, "Đã ghi nhận thông tin thiết bị");
         });
 
@@ -126,7 +127,7 @@ public static class AccountRoutes
             {
                 st.DataVersion, st.GiaBaoHiem, st.ThoiGianGiuVe, st.ThoiGianGiuVeOnline, st.ThoiGianGiuVeTraSau, st.ChanBanTruocGio, st.SoChoToiDa,
                 st.Hotline, ServerTime = DateTime.Now, AppVersion = s.StoreVersion,
-                IsUpdateDanhMuc = (string)c.In.Param?["CurrentDataVersion"] != st.DataVersion,
+                IsUpdateDanhMuc = (string)c.In.Param?["CurrentDataVersion"] != st.DataVersion.ToString(),
             });
         });
 

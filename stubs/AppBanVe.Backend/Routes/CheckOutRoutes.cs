@@ -86,12 +86,12 @@ public static class CheckOutRoutes
     static IEnumerable<object> Promotions(State s, KmVe v)
     {
         var seat = Trains.SeatOf(v.TicketID);
-        var run = Trains.Run(seat.RunId);
+        var run = Trains.Run(s, seat.RunId);
         if (run == null) yield break;
-        var seg = Trains.Search(v.MaGaDi, v.MaGaDen, DateTime.TryParse(v.NgayDi, out var d) ? d : run.NgayDi).FirstOrDefault(x => x.RunId == seat.RunId);
-        var ct = seg == null ? null : Trains.Coach(seg, seat.ToaNo);
+        var seg = Trains.Search(s, v.MaGaDi, v.MaGaDen, DateTime.TryParse(v.NgayDi, out var d) ? d : run.NgayDi).FirstOrDefault(x => x.RunId == seat.RunId);
+        var ct = seg == null ? null : Trains.Coach(s, seg, seat.ToaNo);
         if (ct == null) yield break;
-        int giaVe = Trains.Fare(seg, Trains.SeatTypeOf(ct, seat)), baoHiem = s.Data.Settings.GiaBaoHiem / 1000;
+        int giaVe = Trains.Fare(s, seg, Trains.SeatTypeOf(ct, seat)), baoHiem = s.Data.Settings.GiaBaoHiem / 1000;
         var pt = s.PassengerType(v.MaPT) ?? s.PassengerType(1);
         int giamPT = TypeDiscount(pt, giaVe);
         foreach (var p in s.Data.Promotions)
@@ -139,10 +139,10 @@ public static class CheckOutRoutes
             if (string.IsNullOrWhiteSpace(h.SoGiayTo)) return "Số giấy tờ người đi tàu không được để trống";
             var pt = s.PassengerType(h.MaPT);
             if (pt == null) return "Đối tượng hành khách không hợp lệ";
-            var seg = Trains.Segment(hold.DMTauId);
-            var ct = Trains.Coach(seg, seat.ToaNo);
+            var seg = Trains.Segment(s, hold.DMTauId);
+            var ct = Trains.Coach(s, seg, seat.ToaNo);
             var loai = Trains.SeatTypeOf(ct, seat);
-            int giaVe = Trains.Fare(seg, loai), baoHiem = s.Data.Settings.GiaBaoHiem / 1000, giamPT = TypeDiscount(pt, giaVe);
+            int giaVe = Trains.Fare(s, seg, loai), baoHiem = s.Data.Settings.GiaBaoHiem / 1000, giamPT = TypeDiscount(pt, giaVe);
             int giamTG = 0;
             if (h.GiamGiaTG > 0 && h.Signature != null && h.Signature == s.Sign(h.TicketId, h.GiamGiaTG, giaVe - giamPT - h.GiamGiaTG + baoHiem)) giamTG = h.GiamGiaTG;
             var gate = s.GateOf(c.User);

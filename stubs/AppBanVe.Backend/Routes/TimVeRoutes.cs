@@ -13,8 +13,6 @@ public static class TimVeRoutes
 
     public static void Map(WebApplication app, State s)
     {
-        Trains.Use(s);
-
         app.Route<TimKiemTauInput>(s, "POST", "/banve/api/MuaVe/TimKiemTau", Auth.Required, c =>
         {
             var gaDi = s.Station(c.In.MaGaDi);
@@ -23,29 +21,29 @@ public static class TimVeRoutes
             if (gaDi == gaDen) return Api.Err("Ga đi và ga đến phải khác nhau");
             var code = !string.IsNullOrEmpty(c.In.BookingCode) && s.SearchCodes.ContainsKey(c.In.BookingCode) && !s.Bookings.ContainsKey(c.In.BookingCode)
                 ? c.In.BookingCode : NewSearchCode(s);
-            var taus = Trains.Search(gaDi.MaGa, gaDen.MaGa, c.In.NgayDi).Select(seg => Tau(s, seg, code)).ToList();
+            var taus = Trains.Search(s, gaDi.MaGa, gaDen.MaGa, c.In.NgayDi).Select(seg => Tau(s, seg, code)).ToList();
             return Api.Ok(new { BookingCode = code, ListTau = taus }, taus.Count == 0 ? "Không có chuyến tàu nào trong ngày" : "Tìm kiếm tàu thành công");
         });
 
         app.Route<TauInput>(s, "POST", "/banve/api/MuaVe/GetBangGiaVeByTau", Auth.Required, c =>
         {
-            var seg = Trains.Segment(c.In.DMTauId);
+            var seg = Trains.Segment(s, c.In.DMTauId);
             if (seg == null) return Api.Err("Không tìm thấy tàu");
             var types = seg.Train.Toa.Select(t => s.Data.CoachTypes.First(x => x.ToaXe == t))
                 .SelectMany(ct => ct.SoGhePhu > 0 ? ct.LoaiCho.Append("GP") : ct.LoaiCho).Distinct();
             return Api.Ok(new
             {
                 DMTauId = seg.DMTauId,
-                BangGiaVes = types.Select(t => new { LoaiCho = t, MaLoaiCho = t, DienGiai = s.SeatType(t)?.DienGiai, NhomCho = s.SeatType(t)?.NhomCho, GiaVe = Trains.Fare(seg, t) }).ToList(),
+                BangGiaVes = types.Select(t => new { LoaiCho = t, MaLoaiCho = t, DienGiai = s.SeatType(t)?.DienGiai, NhomCho = s.SeatType(t)?.NhomCho, GiaVe = Trains.Fare(s, seg, t) }).ToList(),
             });
         });
 
         app.Route<TauInput>(s, "POST", "/banve/api/MuaVe/TimKiemChoByToaXe", Auth.Required, c =>
         {
-            var seg = Trains.Segment(c.In.DMTauId);
-            var ct = seg == null ? null : Trains.Coach(seg, c.In.DMToaVLId);
+            var seg = Trains.Segment(s, c.In.DMTauId);
+            var ct = seg == null ? null : Trains.Coach(s, seg, c.In.DMToaVLId);
             if (ct == null) return Api.Err("Không tìm thấy toa xe");
-            var seats = Trains.Seats(seg, c.In.DMToaVLId).Select(x => SeatDto(s, seg, ct, x, c.In.BookingCode)).ToList();
+            var seats = Trains.Seats(s, seg, c.In.DMToaVLId).Select(x => SeatDto(s, seg, ct, x, c.In.BookingCode)).ToList();
             return Api.Ok(new
             {
                 ChoChinhs = seats.Where(x => !x.IsGhePhu).ToList(),
@@ -96,10 +94,10 @@ public static class TimVeRoutes
     /// <summary>The seat named by a hold/release request must lie on the named train, coach and run.</summary>
     static (Segment Seg, string Err) Check(State s, VeInput v)
     {
-        var seg = Trains.Segment(v.DMTauId);
+        var seg = Trains.Segment(s, v.DMTauId);
         if (seg == null) return (null, "Không tìm thấy tàu");
         var seat = Trains.SeatOf(v.TicketId);
-        if (!Trains.SeatExists(seg, seat) || seat.ToaNo != v.DMToaVLId || seat.ChoId != v.DMChoVLId || (v.DMTauVLId != 0 && v.DMTauVLId != seg.RunId))
+        if (!Trains.SeatExists(s, seg, seat) || seat.ToaNo != v.DMToaVLId || seat.ChoId != v.DMChoVLId || (v.DMTauVLId != 0 && v.DMTauVLId != seg.RunId))
             return (seg, "Thông tin chỗ không hợp lệ");
         if (string.IsNullOrEmpty(v.BookingCode) || !s.SearchCodes.ContainsKey(v.BookingCode)) return (seg, "Mã đặt chỗ không hợp lệ");
         return (seg, null);
@@ -146,7 +144,7 @@ public static class TimVeRoutes
         return new ChoDto
         {
             Id = x.ChoId, DMToaXeVatLyId = x.ToaNo, DMTauVatLyId = seg.RunId, ChoSo = x.ChoSo, LoaiCho = loai, TenLoaiCho = s.SeatType(loai)?.DienGiai,
-            DMLoaiChoId = s.Data.SeatTypes.FindIndex(t => t.MaLoaiCho == loai) + 1, GiaVe = Trains.Fare(seg, loai), BaoHiem = s.Data.Settings.GiaBaoHiem / 1000,
+            DMLoaiChoId = s.Data.SeatTypes.FindIndex(t => t.MaLoaiCho == loai) + 1, GiaVe = Trains.Fare(s, seg, loai), BaoHiem = s.Data.Settings.GiaBaoHiem / 1000,
             ToaSo = x.ToaNo.ToString(), ToaXe = ct.ToaXe, TicketId = x.TicketId, IsGhePhu = x.IsExtra,
             Status = new ChoStatus { Status = st, TicketId = x.TicketId, Duration = left },
         };
@@ -158,8 +156,8 @@ public static class TimVeRoutes
         var departed = seg.NgayDi <= DateTime.Now;
         var toaXes = seg.Train.Toa.Select((t, i) =>
         {
-            var ct = Trains.Coach(seg, i + 1);
-            var free = departed ? 0 : Trains.Seats(seg, i + 1).Count(x => StatusOf(s, x.TicketId, code).Status == SeatEvents.Empty);
+            var ct = Trains.Coach(s, seg, i + 1);
+            var free = departed ? 0 : Trains.Seats(s, seg, i + 1).Count(x => StatusOf(s, x.TicketId, code).Status == SeatEvents.Empty);
             return new
             {
                 Id = i + 1, DMTauVatLyId = seg.RunId, ToaNo = i + 1, ToaSo = (i + 1).ToString(), ToaXe = ct.ToaXe, TenToa = ct.TenToa, ct.NhomChoWeb,

@@ -9,6 +9,7 @@ public static class WebRoutes
 {
     public static void Map(WebApplication app, State s)
     {
+        app.MapGet("/web", () => Results.Redirect("/web/"));
         // The app's links carry the page in the fragment; a line of script turns it into a path the server can read.
         app.MapGet("/web/", () => Api.Page("Hướng dẫn bán vé",
             "<script>var h=location.hash;if(h.indexOf('#/thongtingiaodich')===0)location.replace('thongtingiaodich'+h.substring(18));</script>" +
