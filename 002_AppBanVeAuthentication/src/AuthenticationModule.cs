@@ -1,4 +1,6 @@
 using AppBanVe.Authentication.Services;
+using AppBanVe.Authentication.ViewModels;
+using AppBanVe.Authentication.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 
@@ -10,6 +12,14 @@ namespace AppBanVe.Authentication
         {
             // Result discarded; resolving forces the service to be constructed at startup.
             containerProvider.Resolve<IAuthenticationService>();
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<Login, LoginViewModel>("Login");
+            containerRegistry.RegisterForNavigation<FirstTimeVerify, FirstTimeVerifyViewModel>("FirstTimeVerify");
+            containerRegistry.RegisterForNavigation<ChangePassword, ChangePasswordViewModel>("ChangePassword");
+            containerRegistry.RegisterSingleton<IAuthenticationService, AuthenticationService>();
         }
     }
 }

@@ -13,10 +13,6 @@ using Prism.Services;
 using Xamarin.Forms;
 using AppBanVe.Common.Events;
 using System.Threading.Tasks;
-using AppBanVe.Common.Resources.Responses;
-using AppBanVe.Common.Helpers.Exceptions;
-using AppBanVe.Common.Adapter;
-using AppBanVe.Common.Client;
 using Plugin.DeviceInfo;
 
 namespace AppBanVe.Authentication.ViewModels

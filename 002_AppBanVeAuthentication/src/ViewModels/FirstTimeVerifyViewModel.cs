@@ -1,14 +1,10 @@
 using System;
 using AppBanVe.Authentication.Services;
-using AppBanVe.Common.Client;
 using AppBanVe.Common.Dto;
 using AppBanVe.Common.Events;
 using AppBanVe.Common.Helpers;
-using AppBanVe.Common.Helpers.Extensions;
 using AppBanVe.Common.Models;
 using Infra.Common.Config;
-using Infra.Common.Device;
-using Infra.Common.Errors;
 using Infra.Common.Events;
 using Infra.Common.ViewModels;
 using Plugin.DeviceInfo;
@@ -20,7 +16,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Xamarin.Forms;
 using Infra.Common.Form.Helpers;
-using Infra.Common.Resources.StringHelpers;
 
 namespace AppBanVe.Authentication.ViewModels
 {

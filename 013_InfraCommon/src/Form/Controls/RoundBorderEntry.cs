@@ -24,5 +24,9 @@ namespace Infra.Common.Form.Controls
         public int BorderWidth { get; set; }
         public KeyboardTypes KeyboardType { get; set; }
         public KeyboardActions KeyboardAction { get; set; }
+        public string LeftIcon { get; set; }
+        public int LeftIconWidth { get; set; }
+        public int LeftIconHeight { get; set; }
+        public int LeftIconPading { get; set; }
     }
 }
