@@ -37,7 +37,8 @@ namespace AppBanVe.Authentication.Services
 
         /// <summary>
         /// Signs in, fills Settings.Current, then runs the post-login initialisation (Start_InitApp) and waits for
-        /// it; Settings.FinishInitAppTask is renewed afterwards for the ReInitApp that the caller awaits next.
+        /// it on a pending Settings.FinishInitAppTask, which is renewed afterwards for the ReInitApp that the caller
+        /// awaits next.
         /// </summary>
         public async Task<bool> LoginOld(string userName, string password, string deviceId)
         {
@@ -59,6 +60,10 @@ namespace AppBanVe.Authentication.Services
             Settings.Current.IDToken = rs.Data.IDToken;
             Settings.Current.Roles = rs.Data.Roles;
             Settings.Current.ClientID = rs.Data.ClientID;
+            if (Settings.FinishInitAppTask.Task.IsCompleted)
+            {
+                Settings.FinishInitAppTask = new TaskCompletionSource<bool>();
+            }
             _eventAggregator.GetEvent<Start_InitApp>().Publish();
             var isInitSuccess = await Settings.FinishInitAppTask.Task;
             Settings.FinishInitAppTask = new TaskCompletionSource<bool>();
