@@ -1,3 +1,6 @@
+using AppBanVe.TimVe.Services;
+using AppBanVe.TimVe.ViewModels;
+using AppBanVe.TimVe.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 
@@ -13,6 +16,22 @@ namespace AppBanVe.TimVe
         }
         public TimVeModule()
         {
+        }
+
+        /// <summary>
+        /// Pages under the names their callers navigate to; the data service keeps the search
+        /// cache, so both services are single instances.
+        /// </summary>
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<ITimVeDataService, TimVeDataService>();
+            containerRegistry.RegisterSingleton<ITimVeService, TimVeService>();
+            containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>("HomePage");
+            containerRegistry.RegisterForNavigation<DanhSachGa, DanhSachGaPageViewModel>("DanhSachGa");
+            containerRegistry.RegisterForNavigation<ThongTinNgay, ThongTinNgayViewModel>("ThongTinNgay");
+            containerRegistry.RegisterForNavigation<DanhSachTau, DanhSachTauPageViewModel>("DanhSachTau");
+            containerRegistry.RegisterForNavigation<ChiTietTau, ChiTietTauPageViewModel>("ChiTietTau");
+            containerRegistry.RegisterForNavigation<WebViewMenuDanhMuc, WebViewMenuDanhMucViewModel>("WebViewDanhMuc");
         }
     }
 }

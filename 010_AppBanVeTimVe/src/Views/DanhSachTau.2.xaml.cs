@@ -6,6 +6,8 @@ namespace AppBanVe.TimVe.Views
 {
     public partial class DanhSachTau : ContentPage
     {
+        private ContentPage cov;
+
         /// <summary>
         /// Builds the page in code; bound names must match the view model's properties.
         /// </summary>
@@ -57,7 +59,7 @@ namespace AppBanVe.TimVe.Views
             {
                 Text = "\uf053",
                 FontSize = 20,
-                FontFamily = (string)Application.Current.Resources["FontAwesomeSolid"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"],
                 TextColor = Color.White,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -104,7 +106,7 @@ namespace AppBanVe.TimVe.Views
             {
                 Text = "\uf053",
                 FontSize = 18,
-                FontFamily = (string)Application.Current.Resources["FontAwesomeSolid"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"],
                 TextColor = arrowGray,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
@@ -209,7 +211,7 @@ namespace AppBanVe.TimVe.Views
             {
                 Text = "\uf054",
                 FontSize = 18,
-                FontFamily = (string)Application.Current.Resources["FontAwesomeSolid"],
+                FontFamily = (string)(OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"],
                 TextColor = arrowGray,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,

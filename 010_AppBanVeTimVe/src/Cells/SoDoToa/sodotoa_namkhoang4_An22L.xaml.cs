@@ -6,11 +6,6 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class sodotoa_namkhoang4_An22L : ViewCell
     {
-        /// <summary>
-        /// Bindable so the cell's XAML can receive the train details screen's view model through a
-        /// binding. It stays null until that binding supplies one.
-        /// </summary>
-        public static readonly BindableProperty ParentContextProperty = BindableProperty.Create(propertyName: nameof(ParentContext), returnType: typeof(ViewModels.ChiTietTauPageViewModel), declaringType: typeof(sodotoa_namkhoang4_An22L), defaultValue: default(ViewModels.ChiTietTauPageViewModel), propertyChanged: null);
         public ViewModels.ChiTietTauPageViewModel ParentContext
         {
             get { return (ViewModels.ChiTietTauPageViewModel)GetValue(ParentContextProperty); }

@@ -1,3 +1,4 @@
+using AppBanVe.TimVe.ViewModels;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 
@@ -16,5 +17,20 @@ namespace AppBanVe.TimVe.Cells.SoDoToa {
       global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml (this, typeof(global::AppBanVe.TimVe.Cells.SoDoToa.sodotoa_ngoicung));
       cov = (global::Xamarin.Forms.ViewCell)this.FindByName ("cov");
     }
-  }
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoicung()
+        {
+            InitializeComponent();
+        }
+    }
 }

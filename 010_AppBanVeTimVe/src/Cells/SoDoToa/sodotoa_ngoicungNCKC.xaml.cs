@@ -12,5 +12,20 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
         /// </summary>
         public static readonly BindableProperty ParentContextProperty = BindableProperty.Create("ParentContext", typeof(object), typeof(object), default(object), BindingMode.OneWay,
             propertyChanged: OnParentContextPropertyChanged);
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoicungNCKC()
+        {
+            InitializeComponent();
+        }
     }
 }

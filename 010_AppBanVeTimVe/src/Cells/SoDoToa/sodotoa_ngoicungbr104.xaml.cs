@@ -20,10 +20,25 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
 
         private void __InitComponentRuntime()
         {
-            LoadFromXaml(this, typeof(sodotoa_ngoicungbr104));
+            this.LoadFromXaml(typeof(sodotoa_ngoicungbr104));
             // Looks up the element named "cov" after loading, since the field is only valid once
             // the XAML tree exists; it is null if no element has that name.
             cov = this.FindByName<ViewCell>("cov");
+        }
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoicungbr104()
+        {
+            InitializeComponent();
         }
     }
 }

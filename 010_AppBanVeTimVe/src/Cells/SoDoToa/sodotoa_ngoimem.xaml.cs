@@ -1,3 +1,5 @@
+using Xamarin.Forms;
+using AppBanVe.TimVe.ViewModels;
 using Xamarin.Forms.Xaml;
 
 namespace AppBanVe.TimVe.Cells.SoDoToa
@@ -10,5 +12,20 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
         /// OnParentContextPropertyChanged.
         /// </summary>
         public static readonly Xamarin.Forms.BindableProperty ParentContextProperty = Xamarin.Forms.BindableProperty.Create(nameof(ParentContext), typeof(object), typeof(object), null, defaultBindingMode: Xamarin.Forms.BindingMode.OneWay, propertyChanged: OnParentContextPropertyChanged);
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoimem()
+        {
+            InitializeComponent();
+        }
     }
 }

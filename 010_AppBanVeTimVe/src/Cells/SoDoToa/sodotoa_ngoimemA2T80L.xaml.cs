@@ -37,5 +37,20 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
         public static readonly BindableProperty ParentContextProperty = BindableProperty.Create("ParentContext", typeof(object), typeof(object), null, BindingMode.TwoWay, null, OnParentContextPropertyChanged);
 
         #endregion
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoimemA2T80L()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -12,5 +12,20 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
         /// trigger OnParentContextPropertyChanged.
         /// </summary>
         public static readonly BindableProperty ParentContextProperty = BindableProperty.Create(nameof(ParentContext), typeof(object), typeof(object), null, BindingMode.OneWay, null, OnParentContextPropertyChanged, null, null);
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoimemA2THL()
+        {
+            InitializeComponent();
+        }
     }
 }

@@ -24,5 +24,20 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
             // loaded.
             cov = global::Xamarin.Forms.NameScopeExtensions.FindByName<global::Xamarin.Forms.ViewCell>(this, "cov");
         }
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoimemA2TTL()
+        {
+            InitializeComponent();
+        }
     }
 }

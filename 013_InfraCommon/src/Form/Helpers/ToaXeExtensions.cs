@@ -6,7 +6,7 @@ namespace Infra.Common.Form.Helpers
     /// Sorts coach code strings into a CoachCategory. A code may sit in more than one array below.
     /// GetCoachCategory returns the category of the first array it checks that holds the code.
     /// </summary>
-    public class ToaXeExtensions
+    public static class ToaXeExtensions
     {
         /// <summary>
         /// Members take implicit positional values, so inserting or reordering one renumbers every
@@ -39,6 +39,28 @@ namespace Infra.Common.Form.Helpers
             Bed24L2VCode,
             Bed6Code,
             Bed6BDCode,
+            NgoiMem115 = ChairSoftCode, AB4 = ChairSoftCode,
+            NgoiMem56 = ChairSoftCode56, C4 = ChairSoftCode56,
+            NgoiMemA2T120 = ChairSoftA2TCode, AB6 = ChairSoftA2TCode,
+            NgoiMemA2T108 = ChairSoftA2T108Code, C6 = ChairSoftA2T108Code,
+            NgoiMemA2T80L = ChairSoftA2T80LCode, C8 = ChairSoftA2T80LCode,
+            NgoiMemA2T84L = ChairSoftA2T84LCode, I = ChairSoftA2T84LCode,
+            NgoiMemA2THaiLong = ChairSoftA2THLCode, AB8 = ChairSoftA2THLCode,
+            NgoiMemA2TThienTrai = ChairSoftA2TTLCode, T = ChairSoftA2TTLCode,
+            NgoiMemA44L = ChairSoftA44LCode, C = ChairSoftA44LCode,
+            NgoiMemCD70 = ChairSoftCDCode, S8 = ChairSoftCDCode,
+            NgoiCung = ChairHardCode, M7 = ChairHardCode,
+            BussinessRow104 = ChairHardBr104Code, M6 = ChairHardBr104Code,
+            BussinessRow124 = ChairHardBr124Code, ND2 = ChairHardBr124Code,
+            NgoiMem70 = ChairHardC70Code, NS4 = ChairHardC70Code,
+            NgoiMemNCKC = ChairHardNCKCCode, NM7 = ChairHardNCKCCode,
+            NamKhoang4 = Bed4Code, NM5 = Bed4Code,
+            NamKhoang4A20 = Bed20Code, NM3 = Bed20Code,
+            NamKhoang4A22L = Bed22LCode, HL6 = Bed22LCode,
+            NamKhoang4A22LG = Bed22LGCode, NL = Bed22LGCode,
+            NamKhoang4A24L2V = Bed24L2VCode, NK = Bed24L2VCode,
+            NamKhoang6 = Bed6Code, XC = Bed6Code,
+            NamKhoang6BD = Bed6BDCode, E = Bed6BDCode,
         }
 
         //Ngồi Mềm
@@ -160,7 +182,7 @@ namespace Infra.Common.Form.Helpers
         /// Parsing is case-insensitive, so "a48l" and "A48L" give the same category. Null, empty or
         /// unknown codes make Enum.Parse throw and are treated as OTHER.
         /// </summary>
-        public static CoachCategory GetCoachCategory(string toaxe)
+        public static CoachCategory GetCoachCategory(this string toaxe)
         {
             CoachType enumtoaxe;
             try
