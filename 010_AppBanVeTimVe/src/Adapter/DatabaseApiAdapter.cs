@@ -1,11 +1,8 @@
 using Infra.Common.Adapter;
-using AppBanVe.TimVe.Assets.Resources;
 using System;
 using System.Threading.Tasks;
 using Infra.Common.DTO;
 using System.Net.Http;
-using Infra.Common.Logger;
-using Infra.Common.Utils;
 using Infra.Common.Config;
 using AppBanVe.Common.Dto;
 using AppBanVe.Common.Helpers;

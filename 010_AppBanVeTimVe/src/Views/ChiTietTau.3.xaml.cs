@@ -1,10 +1,6 @@
 using AppBanVe.Common;
-using AppBanVe.Common.Entities.Authen;
-using AppBanVe.TimVe.Common;
-using AppBanVe.TimVe.Models;
 using AppBanVe.TimVe.ViewModels;
 using FFImageLoading.Forms;
-using Infra.Common.Form.Common;
 using Plugin.InputKit.Shared.Controls;
 using System;
 using System.Runtime.CompilerServices;
@@ -13,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppBanVe.TimVe.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChiTietTau : ContentPage
     {
         /// <summary>

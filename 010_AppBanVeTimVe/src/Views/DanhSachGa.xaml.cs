@@ -1,5 +1,4 @@
 using AppBanVe.TimVe.ViewModels;
-using AppBanVe.TimVeRefs;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using FFImageLoading.Forms;
 
 namespace AppBanVe.TimVe.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DanhSachTau : ContentPage
 	{
 		private sealed class TauCellTemplate

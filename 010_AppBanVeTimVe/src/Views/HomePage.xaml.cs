@@ -1,6 +1,3 @@
-using Infra.Common.Element.Dialog;
-using Infra.Common.Element.Message;
-using Infra.Common.Global;
 using AppBanVe.TimVe.ViewModels;
 using Infra.Common.Views;
 

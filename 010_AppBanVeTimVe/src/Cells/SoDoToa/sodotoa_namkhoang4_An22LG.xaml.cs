@@ -1,4 +1,3 @@
-using AppBanVe.Common.Interfaces;
 using AppBanVe.TimVe.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,4 @@
 using AppBanVe.Common.Models;
-using AppBanVe.Common.ViewModels;
 using AppBanVe.TimVe.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,3 @@
-using AppBanVe.TimVe.Models;
 using AppBanVe.TimVe.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
