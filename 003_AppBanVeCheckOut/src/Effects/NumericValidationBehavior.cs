@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
-using static AppBanVe.Common.Resources.EnumResource;
-using static AppBanVe.Common.Resources.Constants;
 
 namespace AppBanVe.CheckOut.Effects
 {

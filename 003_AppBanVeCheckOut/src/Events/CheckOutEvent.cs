@@ -1,5 +1,4 @@
 using Infra.Common.Events;
-using Infra.Common.Form.Events;
 using Prism.Events;
 
 namespace AppBanVe.CheckOut.Events

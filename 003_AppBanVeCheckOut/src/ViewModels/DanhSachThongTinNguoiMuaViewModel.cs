@@ -2,9 +2,8 @@ using AppBanVe.Common.Models;
 using AppBanVe.Report.Views;
 using AppBanVe.CheckOut.Services;
 using AppBanVe.CheckOut.Views;
+using ThongTinHanhKhach = AppBanVe.Common.Models.ThongTinHanhKhach;
 using FFImageLoading;
-using Infra.Common.Converters;
-using Infra.Common.Extensions;
 using Infra.Common.ViewModels;
 using Prism.Commands;
 using Prism.Navigation;
@@ -15,6 +14,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Xamarin.Essentials;
+using NavigationMode = Prism.Navigation.NavigationMode;
 using Xamarin.Forms;
 
 namespace AppBanVe.CheckOut.ViewModels

@@ -1,31 +1,23 @@
 using System;
+using System.Linq;
 using Plugin.InputKit.Shared.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PancakeView;
 using AppBanVe.CheckOut.ViewModels;
-using AppBanVe.Common.Apis;
-using Shared.Models.Base;
-using Shared.Models.Common;
-using Shared.Models.Details;
-using Shared.Models.Enums;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using Infra.Common.FormControl.Models.Base;
 
 namespace AppBanVe.CheckOut.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ThongTinHanhKhach : ContentPage
     {
-        ThongTinHanhKhachViewModel ViewModel = new ThongTinHanhKhachViewModel(App.Services.AppService, App.Services.Logger);
+        ThongTinHanhKhach cov;
+        Plugin.InputKit.Shared.Controls.RadioButton rdbNotCheckHoaDon, rdbCheckHoaDon;
+        ThongTinHanhKhachViewModel ViewModel => BindingContext as ThongTinHanhKhachViewModel;
         public ThongTinHanhKhach()
         {
             InitializeComponent();
-            // cov is only assigned inside InitializeComponent, so this must run after it. Because
-            // cov is the page itself, the bindings that name BindingContext.* resolve against this
-            // view model.
-            this.cov.BindingContext = ViewModel;
         }
 
         public void RdbNotCheckHoaDon_Checked(object sender, EventArgs e)
@@ -37,8 +29,7 @@ namespace AppBanVe.CheckOut.Views
                 // The two flags must stay opposite, because each one shows one of the two panels
                 // in the same grid row.
                 this.rdbCheckHoaDon.IsChecked = false;
-                ViewModel.IsCheckedHoaDon = false;
-                ViewModel.IsNotCheckedHoaDon = true;
+                ViewModel?.IsCheckedHoaDon = false;
             }
         }
 
@@ -47,15 +38,15 @@ namespace AppBanVe.CheckOut.Views
             if (this.rdbCheckHoaDon.IsChecked)
             {
                 this.rdbNotCheckHoaDon.IsChecked = false;
-                ViewModel.IsCheckedHoaDon = true;
-                ViewModel.IsNotCheckedHoaDon = false;
+                ViewModel?.IsCheckedHoaDon = true;
             }
         }
 
         private static T GetResource<T>(string key)
         {
             // Throws if the key is missing or holds another type.
-            return (T)Application.Current.Resources[key];
+            var value = Application.Current.Resources[key];
+            return value is OnPlatform<T> onPlatform ? (T)onPlatform.Platforms.First(p => p.Platform.Contains(Device.Android)).Value : (T)value;
         }
 
         private static FormattedString RequiredLabelText(string text)

@@ -34,6 +34,10 @@ namespace Infra.Common.Form.Controls
 
         SignDecimalNumber,
 
-        SignNumber
+        SignNumber,
+
+        Plain,
+
+        Numeric
     }
 }
