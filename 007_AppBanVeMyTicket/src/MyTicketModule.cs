@@ -1,6 +1,9 @@
 using Prism.Ioc;
 using Prism.Modularity;
 using Xamarin.Forms;
+using AppBanVe.MyTicket.Services;
+using AppBanVe.MyTicket.ViewModels;
+using AppBanVe.MyTicket.Views;
 
 namespace AppBanVe.MyTicket
 {
@@ -11,6 +14,14 @@ namespace AppBanVe.MyTicket
         /// </summary>
         public void OnInitialized(IContainerProvider containerProvider)
         {
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IMyTicketDataService, MyTicketDataService>();
+            containerRegistry.RegisterSingleton<IMyTicketService, MyTicketService>();
+            containerRegistry.RegisterForNavigation<MyTicketPage, MyTicketPageViewModel>("MyTicketPage");
+            containerRegistry.RegisterForNavigation<WebViewHoaDon, WebViewHoaDonViewModel>("ThongTinHoaDon");
         }
     }
 }

@@ -1,7 +1,6 @@
 using AppBanVe.Common.Dto;
 using AppBanVe.Common.Models;
 using Infra.Common.DTO;
-using Infra.Common.Models;
 using System.Threading.Tasks;
 using System.Security.Cryptography.X509Certificates;
 using System.Collections.ObjectModel;

@@ -1,4 +1,3 @@
-using AppBanVe.Common.Const;
 using AppBanVe.Common.Helpers;
 using AppBanVe.Common.Models;
 using Infra.Common.Form.Models;

@@ -1,7 +1,6 @@
 using System;
 using Prism.Events;
 using Prism.Services;
-using AppBanVe.Common.Const;
 using System.Threading.Tasks;
 using Infra.Common.DTO;
 using AppBanVe.Common.Dto;
@@ -15,6 +14,7 @@ using Xamarin.Forms;
 using System.Linq;
 using AppBanVe.Common.Helpers;
 using AppBanVe.MyTicket.Adapter;
+using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace AppBanVe.MyTicket.Services
 {

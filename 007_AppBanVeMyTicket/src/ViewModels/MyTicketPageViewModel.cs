@@ -629,7 +629,7 @@ namespace AppBanVe.MyTicket.ViewModels
         {
             if (msg.Code != "ERROR")
             {
-                var _bookingCode = (string)msg.Data;
+                var _bookingCode = msg.SourceRequest;
                 var booking = _danhSachBookingBak.Where(x => x.BookingPerson.BookingCode == _bookingCode).FirstOrDefault();
                 if (booking != null)
                 {
@@ -679,7 +679,7 @@ namespace AppBanVe.MyTicket.ViewModels
         {
             if (msg.Code != "ERROR")
             {
-                var _bookingCode = (string)msg.Data;
+                var _bookingCode = msg.SourceRequest;
                 var booking = _danhSachBookingBak.Where(x => x.BookingPerson.BookingCode == _bookingCode).FirstOrDefault();
                 if (booking != null)
                 {

@@ -4,7 +4,6 @@ using Prism.Commands;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Prism.Services;
-using AppBanVe.Common.Const;
 using Infra.Common.DTO;
 using AppBanVe.Common.Dto;
 using Prism.Events;

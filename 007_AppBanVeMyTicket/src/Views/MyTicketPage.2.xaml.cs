@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppBanVe.MyTicket.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyTicketPage : ChildContentPage
     {
         /// <summary>

@@ -12,6 +12,7 @@ namespace AppBanVe.MyTicket.Views
         {
             internal sealed partial class d
             {
+                internal object[] parentValues;
                 /// <summary>
                 /// Builds one list entry for a ticket; every binding without an explicit source
                 /// resolves against the ticket item set as this entry's BindingContext.

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AppBanVe.MyTicket.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyTicketPage : ChildContentPage
     {
         private static readonly Color LinkColor = Color.FromHex("#1993D9");
@@ -209,7 +208,7 @@ namespace AppBanVe.MyTicket.Views
                 Text = "\uF56D",
                 Margin = new Thickness(3, 0, 0, 0),
                 FontSize = 18,
-                FontFamily = (string)GetStaticResource("FontAwesomeSolid"),
+                FontFamily = (string)(OnPlatform<string>)GetStaticResource("FontAwesomeSolid"),
                 TextColor = LinkColor,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
