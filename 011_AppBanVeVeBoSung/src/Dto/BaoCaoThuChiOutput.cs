@@ -25,7 +25,7 @@ namespace AppBanVe.VeBoSung.Dto
         /// <summary>
         /// Nullable, so rows without a ticket id keep null.
         /// </summary>
-        public long? TicketID { set; get; }
+        public int? TicketID { set; get; }
         public string MacTau { set; get; }
         public DateTime? NgayXP { set; get; }
         public string LoaiThuChi { set; get; }
