@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Prism.Mvvm;
 using Xamarin.Forms;
@@ -14,8 +15,11 @@ namespace Prism.Navigation
     /// </summary>
     internal sealed class PageNavigationService : INavigationService
     {
-        /// <summary>Modal pages this service is popping, so the application's ModalPopped handler leaves them alone.</summary>
+        /// <summary>Pages this service is popping, so the handlers of pops made elsewhere leave them alone.</summary>
         private static readonly HashSet<Page> PoppingHere = new HashSet<Page>();
+
+        /// <summary>Navigation pages whose Popped event is watched.</summary>
+        private static readonly ConditionalWeakTable<NavigationPage, object> Watched = new ConditionalWeakTable<NavigationPage, object>();
 
         public Page Page { get; set; }
 
@@ -47,7 +51,8 @@ namespace Prism.Navigation
             }
             catch (Exception ex)
             {
-                Console.Error.WriteLine("[Prism.Forms stand-in] could not " + what + ": " + ex);
+                var detail = ex is InvalidOperationException || ex is KeyNotFoundException ? ex.Message : ex.ToString();
+                Console.Error.WriteLine("[Prism.Forms stand-in] could not " + what + ": " + detail);
                 return new NavigationResult(ex);
             }
         }
@@ -98,6 +103,13 @@ namespace Prism.Navigation
                     ViewModelLocator.Autowire(inner, null);
             if (ViewModelLocator.MayAutowire(page))
                 ViewModelLocator.Autowire(page, segment);
+            foreach (var np in PageTree.Tree(page).OfType<NavigationPage>())
+            {
+                if (Watched.TryGetValue(np, out _))
+                    continue;
+                Watched.Add(np, new object());
+                np.Popped += (sender, e) => OnPoppedElsewhere(e.Page, np.CurrentPage);
+            }
             return page;
         }
 
@@ -118,18 +130,21 @@ namespace Prism.Navigation
                 await PageTree.App.MainPage.Navigation.PushModalAsync(page, animated);
         }
 
-        private static async Task PopModal(Application app, Page modal, bool animated)
+        private static Task PopModal(Application app, Page modal, bool animated)
+            => PopHere(modal, () => app.MainPage.Navigation.PopModalAsync(animated));
+
+        private static async Task PopHere(Page page, Func<Task<Page>> pop)
         {
             lock (PoppingHere)
-                PoppingHere.Add(modal);
+                PoppingHere.Add(page);
             try
             {
-                await app.MainPage.Navigation.PopModalAsync(animated);
+                await pop();
             }
             finally
             {
                 lock (PoppingHere)
-                    PoppingHere.Remove(modal);
+                    PoppingHere.Remove(page);
             }
         }
 
@@ -146,7 +161,7 @@ namespace Prism.Navigation
             var leaving = popNavigation ? np.CurrentPage : modals.Last();
             PageTree.NavigatedFrom(PageTree.Chain(leaving), parameters);
             if (popNavigation)
-                await np.PopAsync(animated);
+                await PopHere(leaving, () => np.PopAsync(animated));
             else
                 await PopModal(PageTree.App, leaving, animated);
             PageTree.NavigatedTo(PageTree.Chain(popNavigation ? np.CurrentPage : PageTree.Top), parameters);
@@ -174,20 +189,23 @@ namespace Prism.Navigation
                 yield return p;
         }
 
+        /// <summary>A modal page popped without this service (the device's back button).</summary>
+        internal static void OnModalPopped(Page modal) => OnPoppedElsewhere(modal, PageTree.Top);
+
         /// <summary>
-        /// A modal page popped without this service (the device's back button): the page left, the page now shown
-        /// is navigated to with NavigationMode.Back, and the page is destroyed.
+        /// A page popped without this service: it is told it was left, the page now shown is navigated to with
+        /// NavigationMode.Back, and the popped page is destroyed.
         /// </summary>
-        internal static void OnModalPopped(Page modal)
+        private static void OnPoppedElsewhere(Page popped, Page revealed)
         {
             lock (PoppingHere)
-                if (PoppingHere.Contains(modal))
+                if (PoppingHere.Contains(popped))
                     return;
             var parameters = NavigationParametersExtensions.WithMode(null, NavigationMode.Back);
-            PageTree.NavigatedFrom(PageTree.Chain(modal), parameters);
-            if (PageTree.Top != null)
-                PageTree.NavigatedTo(PageTree.Chain(PageTree.Top), parameters);
-            PageTree.Destroy(modal);
+            PageTree.NavigatedFrom(PageTree.Chain(popped), parameters);
+            if (revealed != null)
+                PageTree.NavigatedTo(PageTree.Chain(revealed), parameters);
+            PageTree.Destroy(popped);
         }
     }
 }
