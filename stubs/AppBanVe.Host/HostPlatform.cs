@@ -24,6 +24,8 @@ namespace AppBanVe.Host
         static UiContext ui;
         static readonly List<HostDialog> dialogs = new List<HostDialog>();
         static readonly List<Exception> errors = new List<Exception>();
+        // MessagingCenter holds its subscribers weakly: the dialogs' subscriber lives as long as the host
+        static readonly object DialogOwner = new object();
 
         /// <summary>Where the host writes what a phone would show outside the page (errors, opened links).</summary>
         public static Action<string> Output = Console.WriteLine;
@@ -54,7 +56,7 @@ namespace AppBanVe.Host
                 Device.SetIdiom(TargetIdiom.Phone);
                 Ticker.SetDefault(new HostTicker());
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-                var owner = new object();
+                var owner = DialogOwner;
                 MessagingCenter.Subscribe<Page, AlertArguments>(owner, Page.AlertSignalName, (p, a) =>
                     Open(new HostDialog("alert", a.Title, a.Message, new[] { a.Accept, a.Cancel }, b => a.SetResult(b != null && b == a.Accept))));
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(owner, Page.ActionSheetSignalName, (p, a) =>

@@ -77,7 +77,8 @@ namespace AppBanVe.Tests
             var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!await Ui(condition))
             {
-                if (DateTime.UtcNow > end) throw new TimeoutException("condition not met; screen:\n" + await HostRunner.Show());
+                if (DateTime.UtcNow > end) throw new TimeoutException("condition not met; screen:\n" + await HostRunner.Show()
+                    + string.Concat(HostPlatform.Errors.Select(e => "\nfault: " + e)));
                 await Task.Delay(50);
             }
         }

@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using AppBanVe.Authentication.ViewModels;
+using AppBanVe.Authentication.Views;
+using AppBanVe.Common.Events;
+using AppBanVe.Host;
+using AppBanVe.Initialization.ViewModels;
+using AppBanVe.ViewModels;
+using AppBanVe.Views;
+using Infra.Common.Events;
+using Infra.Common.Services;
+using Modules.Initialize.Events;
+using Prism.Events;
+using Xamarin.Forms;
+using Xunit;
+using Settings = AppBanVe.Common.Helpers.Settings;
+
+namespace AppBanVe.Tests
+{
+    [Collection("app")]
+    public class AccountTests
+    {
+        readonly AppFixture app;
+        public AccountTests(AppFixture app) => this.app = app;
+
+        static IEventAggregator Events => (IEventAggregator)Application.Current.Resources["eventAggregator"];
+        static Task<MenuPageViewModel> Menu() => AppFixture.Ui(() =>
+            (MenuPageViewModel)((MainTabPage)Application.Current.MainPage).Children.OfType<MenuPage>().First().BindingContext);
+
+        async Task<string> LoginMessage()
+        {
+            await AppFixture.WaitUntil(() => (Screen.Leaf(Screen.Root()).BindingContext as LoginViewModel)?.IsShowMessage == true);
+            return (await AppFixture.ViewModel<LoginViewModel>()).Message;
+        }
+
+        [Fact]
+        public async Task Login_opens_main_tabs_with_the_staff_name_and_gate()
+        {
+            await app.LoginOk("nvhanoi");
+            Assert.Equal("Nguyễn Văn An", (await Menu()).StaffName);
+            Assert.Equal("HNO01", Settings.Current.CuaVe.MaCV);
+            Assert.Equal("APPBANVE-HOST-01", app.State.Account("nvhanoi").ThietBiID == null ? null : Settings.Current.DeviceID);
+            // tickets tab on request; server errors as an alert
+            await AppFixture.Ui(() => Events.GetEvent<GoToMyTicketTabEvent>().Publish(new BackGrndMsg("x")));
+            await AppFixture.WaitUntil(() => ((TabbedPage)Application.Current.MainPage).CurrentPage is AppBanVe.MyTicket.Views.MyTicketPage);
+            await AppFixture.Ui(() => Events.GetEvent<ErrorMessageEvent>().Publish(new AppEventData { Action = 99, Message = "Lỗi thử" }));
+            Assert.Equal("Lỗi thử", (await AppFixture.Dialog()).Message);
+        }
+
+        [Theory]
+        [InlineData("nvhanoi", "sai-mat-khau", "Tài khoản hoặc mật khẩu không chính xác")]
+        [InlineData("nvkhoa", AppFixture.Password, "Tài khoản đã bị khóa")]
+        [InlineData("qlhanoi", "QuanLy@2024", "Tài khoản không có quyền truy cập vào ứng dụng này")]
+        public async Task Refused_sign_in_shows_the_reason_on_Login(string user, string password, string message)
+        {
+            await app.Login(user, password);
+            Assert.Equal(message, await LoginMessage());
+            Assert.IsType<Login>(await AppFixture.CurrentPage());
+        }
+
+        [Fact]
+        public async Task Unregistered_device_goes_to_FirstTimeVerify_and_is_reported()
+        {
+            var device = app.State.Device("APPBANVE-HOST-01");
+            device.Status = 2;
+            try
+            {
+                await app.Login("nvhanoi");
+                await AppFixture.WaitUntil(() => Screen.Leaf(Screen.Root()) is FirstTimeVerify);
+                var vm = await AppFixture.ViewModel<FirstTimeVerifyViewModel>();
+                Assert.Equal(2, vm.Status);
+                Assert.Contains("đăng ký thiết bị", vm.MoTa);
+                Assert.Equal("Máy bán vé Hà Nội 01", vm.DeviceName);
+            }
+            finally { device.Status = 0; }
+        }
+
+        [Fact]
+        public async Task Expired_token_opens_Login_and_the_call_is_retried_with_the_new_token()
+        {
+            await app.LoginOk("nvhanoi");
+            lock (app.State.Sync) app.State.Tokens.Clear();
+            var call = Task.Run(() => Modules.Authentication.Adapter.DatabaseApiAdapter.GetNhanVienByUserNameAsync("nvhanoi", Settings.Current.AccessToken));
+            Assert.Contains("Phiên đăng nhập đã hết hạn", (await AppFixture.Dialog()).Message);
+            await AppFixture.Answer("Đóng thông báo");
+            Assert.False(call.IsCompleted);
+            await HostRunner.Type("Mật khẩu ...", AppFixture.Password);
+            await HostRunner.Tap("ĐĂNG NHẬP");
+            var rs = await call.WaitAsync(TimeSpan.FromSeconds(20));
+            Assert.Equal(0, rs.StatusCode);
+            Assert.Equal("Nguyễn Văn An", rs.Data.TenNV);
+            await AppFixture.WaitUntil(() => !(Screen.Leaf(Screen.Root()) is Login));
+        }
+
+        [Fact]
+        public async Task Newer_store_version_shows_the_update_message_on_Login()
+        {
+            await app.Reset();
+            await AppFixture.Navigate("/Login");
+            using (var http = new HttpClient())
+                (await http.PostAsync(app.Server + "store/version", new StringContent("{\"Version\":\"1.0.7\"}", System.Text.Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            // as App.OnInitialized does at start
+            var latest = DependencyService.Get<IAssemblyInfoService>().IsLatestVersion();
+            Assert.NotNull(Infra.Common.Helpers.Settings.UpdateVersionURL);
+            await AppFixture.Ui(() => Events.GetEvent<UpdateAppVersionEvent>().Publish(latest));
+            var dialog = await AppFixture.Dialog();
+            Assert.Contains("Đã có phiên bản 1.0.7", dialog.Message);
+            app.State.StoreVersion = "1.0";
+            Infra.Common.Helpers.Settings.UpdateVersionURL = null;
+            await app.Reset();
+        }
+
+        [Fact]
+        public async Task Change_password_checks_then_changes_it_on_the_server()
+        {
+            await app.LoginOk("nvsaigon");
+            await AppFixture.Navigate("ChangePassword");
+            var vm = await AppFixture.ViewModel<ChangePasswordViewModel>();
+            async Task<string> Ok(string old, string pw, string confirm)
+            {
+                await AppFixture.Ui(() => { vm.Password = old; vm.NewPassword = pw; vm.ConfirmPassword = confirm; vm.OkCommand.Execute(); });
+                var d = await AppFixture.Dialog();
+                return d.Message ?? string.Join("|", d.Buttons);
+            }
+            Assert.Contains("Xác nhận mật khẩu chưa chính xác", await Ok(AppFixture.Password, "MoiMoi1", "MoiMoi2"));
+            await AppFixture.Answer("Đồng ý");
+            Assert.Contains("6 ký tự", await Ok(AppFixture.Password, "abc", "abc"));
+            await AppFixture.Answer("Đồng ý");
+            Assert.Contains("Tiếp tục", await Ok(AppFixture.Password, "MoiMoi1", "MoiMoi1"));
+            await AppFixture.Answer("Tiếp tục");
+            Assert.Equal("Thay đổi mât khẩu thành công", (await AppFixture.Dialog()).Message);
+            Assert.Equal("MoiMoi1", app.State.Account("nvsaigon").Password);
+            app.State.Account("nvsaigon").Password = AppFixture.Password;
+            await AppFixture.Answer("Đóng thông báo");
+            await AppFixture.WaitUntil(() => !(Screen.Leaf(Screen.Root()) is ChangePassword));
+        }
+
+        [Fact]
+        public async Task Profile_save_checks_the_phone_and_updates_the_server()
+        {
+            await app.LoginOk("nvhanoi");
+            await AppFixture.Navigate("AccountDetail");
+            var vm = await AppFixture.ViewModel<AccountDetailViewModel>();
+            await AppFixture.Ui(() => { vm.UserProfile.DienThoai = "09ab"; vm.SaveCommand.Execute(); });
+            Assert.Contains("số điện thoại chưa đúng định dạng", (await AppFixture.Dialog()).Message);
+            await AppFixture.Answer("Đồng ý");
+            await AppFixture.Ui(() => { vm.UserProfile.DienThoai = "0911222333"; vm.SaveCommand.Execute(); });
+            await AppFixture.Dialog();
+            await AppFixture.Answer("Đồng ý");
+            Assert.Equal("Cập nhật thông tin tài khoản thành công.", (await AppFixture.Dialog()).Message);
+            Assert.Equal("0911222333", app.State.Account("nvhanoi").DienThoai);
+            await app.Reset();
+        }
+
+        [Fact]
+        public async Task Avatar_from_the_gallery_is_uploaded_and_its_link_shown()
+        {
+            using (var img = new SixLabors.ImageSharp.Image<SixLabors.ImageSharp.PixelFormats.Rgba32>(64, 48))
+                await SixLabors.ImageSharp.ImageExtensions.SaveAsPngAsync(img, Path.Combine(app.Gallery, "avatar.png"));
+            await app.LoginOk("nvhanoi");
+            await AppFixture.Navigate("AccountDetail");
+            var vm = await AppFixture.ViewModel<AccountDetailViewModel>();
+            int files = app.State.Files.Count;
+            await AppFixture.Ui(() => vm.PickPhotoCommand.Execute());
+            await AppFixture.Dialog();
+            await AppFixture.Answer("Thư viện");
+            await AppFixture.WaitUntil(() => !string.IsNullOrEmpty(vm.UserProfile.Avarta));
+            Assert.StartsWith(app.Server + "files/", vm.Avartar);
+            Assert.Equal(files + 1, app.State.Files.Count);
+            using (var http = new HttpClient())
+                Assert.True((await http.GetAsync(vm.Avartar)).IsSuccessStatusCode);
+        }
+
+        [Fact]
+        public async Task Menu_gates_receipts_by_role_G10()
+        {
+            await app.LoginOk("nvsaigon");
+            var menu = await Menu();
+            await AppFixture.Ui(() => menu.NavigateCommand.Execute(menu.MenuItems.First(i => i.Title == "Thu chi khác")));
+            Assert.Contains("không có quyền", (await AppFixture.Dialog()).Message);
+            await app.LoginOk("nvhanoi");
+            menu = await Menu();
+            await AppFixture.Ui(() => menu.NavigateCommand.Execute(menu.MenuItems.First(i => i.Title == "Thu chi khác")));
+            await AppFixture.WaitUntil(() => Screen.Leaf(Screen.Root()) is AppBanVe.VeBoSung.Views.VeBoSungPage);
+        }
+
+        [Fact]
+        public async Task Logout_asks_then_runs_the_logout_clean_up()
+        {
+            await app.LoginOk("nvhanoi");
+            var menu = await Menu();
+            await AppFixture.Ui(() => menu.LogoutCommand.Execute());
+            await AppFixture.Dialog();
+            await AppFixture.Answer("Hủy");
+            await Task.Delay(200);
+            Assert.False(Settings.FinishClearResourceForLogoutTask.Task.IsCompleted);
+            await AppFixture.Ui(() => menu.LogoutCommand.Execute());
+            await AppFixture.Dialog();
+            await AppFixture.Answer("Đồng ý");
+            Assert.True(await Settings.FinishClearResourceForLogoutTask.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+        }
+    }
+}
