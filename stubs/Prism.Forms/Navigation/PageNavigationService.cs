@@ -43,6 +43,8 @@ namespace Prism.Navigation
             try
             {
                 await action();
+                // On a device the push or pop ends after its animation: the caller's task is never complete on return.
+                await Task.Yield();
                 return NavigationResult.Ok;
             }
             catch (Exception ex)
