@@ -9,16 +9,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using AppBanVe.TimVe.ViewModels;
 using AppBanVe.TimVe;
-using static AppBanVe.Common.TypeResult;
 using Plugin.InputKit.Shared.Controls;
-using static Infra.Common.Form.Controls.StyleClass;
-using static Infra.Common.Form.Controls.SetEvent;
-using static Infra.Common.Form.Controls.DropDown;
-using static Infra.Common.Form.Controls.Checkbox;
-using Prism.Navigation.Xaml;
-using AppBanVe.TimVe.ApiFunc;
-using static Infra.Common.Form.Helpers.MessageBox;
-using static Infra.Common.Form.Behaviors.MultiChoiceBehavior;
 using Prism.Services;
 using Infra.Common.Form;
 using DataType = Infra.Common.Form.Controls.DataType;
@@ -37,5 +28,20 @@ namespace AppBanVe.TimVe.Cells.SoDoToa
         public static readonly BindableProperty ParentContextProperty = BindableProperty.Create("ParentContext", typeof(object), typeof(object), null, BindingMode.TwoWay, null, OnParentContextPropertyChanged);
 
         #endregion
+
+        public ChiTietTauPageViewModel ParentContext
+        {
+            get { return (ChiTietTauPageViewModel)GetValue(ParentContextProperty); }
+            set { SetValue(ParentContextProperty, value); }
+        }
+
+        static void OnParentContextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+        }
+
+        public sodotoa_ngoimemA2T80L()
+        {
+            InitializeComponent();
+        }
     }
 }
