@@ -3,13 +3,13 @@
 //   run (DMTauVatLyId) = (10 + train index) * 100000 + days since 2020-01-01 (always 7 digits)
 //   segment (DMTauId)  = run * 100 + from-stop * 10 + to-stop
 //   coach (DMToaVLId)  = coach number 1..n; seat (DMChoVLId) = coach * 1000 + seat (+500 for extra seats)
-//   TicketId           = run * 100000 + DMChoVLId
+//   TicketId           = (train index + 1, days, coach, seat) in 10 digits, the length the app's ticket entries take
 namespace AppBanVe.Backend;
 
 public record Seat(int RunId, int ToaNo, int Index)
 {
     public int ChoId => ToaNo * 1000 + Index;
-    public long TicketId => RunId * 100000L + ChoId;
+    public long TicketId => ((RunId / 100000 - 9) * 10000L + RunId % 100000) * 100000L + ChoId;
     public bool IsExtra => Index > 500;
     public short ChoSo => (short)(IsExtra ? Index - 500 : Index);
 }
@@ -32,7 +32,7 @@ public static class Trains
 
     public static Seat SeatOf(long ticketId)
     {
-        var run = (int)(ticketId / 100000);
+        var run = (int)(ticketId / 1000000000 + 9) * 100000 + (int)(ticketId / 100000 % 10000);
         var cho = (int)(ticketId % 100000);
         return new Seat(run, cho / 1000, cho % 1000);
     }
