@@ -694,6 +694,7 @@ namespace AppBanVe.TimVe.ViewModels
             if (msg.Code != "ERROR")
             {
                 _isLoading = false;
+                _isNotShowDanhSach = false;
                 if(_isChieuDi)
                 {
                     DanhSachTauDi = (ObservableCollection<DMTau>)msg.Data;
