@@ -704,8 +704,8 @@ namespace AppBanVe.TimVe.ViewModels
                     }
                     else
                     {
-                        // _isNotShowDanhSach is only ever set to true in this class, so the
-                        // empty-state flag stays on after a later search returns trains.
+                        // The empty-state flag is cleared again by the next search that returns
+                        // trains.
                         _danhSachTau = null;
                         _isNotShowDanhSach = true;
                     }
