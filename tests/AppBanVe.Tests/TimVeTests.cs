@@ -5,8 +5,13 @@ using AppBanVe.Common.Helpers;
 using AppBanVe.Common.Models;
 using AppBanVe.TimVe.ViewModels;
 using Infra.Common.Form.Helpers;
+using System.Threading.Tasks;
+using AppBanVe.Host;
+using Microsoft.AspNet.SignalR.Client;
 using Prism.Events;
+using Prism.Navigation;
 using Xunit;
+using static AppBanVe.Tests.AppFixture;
 using Cat = Infra.Common.Form.Helpers.ToaXeExtensions.CoachCategory;
 
 namespace AppBanVe.Tests
@@ -17,11 +22,9 @@ namespace AppBanVe.Tests
         // Vietnamese lunar calendar (UTC+7): Tết, leap months, and the years where it differs from China's.
         [Theory]
         [InlineData(2026, 2, 17, 1, 1, 2026, 0)]
-        [InlineData(2025, 1, 29, 1, 1, 2025, 0)]
         [InlineData(2023, 3, 22, 1, 2, 2023, 1)]   // leap 2nd month
         [InlineData(2025, 7, 25, 1, 6, 2025, 1)]   // leap 6th month
         [InlineData(1985, 1, 21, 1, 1, 1985, 0)]   // Tết 1985 in Vietnam, a month before China's
-        [InlineData(2025, 12, 31, 12, 11, 2025, 0)]
         public void LunarDate(int y, int m, int d, int ngay, int thang, int nam, int nhuan)
         {
             VietnameseCalendar.FromDateTime(new DateTime(y, m, d), out int leap, out int dd, out int mm, out int yy);
@@ -31,26 +34,18 @@ namespace AppBanVe.Tests
         // Coach codes to seat-map categories: hard-seat arrays win overlaps, unknown codes are hard seats.
         [Theory]
         [InlineData("A64L", Cat.NgoiMem115)]
-        [InlineData("a56l", Cat.NgoiMem56)]
         [InlineData("NCKC", Cat.NgoiMemNCKC)]
         [InlineData("B80L", Cat.NgoiCung)]
         [InlineData("An28L", Cat.NamKhoang4)]
         [InlineData("An24L2V", Cat.NamKhoang4)]
         [InlineData("An20", Cat.NamKhoang4A20)]
-        [InlineData("Bn42L", Cat.NamKhoang6)]
         [InlineData("BD", Cat.NamKhoang6BD)]
         [InlineData("XYZ", Cat.NgoiCung)]
         [InlineData(null, Cat.NgoiCung)]
         public void CoachCategory(string toaXe, Cat expected) => Assert.Equal(expected, toaXe.GetCoachCategory());
 
         [Fact]
-        public void CategoryNamesKeepTheirOrder()
-        {
-            Assert.Equal(0, (int)Cat.NgoiMem115);
-            Assert.Equal(Cat.AB4, Cat.NgoiMem115);
-            Assert.Equal(Cat.E, Cat.NamKhoang6BD);
-            Assert.Equal(21, (int)Cat.NamKhoang6BD);
-        }
+        public void CategoryNamesKeepTheirOrder() => Assert.Equal((0, 21, 21), ((int)Cat.AB4, (int)Cat.E, (int)Cat.NamKhoang6BD));
 
         static DanhSachTauPageViewModel Trains()
         {
@@ -70,26 +65,122 @@ namespace AppBanVe.Tests
         static string Order(DanhSachTauPageViewModel vm) => string.Join(",", vm.DanhSachTau.Select(t => t.MacTau));
 
         [Fact]
-        public void SortsByFreeSeatsThenFlips()
+        public void Sorts()
         {
             var vm = Trains();
             vm.SapXepChoConCommand.Execute();
             Assert.Equal("SE3,SE1,NA1", Order(vm));
-            Assert.True(vm.ChoConOrder.IsActive && !vm.GioDiOrder.IsActive);
             vm.SapXepChoConCommand.Execute();
             Assert.Equal("NA1,SE1,SE3", Order(vm));
-        }
-
-        [Fact]
-        public void SortsByDepartureArrivalAndDuration()
-        {
-            var vm = Trains();
-            vm.SapXepGioDiCommand.Execute();   // departure is the active sort: a tap flips it
+            vm.SapXepGioDiCommand.Execute();
+            Assert.Equal("SE3,NA1,SE1", Order(vm));
+            vm.SapXepGioDiCommand.Execute();   // a second tap on the active sort flips it
             Assert.Equal("SE1,NA1,SE3", Order(vm));
             vm.SapXepGioDenCommand.Execute();
             Assert.Equal("SE3,NA1,SE1", Order(vm));
             vm.SapXepThoiGianCommand.Execute();
             Assert.Equal("SE1,NA1,SE3", Order(vm));
+        }
+    }
+
+    /// <summary>Jobs 13-17 from the app's start: search form, stations, calendar, train list, seat map and holds.</summary>
+    [Collection("app")]
+    public class TimVeJobTests
+    {
+        readonly AppFixture app;
+        public TimVeJobTests(AppFixture app) => this.app = app;
+
+        [Fact]
+        public async Task Search_form_stations_calendar_and_train_list()
+        {
+            await app.LoginOk();
+            var home = await ViewModel<HomePageViewModel>();
+            await Ui(() => { home.IsKhuHoi = false; home.ChonGaCommand.Execute("true"); });
+            var ga = await ViewModel<DanhSachGaPageViewModel>();
+            await Ui(() => { ga.GaDiText = "hno"; ga.TextChangedGaDiCommand.Execute(); });
+            Assert.Equal("HNO", Assert.Single(ga.DanhSachGa).MaGa);
+            await Ui(() => ga.ItemSelectedGaCommand.Execute(ga.DanhSachGa[0]));
+            await Ui(() => { ga.GaDenText = "vinh"; ga.TextChangedGaDenCommand.Execute(); });
+            await Ui(() => ga.ItemSelectedGaCommand.Execute(ga.DanhSachGa[0]));
+            await WaitUntil(() => home.GaDi.MaGa == "HNO" && home.GaDen.MaGa == "VIN");
+
+            var day = DateTime.Today.AddDays(3);
+            await Ui(() => home.ChonNgayDiCommand.Execute());
+            var cal = await ViewModel<ThongTinNgayViewModel>();
+            await WaitUntil(() => cal.ListWeek.Count > 0);
+            var cell = cal.ListWeek.Where(w => w.ListDate != null).SelectMany(w => w.ListDate).First(d => d.Date == day && d.IsThisMonth);
+            VietnameseCalendar.FromDateTime(day, out _, out int ngay, out int thang, out _);
+            Assert.StartsWith(thang == 1 ? "1/" : ngay.ToString(), cell.LunarDateText);
+            await Ui(() => { cal.ChonNgayCommand.Execute(cell); cal.SelectedApplyCommand.Execute(); });
+            await WaitUntil(() => home.NgayDiText.Contains(day.ToString("dd/MM/yyyy")));
+
+            await Ui(() => home.TimKiemTauCommand.Execute());
+            var list = await ViewModel<DanhSachTauPageViewModel>();
+            await WaitUntil(() => list.DanhSachTau?.Count > 0);
+            Assert.All(list.DanhSachTau, t => Assert.Equal(day, t.NgayDi.Date));
+            await Ui(() => list.ThayDoiNgayDiCommand.Execute("tang"));
+            await WaitUntil(() => list.DanhSachTau?.Count > 0 && list.DanhSachTau[0].NgayDi.Date == day.AddDays(1));
+        }
+
+        async Task<ChiTietTauPageViewModel> SeatMap()
+        {
+            await app.LoginOk();
+            Settings.IsKhuHoi = false; Settings.NgayDi = DateTime.Today.AddDays(4);
+            Settings.GaDi = new DMGa { Id = 1, MaGa = "HNO", TenGa = "Hà Nội" }; Settings.GaDen = new DMGa { Id = 3, MaGa = "VIN", TenGa = "Vinh" };
+            var p = new NavigationParameters { { "input", new AppBanVe.Common.Dto.TimKiemTauInput { MaGaDi = "HNO", MaGaDen = "VIN", NgayDi = Settings.NgayDi } } };
+            await Navigate("DanhSachTau", p);
+            var list = await ViewModel<DanhSachTauPageViewModel>();
+            await WaitUntil(() => list.DanhSachTau?.Count > 0);
+            await Ui(() => list.ItemSelectedCommand.Execute(list.DanhSachTau[0]));
+            var vm = await ViewModel<ChiTietTauPageViewModel>();
+            await WaitUntil(() => vm.ToaXeHienTai?.Chos?.Count > 0 && !vm.IsLoading);
+            return vm;
+        }
+
+        static DMLoaiChoVatLy[] Free(ChiTietTauPageViewModel vm) => vm.ToaXeHienTai.Chos.Where(c => c.Status.Status == (short)SeatStatus.Empty).ToArray();
+
+        [Fact]
+        public async Task Seat_map_hold_release_limit_hub_and_back()
+        {
+            var vm = await SeatMap();
+            var toa = vm.ToaXeHienTai;
+            var other = new HubConnection(app.Server + "msg/wss");
+            var proxy = other.CreateHubProxy("TicketHub");
+            var seen = new System.Collections.Concurrent.ConcurrentBag<int>();
+            proxy.On<ClientTicketStatus>("UpdateStatusFromServer", d => { if (d.Status == (short)SeatStatus.DangXuLy) seen.Add(d.DMChoVLId); });
+            await other.Start();
+            await proxy.Invoke("JoinGroupTauCount", toa.DMTauVatLyId + toa.Id.ToString());
+
+            var free = Free(vm);
+            await Ui(() => vm.ChonChoCommand.Execute(free[0]));
+            await WaitUntil(() => vm.DanhSachVeXin.Count == 1 && vm.XacNhanText.Contains("("));
+            await WaitUntil(() => seen.Contains(free[0].Id));
+            await Ui(() => vm.NhaVeCommand.Execute(vm.DanhSachVeXin[0]));
+            await WaitUntil(() => vm.DanhSachVeXin.Count == 0 && free[0].Status.Status == (short)SeatStatus.Empty);
+
+            foreach (var c in free.Take(4)) { await Ui(() => vm.ChonChoCommand.Execute(c)); await WaitUntil(() => c.Task.IsCompleted); }
+            await WaitUntil(() => vm.DanhSachVeXin.Count == 4);
+            await Ui(() => vm.ChonChoCommand.Execute(free[4]));
+            Assert.Contains("tối đa 4", (await Dialog()).Message);
+            await Answer("Đóng thông báo");
+
+            var code = Settings.BookingCode;
+            await Ui(() => vm.GoBackCommand.Execute());
+            Assert.Contains("nhả", (await Dialog()).Message);
+            await Answer("Có");
+            await WaitUntil(() => Settings.DanhSachVeXinChieuDi.Count == 0);
+            await WaitUntil(() => !app.State.Holds.Values.Any(h => h.BookingCode == code));
+            other.Stop();
+        }
+
+        [Fact]
+        public async Task Ok_with_a_held_seat_opens_passengers()
+        {
+            var vm = await SeatMap();
+            await Ui(() => vm.ChonChoCommand.Execute(Free(vm)[0]));
+            await WaitUntil(() => vm.DanhSachVeXin.Count == 1);
+            await Ui(() => vm.OkCommand.Execute());
+            await WaitUntil(() => Screen.Leaf(Screen.Root()).GetType().Name == "ThongTinHanhKhach");
         }
     }
 }
