@@ -1,3 +1,5 @@
+using System;
+
 namespace AppBanVe.Common.Dto
 {
     /// <summary>
@@ -6,15 +8,19 @@ namespace AppBanVe.Common.Dto
     public class ConfirmRequestTraVeInput
     {
         public string BookingCode { get; set; }
-        public int MaBBTraVe { get; set; }
+        public int YeuCauId { get; set; }
     }
 
     /// <summary>
-    /// Status 1 = tickets returned; otherwise Message tells why.
+    /// Status 1 = tickets returned under receipt MaBBTraVe (what ChungTuTraVePopup shows);
+    /// otherwise Message tells why.
     /// </summary>
     public class ConfirmRequestTraVeOutput
     {
         public int Status { get; set; }
         public string Message { get; set; }
+        public int MaBBTraVe { get; set; }
+        public string NguoiTra { get; set; }
+        public DateTime NgayTra { get; set; }
     }
 }

@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace AppBanVe.Backend;
 
@@ -17,7 +19,7 @@ public static class MyTicketRoutes
         app.Route<LookupInput>(s, "POST", "/banve/api/MuaVe/GetBookingInfos", Auth.Optional, c =>
         {
             var (person, tickets, err) = Lookup(s, c.In);
-            return err != null ? Api.Err(err) : Api.Ok(new { BookingPerson = person, BookingInfos = tickets });
+            return err != null ? Api.Err(err) : Api.Ok(new { BookingPerson = person, BookingInfos = tickets.Select(AppTicket).ToList() });
         });
 
         app.Route<LookupInput>(s, "GET", "/banve/api/TraVeOnline/GetVeTraOnline", Auth.Optional, c =>
@@ -126,6 +128,15 @@ public static class MyTicketRoutes
         bool mail = !string.IsNullOrWhiteSpace(i.Email) && string.Equals(i.Email.Trim(), person.Email?.Trim(), StringComparison.OrdinalIgnoreCase);
         if (!phone && !mail) return (null, null, "Thông tin người mua không khớp với mã đặt chỗ");
         return (person, tickets, null);
+    }
+
+    /// <summary>A ticket as the app's list reads it: its passenger type text and whether it was returned.</summary>
+    static JObject AppTicket(Ticket t)
+    {
+        var o = JObject.FromObject(t, JsonSerializer.Create(Api.Settings));
+        o["DoiTuongText"] = t.TenDoiTuong;
+        o["IsShowMesageTraVe"] = t.Status == 3;
+        return o;
     }
 
     static string Digits(string x) => new string((x ?? "").Where(char.IsDigit).ToArray()).TrimStart('0');
