@@ -38,6 +38,14 @@ namespace Infra.Common.Form.Controls
 
         Plain,
 
-        Numeric
+        Numeric,
+
+        TextPassword = Password,
+
+        NumericPassword = Pin,
+
+        SignedNumber = SignNumber,
+
+        SignedDecimal = SignDecimalNumber
     }
 }

@@ -15,6 +15,24 @@ namespace Infra.Common.Form.Controls
             Focused += (s, e) => FocusControl.FocusedObject = this;
         }
 
+        public Color BgrColor { get; set; }
+        public string RightIcon { get; set; }
+        public int RightIconWidth { get; set; }
+        public int RightIconHeight { get; set; }
+        public int RightIconPading { get; set; }
+        public string KeyboardActionText { get; set; }
+        public Prism.Commands.DelegateCommand FinishInputCommand { get; set; }
+        public System.EventHandler FinishInputEvent { get; set; }
+        public int NumberOfCharacterSeperate { get; set; }
+        public bool ShowTopSeperator { get; set; }
+        public int TopSeperatorHeight { get; set; }
+        public int TopSeperatorWidth { get; set; }
+        public Color TopSeperatorColor { get; set; }
+        public bool ShowBottomSeperator { get; set; }
+        public int BottomSeperatorHeight { get; set; }
+        public int BottomSeperatorWidth { get; set; }
+        public Color BottomSeperatorColor { get; set; }
+
         public int ConerRadius { get; set; }
         public int PadingLeft { get; set; }
         public int PadingTop { get; set; }

@@ -1,0 +1,19 @@
+using Xamarin.Forms;
+
+namespace Infra.Common.Form.Controls
+{
+    /// <summary>
+    /// Image drawn with a rounded border by the platform renderer.
+    /// </summary>
+    public class RoundBorderImage : Image
+    {
+        public int ConerRadius { get; set; }
+        public int PadingLeft { get; set; }
+        public int PadingTop { get; set; }
+        public int PadingBottom { get; set; }
+        public int PadingRight { get; set; }
+        public Color BgrColor { get; set; }
+        public Color BorderColor { get; set; }
+        public int BorderWidth { get; set; }
+    }
+}
