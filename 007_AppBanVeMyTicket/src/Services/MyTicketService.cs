@@ -165,7 +165,7 @@ namespace AppBanVe.MyTicket.Services
                     // Each call adds new handlers to the downloader from DependencyService. If
                     // that instance is shared, earlier tickets' handlers fire again on later
                     // downloads.
-                    _downloader = DependencyService.Get<IDownloader>(DependencyFetchTarget.NewInstance);
+                    var _downloader = DependencyService.Get<IDownloader>(DependencyFetchTarget.NewInstance);
                     if (_downloader != null)
                     {
                         _downloader.OnFileDownloaded += (s, e) => FinishDownLoadPDFFile(s, e, ve,isDownLoadAll);

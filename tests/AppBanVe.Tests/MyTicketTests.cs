@@ -1,0 +1,165 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Threading.Tasks;
+using AppBanVe.Common.Dto;
+using AppBanVe.Common.Events;
+using AppBanVe.Common.Models;
+using AppBanVe.Host;
+using AppBanVe.Host.Services;
+using AppBanVe.MyTicket.Services;
+using AppBanVe.MyTicket.ViewModels;
+using Infra.Common.Events;
+using Newtonsoft.Json.Linq;
+using Prism.Events;
+using Xamarin.Forms;
+using Xunit;
+using static AppBanVe.Tests.AppFixture;
+
+namespace AppBanVe.Tests
+{
+    /// <summary>My tickets (007), jobs 25-28: list and tabs, e-tickets, booking menu, online return.</summary>
+    [Collection("app")]
+    public class MyTicketTests
+    {
+        const string Mobile = "0912000111";
+        readonly AppFixture app;
+        public MyTicketTests(AppFixture app) => this.app = app;
+
+        static IEventAggregator Events => (IEventAggregator)Application.Current.Resources["eventAggregator"];
+        /// <summary>The module's service on the app's event aggregator (what the tickets tab listens to).</summary>
+        static readonly Lazy<IMyTicketService> service = new(() => new MyTicketService(Events, new MyTicketDataService()));
+        static IMyTicketService Svc => service.Value;
+
+        /// <summary>A sale of n seats made at the backend (hold, save, and issue when paid); returns its code.</summary>
+        async Task<string> Sell(int n, bool pay)
+        {
+            var http = new HttpClient { BaseAddress = new Uri(app.Server) };
+            http.DefaultRequestHeaders.Authorization = new("Bearer", Common.Helpers.Settings.Current.AccessToken);
+            async Task<JToken> Post(string path, object body)
+            {
+                var j = JObject.Parse(await (await http.PostAsJsonAsync(path, body)).Content.ReadAsStringAsync());
+                Assert.True((int)j["StatusCode"] == 0, path + ": " + j);
+                return j["Data"];
+            }
+            var tk = await Post("banve/api/MuaVe/TimKiemTau", new { MaGaDi = "HNO", MaGaDen = "DNA", NgayDi = DateTime.Today.AddDays(6) });
+            string code = (string)tk["BookingCode"];
+            int tau = (int)tk["ListTau"][0]["Id"];
+            var cho = await Post("banve/api/MuaVe/TimKiemChoByToaXe", new { BookingCode = code, DMTauId = tau, DMToaVLId = 2 });
+            var seats = cho["ChoChinhs"].Where(x => (int)x["Status"]["Status"] == 3).Take(n).ToList();
+            foreach (var x in seats)
+                await Post("banve/api/MuaVe/XinVe", new { TicketId = (long)x["TicketId"], BookingCode = code, DMTauId = tau, DMToaVLId = 2, DMChoVLId = (int)x["Id"] });
+            await Post("banve/api/MuaVe/SaveBookings", new
+            {
+                BookingPerson = new { BookingCode = code, HoTen = "Tran Van Binh", SoGiayTo = "012345678", Mobile },
+                HanhKhachs = seats.Select(x => new { TicketId = (long)x["TicketId"], DMTauId = tau, MaPT = 1, HoTen = "Le Thi Hoa", SoGiayTo = "0123" }),
+            });
+            if (pay) await Post("banveold/api/BanVe/XuatVeWeb", new { BookingCode = code, HinhThucThanhToan = 1 });
+            return code;
+        }
+
+        /// <summary>Signs in, opens the tickets tab and has the app look the sale up (as after a sale).</summary>
+        async Task<(MyTicketPageViewModel, BookingInfo)> Listed(string code)
+        {
+            var tabs = (TabbedPage)await Ui(() => Application.Current.MainPage);
+            await Ui(() => tabs.CurrentPage = tabs.Children[1]);
+            var vm = await ViewModel<MyTicketPageViewModel>();
+            await Svc.GetBookingInfosAsync(new BookingInfoInput { bookingCode = code, mobile = Mobile });
+            await WaitUntil(() => vm.DanhSachBooking.Any(b => b.BookingPerson.BookingCode == code));
+            return (vm, vm.DanhSachBooking.First(b => b.BookingPerson.BookingCode == code));
+        }
+
+        static bool Shown(MyTicketPageViewModel vm, string code) => vm.DanhSachBooking.Any(b => b.BookingPerson.BookingCode == code);
+
+        [Fact]
+        public async Task Sale_is_listed_in_its_tab_and_deleted_locally()
+        {
+            await app.LoginOk();
+            string paid = await Sell(1, true), unpaid = await Sell(1, false);
+            var (vm, booking) = await Listed(paid);
+            var (_, open) = await Listed(unpaid);
+            Assert.Equal((1, 0), (booking.Status, open.Status));
+            await Ui(() => vm.TapVeChuaDiCommand.Execute());
+            Assert.True(Shown(vm, paid) && !Shown(vm, unpaid));
+            await Ui(() => vm.TapVeChuaThanhToanCommand.Execute());
+            Assert.True(!Shown(vm, paid) && Shown(vm, unpaid));
+            await Ui(() => vm.ChonXoaBookingCommand.Execute(open));
+            Assert.Equal("Bạn không có đơn chưa thanh toán nào", vm.ThongBaoText);
+            await Ui(() => vm.TapAllCommand.Execute());
+            Assert.True(Shown(vm, paid) && !Shown(vm, unpaid));
+        }
+
+        [Fact]
+        public async Task Download_all_then_open_a_ticket()
+        {
+            await app.LoginOk();
+            var (vm, booking) = await Listed(await Sell(2, true));
+            var ves = booking.VeChieuDi.DanhSachVe;
+            Assert.True(booking.IsShowTaiVe);
+            await Ui(() => vm.ChonTaiVeCommand.Execute(booking));
+            await WaitUntil(() => booking.IsDownLoadedAll && ves.All(v => v.IsDownloadedPDF && !v.IsShowProgressBar));
+            var files = ves.Select(v => Path.Combine(app.DataDir, "storage", "Download", v.TicketId + ".pdf")).ToList();
+            Assert.All(files, f => Assert.StartsWith("%PDF", File.ReadAllText(f)));
+            await Ui(() => vm.TapVeDienTuCommand.Execute(ves[1]));
+            Assert.Equal(files[1], PreviewDocumentsService.LastOpened);
+        }
+
+        [Fact]
+        public async Task Menu_copies_the_code_and_opens_the_invoice()
+        {
+            await app.LoginOk();
+            var code = await Sell(1, true);
+            var (vm, booking) = await Listed(code);
+            await Ui(() => vm.TapMenuBookingCommand.Execute(booking));
+            await HostRunner.Tap("Sao chép mã đơn");
+            Assert.Equal(code, ClipboardService.Text);
+            await Ui(() => vm.TapMenuBookingCommand.Execute(booking));
+            await HostRunner.Tap("Lấy hóa đơn");
+            var hd = await ViewModel<WebViewHoaDonViewModel>();
+            Assert.Equal(app.Server + "hoadonhn/?id=" + booking.VeChieuDi.DanhSachVe[0].TicketId, hd.Url);
+            Assert.Contains(code, await new HttpClient().GetStringAsync(hd.Url));
+            await HostRunner.Back();
+        }
+
+        [Fact]
+        public async Task Return_request_then_confirm_shows_tickets_returned()
+        {
+            await app.LoginOk();
+            var code = await Sell(1, true);
+            var (vm, booking) = await Listed(code);
+            var svc = Svc;
+            var ea = Events;
+            BackGrndMsg msg = null;
+            Action<BackGrndMsg> keep = m => msg = m;
+            ea.GetEvent<FinishGetBookingTraVeEvent>().Subscribe(keep, true);
+            ea.GetEvent<FinishTaoYeuCauTraVeEvent>().Subscribe(keep, true);
+            ea.GetEvent<FinishConfirmRequestTraVeEvent>().Subscribe(keep, true);
+
+            await svc.GetBookingInfoTraVeAsync(new BookingInfoInput { bookingCode = code, mobile = Mobile });
+            var ve = Assert.Single(((BookingInfoTraVeOutput)msg.Data).BookingInfos);
+            Assert.True(ve.LePhi > 0 && ve.TienTra == ve.TienThu - ve.LePhi);
+            await svc.TaoYeuCauTraVeAsync(new YeuCauTraVeInput { BookingCode = code, Mobile = Mobile, ListTicketID = new() { ve.TicketID } });
+            var yc = (YeuCauTraVeOutput)msg.Data;
+            await svc.ConfirmRequestTraVeAsync(new ConfirmRequestTraVeInput { BookingCode = code, YeuCauId = yc.YeuCauId });
+            Assert.Equal((1, "Tran Van Binh"), (((ConfirmRequestTraVeOutput)msg.Data).Status, ((ConfirmRequestTraVeOutput)msg.Data).NguoiTra));
+
+            await svc.GetBookingInfosAsync(new BookingInfoInput { bookingCode = code, mobile = Mobile });
+            await WaitUntil(() => booking.Status == (int)BookingStatus.DaTraVe && booking.VeChieuDi.DanhSachVe[0].IsShowMesageTraVe);
+            await svc.ConfirmRequestTraVeAsync(new ConfirmRequestTraVeInput { BookingCode = code, YeuCauId = yc.YeuCauId });
+            Assert.Equal(0, ((ConfirmRequestTraVeOutput)msg.Data).Status);   // a request is confirmed once
+        }
+
+        [Fact]
+        public async Task Booking_status_mapping()
+        {
+            await app.LoginOk();
+            var svc = Svc;
+            async Task<short> Status(string code) => await svc.GetBookingStatusAsync(new BookingStatusInput { BookingCode = code });
+            Assert.Equal(1, await Status(await Sell(1, true)));
+            Assert.Equal(0, await Status(await Sell(1, false)));
+            Assert.Equal(-1, await Status("KHONGCO"));
+        }
+    }
+}
