@@ -29,20 +29,18 @@ namespace AppBanVe.Tests
         public MyTicketTests(AppFixture app) => this.app = app;
 
         static IEventAggregator Events => (IEventAggregator)Application.Current.Resources["eventAggregator"];
-        /// <summary>The module's service on the app's event aggregator (what the tickets tab listens to).</summary>
         static readonly Lazy<IMyTicketService> service = new(() => new MyTicketService(Events, new MyTicketDataService()));
         static IMyTicketService Svc => service.Value;
 
-        /// <summary>A sale of n seats made at the backend (hold, save, and issue when paid); returns its code.</summary>
+        // A sale of n seats at the backend (hold, save, issue when paid).
         async Task<string> Sell(int n, bool pay)
         {
             var http = new HttpClient { BaseAddress = new Uri(app.Server) };
-            http.DefaultRequestHeaders.Authorization = new("Bearer", Common.Helpers.Settings.Current.AccessToken);
+            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Common.Helpers.Settings.Current.AccessToken);
             async Task<JToken> Post(string path, object body)
             {
                 var j = JObject.Parse(await (await http.PostAsJsonAsync(path, body)).Content.ReadAsStringAsync());
-                Assert.True((int)j["StatusCode"] == 0, path + ": " + j);
-                return j["Data"];
+                return (int)j["StatusCode"] == 0 ? j["Data"] : throw new Exception(path + ": " + j);
             }
             var tk = await Post("banve/api/MuaVe/TimKiemTau", new { MaGaDi = "HNO", MaGaDen = "DNA", NgayDi = DateTime.Today.AddDays(6) });
             string code = (string)tk["BookingCode"];
@@ -60,14 +58,14 @@ namespace AppBanVe.Tests
             return code;
         }
 
-        /// <summary>Signs in, opens the tickets tab and has the app look the sale up (as after a sale).</summary>
+        // The tickets tab after the app looked the sale up.
         async Task<(MyTicketPageViewModel, BookingInfo)> Listed(string code)
         {
             var tabs = (TabbedPage)await Ui(() => Application.Current.MainPage);
             await Ui(() => tabs.CurrentPage = tabs.Children[1]);
             var vm = await ViewModel<MyTicketPageViewModel>();
             await Svc.GetBookingInfosAsync(new BookingInfoInput { bookingCode = code, mobile = Mobile });
-            await WaitUntil(() => vm.DanhSachBooking.Any(b => b.BookingPerson.BookingCode == code));
+            await WaitUntil(() => Shown(vm, code));
             return (vm, vm.DanhSachBooking.First(b => b.BookingPerson.BookingCode == code));
         }
 
@@ -128,14 +126,12 @@ namespace AppBanVe.Tests
         {
             await app.LoginOk();
             var code = await Sell(1, true);
-            var (vm, booking) = await Listed(code);
-            var svc = Svc;
-            var ea = Events;
+            var (_, booking) = await Listed(code);
+            var (svc, ea) = (Svc, Events);
             BackGrndMsg msg = null;
-            Action<BackGrndMsg> keep = m => msg = m;
-            ea.GetEvent<FinishGetBookingTraVeEvent>().Subscribe(keep, true);
-            ea.GetEvent<FinishTaoYeuCauTraVeEvent>().Subscribe(keep, true);
-            ea.GetEvent<FinishConfirmRequestTraVeEvent>().Subscribe(keep, true);
+            ea.GetEvent<FinishGetBookingTraVeEvent>().Subscribe(m => msg = m, true);
+            ea.GetEvent<FinishTaoYeuCauTraVeEvent>().Subscribe(m => msg = m, true);
+            ea.GetEvent<FinishConfirmRequestTraVeEvent>().Subscribe(m => msg = m, true);
 
             await svc.GetBookingInfoTraVeAsync(new BookingInfoInput { bookingCode = code, mobile = Mobile });
             var ve = Assert.Single(((BookingInfoTraVeOutput)msg.Data).BookingInfos);
@@ -143,7 +139,8 @@ namespace AppBanVe.Tests
             await svc.TaoYeuCauTraVeAsync(new YeuCauTraVeInput { BookingCode = code, Mobile = Mobile, ListTicketID = new() { ve.TicketID } });
             var yc = (YeuCauTraVeOutput)msg.Data;
             await svc.ConfirmRequestTraVeAsync(new ConfirmRequestTraVeInput { BookingCode = code, YeuCauId = yc.YeuCauId });
-            Assert.Equal((1, "Tran Van Binh"), (((ConfirmRequestTraVeOutput)msg.Data).Status, ((ConfirmRequestTraVeOutput)msg.Data).NguoiTra));
+            var ok = (ConfirmRequestTraVeOutput)msg.Data;
+            Assert.Equal((1, "Tran Van Binh"), (ok.Status, ok.NguoiTra));
 
             await svc.GetBookingInfosAsync(new BookingInfoInput { bookingCode = code, mobile = Mobile });
             await WaitUntil(() => booking.Status == (int)BookingStatus.DaTraVe && booking.VeChieuDi.DanhSachVe[0].IsShowMesageTraVe);
@@ -155,8 +152,7 @@ namespace AppBanVe.Tests
         public async Task Booking_status_mapping()
         {
             await app.LoginOk();
-            var svc = Svc;
-            async Task<short> Status(string code) => await svc.GetBookingStatusAsync(new BookingStatusInput { BookingCode = code });
+            async Task<short> Status(string code) => await Svc.GetBookingStatusAsync(new BookingStatusInput { BookingCode = code });
             Assert.Equal(1, await Status(await Sell(1, true)));
             Assert.Equal(0, await Status(await Sell(1, false)));
             Assert.Equal(-1, await Status("KHONGCO"));
