@@ -13,7 +13,7 @@ public static partial class BackendServer
     public const int DefaultPort = 5080;
 
     /// <summary>Builds the program. Address from --urls, else env APPBANVE_PORT (default 5080), always 127.0.0.1.
-    /// dataFile defaults to --data (or env APPBANVE_DATA), else data.json beside the program.</summary>
+    /// dataFile defaults to --data (or env APPBANVE_BACKEND_DATA), else data.json beside the program.</summary>
     public static WebApplication Build(string[] args, string dataFile = null)
     {
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args ?? Array.Empty<string>(), ContentRootPath = AppContext.BaseDirectory });
@@ -23,7 +23,7 @@ public static partial class BackendServer
             builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
         }
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
-        dataFile ??= builder.Configuration["data"] ?? Environment.GetEnvironmentVariable("APPBANVE_DATA") ?? Path.Combine(AppContext.BaseDirectory, "data.json");
+        dataFile ??= builder.Configuration["data"] ?? Environment.GetEnvironmentVariable("APPBANVE_BACKEND_DATA") ?? Path.Combine(AppContext.BaseDirectory, "data.json");
         var state = new State(Store.Load(dataFile));
         builder.Services.AddSingleton(state);
         var app = builder.Build();

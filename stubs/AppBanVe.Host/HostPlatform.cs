@@ -21,6 +21,8 @@ namespace AppBanVe.Host
     public static class HostPlatform
     {
         static readonly object gate = new object();
+        /// <summary>Owner of the dialog subscriptions: Xamarin.Forms holds it weakly, so it must live as long as the host.</summary>
+        static readonly object DialogOwner = new object();
         static UiContext ui;
         static readonly List<HostDialog> dialogs = new List<HostDialog>();
         static readonly List<Exception> errors = new List<Exception>();
@@ -54,7 +56,7 @@ namespace AppBanVe.Host
                 Device.SetIdiom(TargetIdiom.Phone);
                 Ticker.SetDefault(new HostTicker());
                 DependencyService.Register<ISystemResourcesProvider, SystemResources>();
-                var owner = new object();
+                var owner = DialogOwner;
                 MessagingCenter.Subscribe<Page, AlertArguments>(owner, Page.AlertSignalName, (p, a) =>
                     Open(new HostDialog("alert", a.Title, a.Message, new[] { a.Accept, a.Cancel }, b => a.SetResult(b != null && b == a.Accept))));
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(owner, Page.ActionSheetSignalName, (p, a) =>
