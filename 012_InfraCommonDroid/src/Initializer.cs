@@ -15,6 +15,7 @@ namespace Infra.Common.Droid
         {
             // Essentials and the current-activity plugin both receive the same activity and
             // bundle, so device helpers resolve against the screen that called this method.
+            CurrentContext = activity;
             Platform.Init(activity, bundle);
             CrossCurrentActivity.Current.Init(activity, bundle);
             // Register runs on each call, so calling again only repeats registration.

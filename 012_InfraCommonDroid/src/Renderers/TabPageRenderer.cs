@@ -1,5 +1,4 @@
 using Android.Support.Design.Widget;
-using Infra.Common.Interfaces;
 using Infra.Common.Views;
 using Plugin.Badge.Droid;
 using System;
