@@ -35,6 +35,20 @@ namespace AppBanVe.Tests
         }
 
         [Fact]
+        public async Task UpdateVersion_opens_by_name_with_both_versions()
+        {
+            await app.Reset();
+            var (current, store) = (Infra.Common.Helpers.Settings.CurrentVersion, Infra.Common.Helpers.Settings.AppStoreVersion);
+            (Infra.Common.Helpers.Settings.CurrentVersion, Infra.Common.Helpers.Settings.AppStoreVersion) = ("1.0.0", "1.1.0");
+            await Navigate("UpdateVersion");
+            var screen = await HostRunner.Show();
+            (Infra.Common.Helpers.Settings.CurrentVersion, Infra.Common.Helpers.Settings.AppStoreVersion) = (current, store);
+            Assert.Contains("Phiên bản hiện tại: 1.0.0", screen);
+            Assert.Contains("Phiên bản trên kho ứng dụng: 1.1.0", screen);
+            await Ui(() => Infra.Common.Helpers.Settings.NavigationService.GoBackAsync());
+        }
+
+        [Fact]
         public async Task DetailImage_pages_through_the_images_and_downloads_the_shown_one()
         {
             await app.Reset();
