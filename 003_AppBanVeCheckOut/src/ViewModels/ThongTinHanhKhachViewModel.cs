@@ -722,9 +722,16 @@ namespace AppBanVe.CheckOut.ViewModels
                             SoTienBan = GetTongTien(),
                             SoVeBan = GetSoVe()
                         }), true);
+                    // The issued booking goes to the tickets tab: its list is fetched and the tab
+                    // marks the not-yet-travelled filter.
+                    MessagingCenter.Send(this, "hanhkhach_xuatvethanhcong", _nguoiDatVe.BookingCode);
+                    await _checkOutServices.GetBookingInfosAsync(new BookingInfoInput() { bookingCode = _nguoiDatVe.BookingCode, mobile = _nguoiDatVe.Mobile, email = _nguoiDatVe.Email });
                 }
                 else
                 {
+                    // The saved booking stays unpaid; the tickets tab lists it under the unpaid filter.
+                    MessagingCenter.Send(this, "hanhkhach_thanhtoanloi", _nguoiDatVe.BookingCode);
+                    await _checkOutServices.GetBookingInfosAsync(new BookingInfoInput() { bookingCode = _nguoiDatVe.BookingCode, mobile = _nguoiDatVe.Mobile, email = _nguoiDatVe.Email });
                     if (checkResult != null)
                     {
                         await _pageDialogService.DisplayAlertAsync("Thông báo lỗi", "Xuất vé lỗi: !" + checkResult.Message, "Đóng thông báo");
