@@ -725,6 +725,7 @@ namespace AppBanVe.CheckOut.ViewModels
                     // The issued booking goes to the tickets tab: its list is fetched and the tab
                     // marks the not-yet-travelled filter.
                     MessagingCenter.Send(this, "hanhkhach_xuatvethanhcong", _nguoiDatVe.BookingCode);
+                    _eventAggregator.GetEvent<GoToMyTicketTabEvent>().Publish(null);
                     await _checkOutServices.GetBookingInfosAsync(new BookingInfoInput() { bookingCode = _nguoiDatVe.BookingCode, mobile = _nguoiDatVe.Mobile, email = _nguoiDatVe.Email });
                 }
                 else
