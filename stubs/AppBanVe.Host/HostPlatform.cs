@@ -21,6 +21,8 @@ namespace AppBanVe.Host
     public static class HostPlatform
     {
         static readonly object gate = new object();
+        /// <summary>Owner of the dialog subscriptions: Xamarin.Forms holds it weakly, so it must live as long as the host.</summary>
+        static readonly object DialogOwner = new object();
         static UiContext ui;
         static readonly List<HostDialog> dialogs = new List<HostDialog>();
         static readonly List<Exception> errors = new List<Exception>();

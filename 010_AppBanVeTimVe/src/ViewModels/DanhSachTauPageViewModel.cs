@@ -694,6 +694,7 @@ namespace AppBanVe.TimVe.ViewModels
             if (msg.Code != "ERROR")
             {
                 _isLoading = false;
+                _isNotShowDanhSach = false;
                 if(_isChieuDi)
                 {
                     DanhSachTauDi = (ObservableCollection<DMTau>)msg.Data;
@@ -703,8 +704,8 @@ namespace AppBanVe.TimVe.ViewModels
                     }
                     else
                     {
-                        // _isNotShowDanhSach is only ever set to true in this class, so the
-                        // empty-state flag stays on after a later search returns trains.
+                        // The empty-state flag is cleared again by the next search that returns
+                        // trains.
                         _danhSachTau = null;
                         _isNotShowDanhSach = true;
                     }
