@@ -26,8 +26,6 @@ namespace AppBanVe.Host
         static UiContext ui;
         static readonly List<HostDialog> dialogs = new List<HostDialog>();
         static readonly List<Exception> errors = new List<Exception>();
-        // MessagingCenter holds its subscribers weakly: the dialogs' subscriber lives as long as the host
-        static readonly object DialogOwner = new object();
 
         /// <summary>Where the host writes what a phone would show outside the page (errors, opened links).</summary>
         public static Action<string> Output = Console.WriteLine;

@@ -42,8 +42,7 @@ namespace AppBanVe.Tests
             await app.LoginOk("nvhanoi");
             Assert.Equal("Nguyễn Văn An", (await Menu()).StaffName);
             Assert.Equal("HNO01", Settings.Current.CuaVe.MaCV);
-            Assert.Equal("APPBANVE-HOST-01", app.State.Account("nvhanoi").ThietBiID == null ? null : Settings.Current.DeviceID);
-            // tickets tab on request; server errors as an alert
+            Assert.Equal("MBanVe", app.State.Account("nvhanoi").ThietBiID);
             await AppFixture.Ui(() => Events.GetEvent<GoToMyTicketTabEvent>().Publish(new BackGrndMsg("x")));
             await AppFixture.WaitUntil(() => ((TabbedPage)Application.Current.MainPage).CurrentPage is AppBanVe.MyTicket.Views.MyTicketPage);
             await AppFixture.Ui(() => Events.GetEvent<ErrorMessageEvent>().Publish(new AppEventData { Action = 99, Message = "Lỗi thử" }));
@@ -104,7 +103,6 @@ namespace AppBanVe.Tests
                 (await http.PostAsync(app.Server + "store/version", new StringContent("{\"Version\":\"1.0.7\"}", System.Text.Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            // as App.OnInitialized does at start
             var latest = DependencyService.Get<IAssemblyInfoService>().IsLatestVersion();
             Assert.NotNull(Infra.Common.Helpers.Settings.UpdateVersionURL);
             await AppFixture.Ui(() => Events.GetEvent<UpdateAppVersionEvent>().Publish(latest));
