@@ -160,14 +160,14 @@ namespace AppBanVe
             base.ConfigureModuleCatalog(moduleCatalog);
             moduleCatalog.AddModule<Infra.Common.Form.CommonModule>(InitializationMode.WhenAvailable);
             moduleCatalog.AddModule<ReportModule>(InitializationMode.WhenAvailable);
-            moduleCatalog.AddModule<InitAppModule>(InitializationMode.WhenAvailable);
             moduleCatalog.AddModule<TimVeModule>(InitializationMode.WhenAvailable);
             moduleCatalog.AddModule<NotificationModule>(InitializationMode.WhenAvailable);
-            moduleCatalog.AddModule<AuthenticationModule>(InitializationMode.WhenAvailable);
             moduleCatalog.AddModule<AppBanVe.Common.CommonModule>(InitializationMode.WhenAvailable);
             moduleCatalog.AddModule<MyTicketModule>(InitializationMode.WhenAvailable);
             moduleCatalog.AddModule<CheckOutModule>(InitializationMode.WhenAvailable);
             moduleCatalog.AddModule<VeBoSungModule>(InitializationMode.WhenAvailable);
+            moduleCatalog.AddModule<InitAppModule>(InitializationMode.WhenAvailable);
+            moduleCatalog.AddModule<AuthenticationModule>(InitializationMode.WhenAvailable);
         }
 
         protected override void OnSleep()
