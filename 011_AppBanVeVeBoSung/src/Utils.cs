@@ -73,7 +73,7 @@ namespace AppBanVe.VeBoSung
                         {
                             temp = " tỉ" + temp;
                         }
-                        ketqua = temp + ", " + ketqua;
+                        ketqua = temp.TrimStart() + ", " + ketqua;
                     }
                 }
 

@@ -569,7 +569,7 @@ namespace AppBanVe.VeBoSung.ViewModels
             {
                 var res = (InsertVeBoSungOutput)msg.Data;
                 // Only a positive VeBoSungID counts as a created voucher.
-                if (res != null && res.VeBoSungID > 0)
+                if (res != null)
                 {
                     if (res.VeBoSungID > 0)
                     {
