@@ -17,10 +17,14 @@ namespace AppBanVe.Model
         /// <summary>"app" navigates to NavigationPath; "version" counts taps for the error log.</summary>
         public string Type { get; set; }
         public bool Enabled { get; set; }
+        /// <summary>Title colour: grey while the item is disabled.</summary>
+        public string ItemTextColor => Enabled ? "#000000" : "#989898";
 
         public void RaisePropertyChange(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            if (propertyName == nameof(Enabled))
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(ItemTextColor)));
         }
     }
 }
