@@ -330,9 +330,8 @@ namespace AppBanVe.TimVe.ViewModels
         #region "method"
         /// <summary>
         /// Builds DanhSachGaBak: the listed major codes first, in list order, then every other
-        /// station sorted by MaGa. Insert(i, ...) assumes every earlier code was found; if one is
-        /// missing, later ones shift up and the order still holds. Codes are matched in upper case,
-        /// so the list must stay upper case.
+        /// station sorted by MaGa. A major code that is missing is skipped; later ones shift up and
+        /// the order still holds. Codes are matched in upper case, so the list must stay upper case.
         /// </summary>
         public void SapXepDSGa()
 		{
@@ -345,7 +344,7 @@ namespace AppBanVe.TimVe.ViewModels
 				{
                     if (!ga.IsShow)
                         ga.IsShow = true;
-					DanhSachGaBak.Insert(i, ga);
+					DanhSachGaBak.Add(ga);
 				}
 			}
 			// Stations whose code is in the major list are skipped here, so each appears only
