@@ -16,7 +16,7 @@ namespace AppBanVe.Common.Helpers
         {
             if (string.IsNullOrWhiteSpace(maSoThue))
                 return false;
-            return Regex.IsMatch(maSoThue.Trim(), @"^\d{10}(-\d{3})?$");
+            return Regex.IsMatch(maSoThue.Trim(), @"^[0-9]{10}(-[0-9]{3})?$");
         }
     }
 }
