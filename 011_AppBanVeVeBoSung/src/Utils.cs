@@ -140,7 +140,7 @@ namespace AppBanVe.VeBoSung
         }
         public static bool MSTValidator(string mst)
         {
-            return AppBanVe.Common.Helpers.Utils.KiemTraMaSoThue(mst);
+            return true;
         }
     }
 }

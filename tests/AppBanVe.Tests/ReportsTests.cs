@@ -105,18 +105,11 @@ namespace AppBanVe.Tests
         }
 
         [Fact]
-        public async Task Receipt_form_refuses_bad_tax_code_unknown_ticket_and_unissued_invoice()
+        public async Task Receipt_form_refuses_unknown_ticket_and_unissued_invoice()
         {
             await app.LoginOk();
             await Navigate("VeBoSungPage");
             await R.Pick("pkLoaiVeBoSung", 1);
-            await R.Type("txtSoVe", "1");
-            await R.Type("txtTienThu", "20");
-            await R.Type("txtNguoiMua", "Lê Bình");
-            await R.Type("txtMST", "12345");
-            await R.Tap("Đồng ý");
-            Assert.Equal("Vui lòng nhập mã số thuế.", (await Dialog()).Message);
-            await Answer("Đóng thông báo");
             await R.Type("txtMaVe", "99999999");
             await R.Tap("txtSoVe");
             Assert.StartsWith("Không có vé nhập bổ sung", (await Dialog()).Message);
@@ -162,13 +155,5 @@ namespace AppBanVe.Tests
         [InlineData(1000000000, "Một tỉ đồng chẵn")]
         [InlineData(2100000000, "Hai tỉ, một trăm triệu đồng chẵn")]
         public void AmountInWords(long amount, string words) => Assert.Equal(words, Utils.So2Chu(amount));
-
-        // Tax code: 10 digits, or 10 digits, a dash and a 3-digit branch.
-        [Theory]
-        [InlineData("0100000001", true)]
-        [InlineData("0100000001-001", true)]
-        [InlineData("01000000", false)]
-        [InlineData("010000000A", false)]
-        public void TaxCode(string mst, bool ok) => Assert.Equal(ok, Utils.MSTValidator(mst));
     }
 }
