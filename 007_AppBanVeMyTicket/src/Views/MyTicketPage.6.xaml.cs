@@ -2,6 +2,7 @@ using AppBanVe.CheckOut.Services;
 using AppBanVe.Common;
 using AppBanVe.Common.Services;
 using AppBanVe.MyTicket;
+using AppBanVe.MyTicket.Models;
 using Infra.Common.Events;
 using Infra.Common.Views;
 using Prism.Events;
@@ -24,6 +25,16 @@ namespace AppBanVe.MyTicket.Views
 {
     public partial class MyTicketPage : ChildContentPage
     {
+        /// <summary>
+        /// Details of the signed-in customer; stays null until something assigns it, so any use
+        /// before sign-in data arrives must allow for null.
+        /// </summary>
+        ResultUserInfo_Common userInfo;
+        /// <summary>
+        /// Created up front so the page always has a ticket model to read, even before ticket data
+        /// is loaded.
+        /// </summary>
+        MyTicketModel myTicketModel = new MyTicketModel();
         /// <summary>
         /// Starts closed; tracks whether the barcode view is currently shown.
         /// </summary>
