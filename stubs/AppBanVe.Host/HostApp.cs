@@ -6,9 +6,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Application = Xamarin.Forms.Application;
-#if APP
 using AppBanVe.Views;
-#endif
 
 namespace AppBanVe.Host
 {
@@ -16,23 +14,14 @@ namespace AppBanVe.Host
     {
         public static Task StartApp() => Start(() =>
         {
-#if APP
             App.ScreenHeight = (int)Screen.Bounds.Height;
             App.ScreenWidth = (int)Screen.Bounds.Width;
             ActivityBack = OnBackPressed;
             var app = new App(new HostInitializer());
-#else
-            // until 001 builds: the same steps by name
-            var type = System.Type.GetType("AppBanVe.App, AppBanVe", true);
-            type.GetProperty("ScreenHeight")?.SetValue(null, (int)Screen.Bounds.Height);
-            type.GetProperty("ScreenWidth")?.SetValue(null, (int)Screen.Bounds.Width);
-            var app = (Application)Activator.CreateInstance(type, new object[] { new HostInitializer() });
-#endif
             app.On<Xamarin.Forms.PlatformConfiguration.Android>().UseWindowSoftInputModeAdjust(WindowSoftInputModeAdjust.Resize);
             return app;
         });
 
-#if APP
         static long lastPress;
 
         /// <summary>
@@ -69,6 +58,5 @@ namespace AppBanVe.Host
                 BaseBack();
             }
         }
-#endif
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Plugin.Permissions (Plugin.Permissions, Plugin.Permissions.Abstractions): our own small
 // replacement, written from the app's use. The device stand-in has a camera and storage, so both
 // permissions are held and every check or request answers Granted.
-using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Plugin.Permissions.Abstractions;
@@ -43,11 +42,6 @@ namespace Plugin.Permissions
             foreach (var permission in permissions)
                 results[permission] = await CheckPermissionStatusAsync(permission);
             return results;
-        }
-
-        /// <summary>Called by the Android head; requests are answered at once here, so nothing waits for this.</summary>
-        public void OnRequestPermissionsResult(int requestCode, string[] permissions, Array grantResults)
-        {
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for Prism.Unity.Forms: Prism.Unity.PrismApplication, the application base that builds the Unity
 // container, the Prism services and the modules, then hands over to the app's OnInitialized.
 using System.Linq;
-using Prism.AppModel;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -30,7 +29,6 @@ namespace Prism.Unity
             container.RegisterInstance(typeof(IContainerRegistry), container);
             container.RegisterInstance(typeof(IEventAggregator), new EventAggregator());
             container.RegisterInstance(typeof(IPageDialogService), new PageDialogService());
-            container.RegisterInstance(typeof(IDependencyService), new Prism.Services.DependencyService());
             container.RegisterInstance(typeof(IModuleCatalog), new ModuleCatalog());
             container.Instance.RegisterFactory<INavigationService>(c => new PageNavigationService());
 
@@ -65,29 +63,6 @@ namespace Prism.Unity
 
         protected virtual void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
         {
-        }
-
-        protected override void OnSleep()
-        {
-            base.OnSleep();
-            foreach (var aware in LifecycleAware())
-                aware.OnSleep();
-        }
-
-        protected override void OnResume()
-        {
-            base.OnResume();
-            foreach (var aware in LifecycleAware())
-                aware.OnResume();
-        }
-
-        private System.Collections.Generic.List<IApplicationLifecycleAware> LifecycleAware()
-        {
-            var top = PageTree.Top;
-            if (top == null)
-                return new System.Collections.Generic.List<IApplicationLifecycleAware>();
-            return PageTree.Chain(top).SelectMany(p => new object[] { p, p.BindingContext }).Distinct()
-                .OfType<IApplicationLifecycleAware>().ToList();
         }
     }
 }

@@ -35,8 +35,6 @@ namespace Prism.Unity
             return this;
         }
 
-        public bool IsRegistered(Type type) => Instance.IsRegistered(type);
-
         public object Resolve(Type type) => Instance.Resolve(type, null);
 
         public object Resolve(Type type, params (Type Type, object Instance)[] parameters)

@@ -8,7 +8,6 @@ using Infra.Common.Config;
 using Infra.Common.Events;
 using Infra.Common.ViewModels;
 using Plugin.DeviceInfo;
-using Prism.AppModel;
 using Prism.Commands;
 using Prism.Common;
 using Prism.Events;

@@ -7,7 +7,7 @@ namespace AppBanVe.Backend;
 
 public static class AccountRoutes
 {
-    public class LoginInput { public string UserName, Password, DeviceId, DeviceKey; }
+    public class LoginInput { public string UserName, Password, DeviceId; }
     public class ChangePasswordInput { public string OldPassword, NewPassword, ConfirmPassword; }
     public class DeviceInput { public string DeviceKey, ClientID, SerialNumber, IMEI, Manufacturer, Model, Platform, PlatformVersion; }
     public class UserNameInput { public string UserName; }
@@ -30,7 +30,7 @@ public static class AccountRoutes
                 return Api.Err("Chưa nhập tài khoản hoặc mật khẩu đăng nhập");
             if (a == null || a.Password != c.In.Password) return Api.Err("Tài khoản hoặc mật khẩu không chính xác");
             if (a.TrangThai == 0) return Api.Err("Tài khoản đã bị khóa");
-            var dev = s.Device(c.In.DeviceId ?? c.In.DeviceKey);
+            var dev = s.Device(c.In.DeviceId);
             if (dev != null && dev.Status == 1) return Api.Err("Thông tin thiết bị không chính xác: thiết bị đã bị khóa");
             var token = s.IssueToken(a);
             return Api.Ok(new

@@ -11,8 +11,7 @@ public static class FilesRoutes
 
     public static void Map(WebApplication app, State s)
     {
-        foreach (var path in new[] { "/files/api/files/status", "/files/api/status" })
-            app.MapGet(path, () => Api.Ok(new { Installed = true, Maintenance = false, Version = "1.0" }));
+        app.MapGet("/files/api/files/status", () => Api.Ok(new { Installed = true, Maintenance = false }));
 
         // multipart/form-data, field "file" (optional field "path"); headers MaCT and ApiKey.
         app.MapPost("/files/api/files/upload", async (HttpRequest r) =>

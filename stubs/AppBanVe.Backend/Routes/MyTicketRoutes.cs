@@ -12,7 +12,7 @@ namespace AppBanVe.Backend;
 public static class MyTicketRoutes
 {
     public class LookupInput { public string BookingCode, Mobile, Email; }
-    public class ReturnInput { public string BookingCode, Mobile, Email; public List<long> ListTicketId = new(), TicketIds = new(); public int YeuCauId; }
+    public class ReturnInput { public string BookingCode, Mobile, Email; public List<long> ListTicketId = new(); public int YeuCauId; }
 
     public static void Map(WebApplication app, State s)
     {
@@ -43,7 +43,7 @@ public static class MyTicketRoutes
         {
             var (person, tickets, err) = Lookup(s, new LookupInput { BookingCode = c.In.BookingCode, Mobile = c.In.Mobile, Email = c.In.Email });
             if (err != null) return Api.Ok(new { Status = 0, Message = err });
-            var ids = c.In.ListTicketId.Concat(c.In.TicketIds).Distinct().ToList();
+            var ids = c.In.ListTicketId.Distinct().ToList();
             if (ids.Count == 0) return Api.Ok(new { Status = 0, Message = "Chưa chọn vé cần trả" });
             var req = new ReturnRequest { YeuCauId = (int)s.NextId(), BookingCode = c.In.BookingCode, NguoiTra = person.HoTen, CreatedAt = DateTime.Now, ExpiresAt = DateTime.Now.AddMinutes(10) };
             foreach (var id in ids)
@@ -152,15 +152,14 @@ public static class MyTicketRoutes
 
     static IResult InvoicePage(State s, HttpRequest r, string maCT)
     {
-        string id = r.Query["id"], ma = r.Query["ma"];
+        string id = r.Query["id"];
         var site = maCT == "KHN" ? "Tra cứu hóa đơn - Vận tải Miền Bắc" : "Tra cứu hóa đơn - Vận tải Miền Nam";
-        var form = "<form method=\"get\"><label>Mã vé <input name=\"id\"></label> hoặc <label>mã tra cứu <input name=\"ma\"></label> <button>Tra cứu</button></form>";
-        if (string.IsNullOrEmpty(id) && string.IsNullOrEmpty(ma)) return Api.Page(site, form);
+        var form = "<form method=\"get\"><label>Mã vé <input name=\"id\"></label> <button>Tra cứu</button></form>";
+        if (string.IsNullOrEmpty(id)) return Api.Page(site, form);
         lock (s.Sync)
         {
             Invoice inv = null;
             if (long.TryParse(id, out var tid) && s.Tickets.TryGetValue(tid, out var t)) inv = s.Invoices.GetValueOrDefault(t.InvoiceMasterId);
-            inv ??= s.Invoices.Values.FirstOrDefault(x => !string.IsNullOrEmpty(ma) && string.Equals(x.RefID, ma, StringComparison.OrdinalIgnoreCase));
             if (inv == null || inv.MaCT != maCT) return Api.Page(site, "<p>Không tìm thấy hóa đơn.</p>" + form);
             if (string.IsNullOrEmpty(inv.SoHoaDon)) return Api.Page(site, $"<p>Hóa đơn của mã đặt chỗ {Api.Html(inv.BookingCode)} chưa được phát hành.</p>");
             var rows = s.Tickets.Values.Where(x => x.InvoiceMasterId == inv.Id).Select(x =>

@@ -42,38 +42,21 @@ namespace AppBanVe.Host.Services
         {
             try
             {
+                JToken published;
                 using (var client = new HttpClient())
-                {
-                    var published = Parse(client.GetStringAsync(HostStorage.Server + "store/version").GetAwaiter().GetResult());
-                    if (published != null) Infra.Common.Helpers.Settings.AppStoreVersion = published;
-                }
+                    published = JObject.Parse(client.GetStringAsync(HostStorage.Server + "store/version").GetAwaiter().GetResult())["Data"];
+                if (published?["Version"] != null) Infra.Common.Helpers.Settings.AppStoreVersion = (string)published["Version"];
                 Infra.Common.Helpers.Settings.CurrentVersion = GetAssemblyVersion();
                 var store = Infra.Common.Helpers.Settings.AppStoreVersion;
                 var current = Infra.Common.Helpers.Settings.CurrentVersion;
                 if (store != null && string.CompareOrdinal(Standardize(store, 3), Standardize(current, 3)) > 0)
-                    Infra.Common.Helpers.Settings.UpdateVersionURL = HostStorage.Server + "store/details?id=" + GetAppName();
+                    Infra.Common.Helpers.Settings.UpdateVersionURL = (string)published?["UpdateUrl"];
                 return store != null && string.CompareOrdinal(Standardize(store, 2), Standardize(current, 2)) > 0;
             }
             catch (Exception)
             {
                 return false;
             }
-        }
-
-        /// <summary>The store's answer: "1.2.3", "\"1.2.3\"", {"Version":"1.2.3"} or the envelope {"Data":...} around either.</summary>
-        static string Parse(string body)
-        {
-            body = body?.Trim();
-            if (string.IsNullOrEmpty(body)) return null;
-            if (!body.StartsWith("{") && !body.StartsWith("\"")) return body;
-            JToken t = JToken.Parse(body);
-            if (t is JObject o)
-            {
-                var data = o.GetValue("Data", StringComparison.OrdinalIgnoreCase);
-                if (data != null) t = data;
-            }
-            if (t is JObject d) t = d.GetValue("Version", StringComparison.OrdinalIgnoreCase);
-            return t?.Type == JTokenType.String ? (string)t : null;
         }
 
         /// <summary>Each dot part padded to three digits (its last three kept), missing parts "000": "2.10" gives "002010000".</summary>

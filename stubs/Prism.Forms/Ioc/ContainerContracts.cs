@@ -11,7 +11,6 @@ namespace Prism.Ioc
         /// <summary>One instance, created on first resolve.</summary>
         IContainerRegistry RegisterSingleton(Type from, Type to);
         IContainerRegistry RegisterInstance(Type type, object instance);
-        bool IsRegistered(Type type);
     }
 
     public interface IContainerProvider
@@ -35,11 +34,6 @@ namespace Prism.Ioc
 
         public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry registry)
             => registry.RegisterSingleton(typeof(T), typeof(T));
-
-        public static IContainerRegistry RegisterInstance<T>(this IContainerRegistry registry, T instance)
-            => registry.RegisterInstance(typeof(T), instance);
-
-        public static bool IsRegistered<T>(this IContainerRegistry registry) => registry.IsRegistered(typeof(T));
 
         /// <summary>Makes the page reachable by name (default: its type name); its view model is found by convention.</summary>
         public static IContainerRegistry RegisterForNavigation<TView>(this IContainerRegistry registry, string name = null) where TView : Page
