@@ -12,10 +12,10 @@ namespace AppBanVe.TimVe.Views
     public partial class ChiTietTau : ContentPage
     {
         /// <summary>
-        /// Builds the tile for one coach; the template's binding context is the coach item, so
+        /// Builds the tile for one held seat; the template's binding context is the seat item, so
         /// plain paths like "ToaSo" and "IsShowContent" resolve against it.
         /// </summary>
-        private DataTemplate CreateToaTemplate()
+        private DataTemplate CreateVeXinTemplate()
         {
             // The factory runs once per realized item, so every tile gets its own tap recognizer,
             // spans and labels; sharing them across items would break the per-item bindings.

@@ -9,7 +9,8 @@ namespace AppBanVe.TimVe.Views {
   public partial class ChiTietTau : ContentPage {
     public ChiTietTau() {
       InitializeComponent();
-      BindableLayout.SetItemTemplate(listVeXin, CreateToaTemplate());
+      listToaXe.ItemTemplate = CreateToaTemplate();
+      BindableLayout.SetItemTemplate(listVeXin, CreateVeXinTemplate());
     }
 
     /// <summary>
@@ -26,18 +27,6 @@ namespace AppBanVe.TimVe.Views {
     void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e) {
       (sender as ListView).SelectedItem = null;
       (sender as ListView).SelectionMode = ListViewSelectionMode.None;
-    }
-
-    /// <summary>
-    /// Page resources win over application resources. Returns null if neither has the key, so
-    /// the label keeps its default style.
-    /// </summary>
-    private object FindStaticResource(string key) {
-      if (Resources != null && Resources.TryGetValue(key, out var value))
-        return value;
-      if (Application.Current?.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
-        return value;
-      return null;
     }
   }
 }
