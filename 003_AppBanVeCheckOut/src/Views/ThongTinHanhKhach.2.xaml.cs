@@ -29,7 +29,7 @@ namespace AppBanVe.CheckOut.Views
                 // The two flags must stay opposite, because each one shows one of the two panels
                 // in the same grid row.
                 this.rdbCheckHoaDon.IsChecked = false;
-                ViewModel?.IsCheckedHoaDon = false;
+                ViewModel.IsCheckedHoaDon = false;
             }
         }
 
@@ -38,7 +38,7 @@ namespace AppBanVe.CheckOut.Views
             if (this.rdbCheckHoaDon.IsChecked)
             {
                 this.rdbNotCheckHoaDon.IsChecked = false;
-                ViewModel?.IsCheckedHoaDon = true;
+                ViewModel.IsCheckedHoaDon = true;
             }
         }
 
@@ -414,9 +414,10 @@ namespace AppBanVe.CheckOut.Views
             };
 
             rdbNotCheckHoaDon.Color = mauChuDao;
-            rdbNotCheckHoaDon.Checked += RdbNotCheckHoaDon_Checked;
             rdbNotCheckHoaDon.Text = "Không lấy hóa đơn";
             rdbNotCheckHoaDon.IsChecked = true;
+            // Subscribed after the initial check: the view model is bound only once the page is built.
+            rdbNotCheckHoaDon.Checked += RdbNotCheckHoaDon_Checked;
             rdbNotCheckHoaDon.HorizontalOptions = LayoutOptions.FillAndExpand;
             rdbNotCheckHoaDon.TextFontSize = 14;
             choiceGroup.Children.Add(rdbNotCheckHoaDon);
