@@ -3,6 +3,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Webkit;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.WebView), typeof(Infra.Common.Droid.Renderers.CustomWebViewRenderer))]
 namespace Infra.Common.Droid.Renderers
 {
 	[Obsolete]

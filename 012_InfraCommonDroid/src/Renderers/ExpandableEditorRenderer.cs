@@ -11,11 +11,11 @@ using Android.Text.Method;
 using Infra.Common.Form.Controls;
 using Infra.Common.ViewModels;
 
-[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Editor), typeof(ExpandableEditorRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Infra.Common.Controls.ExpandableEditor), typeof(ExpandableEditorRenderer))]
 namespace Infra.Common.Droid.Renderers
 {
     /// <summary>
-    /// Exported for the base Editor type, so it applies to every Editor in the app.
+    /// Exported for ExpandableEditor.
     /// </summary>
     [Obsolete]
     public class ExpandableEditorRenderer : Xamarin.Forms.Platform.Android.EditorRenderer

@@ -10,7 +10,7 @@ using Android.Views;
 using Infra.Common.Form.Controls;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Editor), typeof(RoundBorderEditorRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RoundBorderEditor), typeof(RoundBorderEditorRenderer))]
 namespace Infra.Common.Droid.Renderers
 {
     /// <summary>

@@ -13,6 +13,7 @@ using Infra.Common.Form.Controls;
 using Xamarin.Forms.Platform.Android;
 using BitmapDrawable = Android.Graphics.Drawables.BitmapDrawable;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RoundBorderEntry), typeof(Infra.Common.Droid.Renderers.RoundBorderEntryRenderer))]
 namespace Infra.Common.Droid.Renderers
 {
 	/// <summary>

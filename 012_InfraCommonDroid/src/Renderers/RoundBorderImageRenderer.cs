@@ -10,12 +10,11 @@ using Android.Widget;
 using Infra.Common.Form.Controls;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Image), typeof(RoundBorderImageRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RoundBorderImage), typeof(RoundBorderImageRenderer))]
 namespace Infra.Common.Droid.Renderers
 {
     /// <summary>
-    /// Frames every Image with a rounded, bordered background built from the RoundBorderImage
-    /// properties.
+    /// Frames a RoundBorderImage with a rounded, bordered background built from its properties.
     /// </summary>
     [Obsolete]
     public class RoundBorderImageRenderer : Xamarin.Forms.Platform.Android.ImageRenderer

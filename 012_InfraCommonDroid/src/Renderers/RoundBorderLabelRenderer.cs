@@ -9,7 +9,7 @@ using Android.Util;
 using Infra.Common.Form.Controls;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Label), typeof(RoundBorderLabelRenderer))]
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RoundBorderLabel), typeof(RoundBorderLabelRenderer))]
 namespace Infra.Common.Droid.Renderers
 {
     /// <summary>

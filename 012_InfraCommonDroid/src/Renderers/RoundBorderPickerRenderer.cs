@@ -7,6 +7,7 @@ using Android.Views;
 using Infra.Common.Form.Controls;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RoundBorderPicker), typeof(Infra.Common.Droid.Renderers.RoundBorderPickerRenderer))]
 namespace Infra.Common.Droid.Renderers
 {
 	/// <summary>
