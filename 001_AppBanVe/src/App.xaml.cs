@@ -133,6 +133,14 @@ namespace AppBanVe
             }
             else
             {
+                //phiên bản hết hạn: không có trang Login nên mở trang cập nhật
+                _eventAggregator.GetEvent<UpdateAppVersionEvent>().Subscribe(async (requireUpdate) =>
+                {
+                    if (requireUpdate)
+                    {
+                        await NavigationService.NavigateAsync("/UpdateVersion", new NavigationParameters() { { "tracking_url", Infra.Common.Helpers.Settings.UpdateVersionURL } });
+                    }
+                }, Prism.Events.ThreadOption.UIThread);
                 await NavigationService.NavigateAsync("/MainTabPage");
 
                 //Lần lượt thực hiện các service lấy dữ liệu

@@ -17,7 +17,7 @@ namespace AppBanVe.Host
 {
     public static partial class HostRunner
     {
-        /// <summary>Creates the application on the UI thread, starts it as Android's activity does, and waits until it settles.</summary>
+        /// <summary>Creates the application on the UI thread, starts it as Android's activity does, and waits until it settles: its first page is shown.</summary>
         public static async Task Start(Func<Application> create)
         {
             HostPlatform.Init();
@@ -25,6 +25,7 @@ namespace AppBanVe.Host
             HostPlatform.AfterWork = Screen.Sync;
             await HostPlatform.Run(() => create().SendStart());
             await Settle();
+            Services.AssemblyInfoService.FirstPageShown.TrySetResult(true);
         }
 
         /// <summary>Waits until the UI thread is idle and no fresh HTTP request is pending (at most maxSeconds).</summary>

@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.Text;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -94,23 +96,33 @@ namespace AppBanVe.Tests
             await AppFixture.WaitUntil(() => !(Screen.Leaf(Screen.Root()) is Login));
         }
 
-        [Fact]
-        public async Task Newer_store_version_shows_the_update_message_on_Login()
+        // The app started as a program of its own on a data folder; its screen once it shows the text.
+        static async Task<string> Start(string data, string text)
         {
-            await app.Reset();
-            await AppFixture.Navigate("/Login");
-            using (var http = new HttpClient())
-                (await http.PostAsync(app.Server + "store/version", new StringContent("{\"Version\":\"1.0.7\"}", System.Text.Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            var latest = DependencyService.Get<IAssemblyInfoService>().IsLatestVersion();
-            Assert.NotNull(Infra.Common.Helpers.Settings.UpdateVersionURL);
-            await AppFixture.Ui(() => Events.GetEvent<UpdateAppVersionEvent>().Publish(latest));
-            var dialog = await AppFixture.Dialog();
-            Assert.Contains("Đã có phiên bản 1.0.7", dialog.Message);
-            app.State.StoreVersion = "1.0";
-            Infra.Common.Helpers.Settings.UpdateVersionURL = null;
-            await app.Reset();
+            var start = new ProcessStartInfo("dotnet", "AppBanVe.Host.dll") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
+            start.Environment["APPBANVE_DATA"] = data;
+            using var host = Process.Start(start);
+            await host.StandardInput.WriteAsync("wait " + text + "\nquit\n");
+            var screen = host.StandardOutput.ReadToEndAsync();
+            if (!host.WaitForExit(60000)) host.Kill(true);
+            return await screen;
+        }
+
+        [Fact]
+        public async Task Start_with_a_newer_store_version_shows_the_expiry_on_Login_and_UpdateVersion_after_the_tabs()
+        {
+            await app.LoginOk();
+            var (data, saved) = (Path.Combine(app.DataDir, "cache"), Path.Combine(app.DataDir, "saved"));
+            foreach (var f in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+                File.Copy(f, Directory.CreateDirectory(Path.GetDirectoryName(saved + f.Substring(data.Length))).FullName + f.Substring(f.LastIndexOf('/')));
+            var shipped = app.State.StoreVersion;
+            app.State.StoreVersion = "2.0";
+            try
+            {
+                Assert.Contains("Phiên bản ứng dụng hiện tại 1.0.0 đã hết hạn sử dụng", await Start(Path.Combine(app.DataDir, "new"), "hết hạn"));
+                Assert.Contains("Phiên bản trên kho ứng dụng: 2.0", await Start(saved, "kho ứng dụng"));
+            }
+            finally { app.State.StoreVersion = shipped; }
         }
 
         [Fact]

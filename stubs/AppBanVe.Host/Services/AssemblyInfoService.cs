@@ -1,7 +1,8 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// Linux counterpart of 012's AssemblyInfoService: the app's version is its assembly's (or env
-// APPBANVE_APP_VERSION); the published version comes from the backend stand-in's store entry
-// GET {APPBANVE_SERVER}store/version, compared as the Android service compares the Play Store's.
+// Linux counterpart of 012's AssemblyInfoService: the app's version is its assembly's; the published
+// version comes from the backend stand-in's store entry GET {APPBANVE_SERVER}store/version, compared as
+// the Android service compares the Play Store's, and answered once the app's first page is shown (as the
+// store lookup over the network answers on a phone).
 using System;
 using System.IO;
 using System.Linq;
@@ -20,8 +21,6 @@ namespace AppBanVe.Host.Services
 
         public string GetAssemblyVersion()
         {
-            var set = Environment.GetEnvironmentVariable("APPBANVE_APP_VERSION");
-            if (!string.IsNullOrWhiteSpace(set)) return set.Trim();
             var v = AppAssembly?.GetName().Version;
             return v == null ? "1.0" : v.Major + "." + v.Minor + "." + Math.Max(v.Build, 0);
         }
@@ -34,6 +33,9 @@ namespace AppBanVe.Host.Services
 
         public void OpenAppStore(string url) => Device.OpenUri(new Uri(url));
 
+        /// <summary>Set by the host once the app's first page is shown.</summary>
+        public static readonly TaskCompletionSource<bool> FirstPageShown = new TaskCompletionSource<bool>();
+
         /// <summary>
         /// True only when the published version is ahead in major.minor; the update URL is set when it
         /// is ahead in the first three parts. Any network or answer failure gives false.
@@ -42,6 +44,7 @@ namespace AppBanVe.Host.Services
         {
             try
             {
+                FirstPageShown.Task.Wait();
                 JToken published;
                 using (var client = new HttpClient())
                     published = JObject.Parse(client.GetStringAsync(HostStorage.Server + "store/version").GetAwaiter().GetResult())["Data"];
