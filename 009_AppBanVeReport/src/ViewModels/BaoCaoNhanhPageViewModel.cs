@@ -34,8 +34,8 @@ namespace AppBanVe.Report.ViewModels
             _ReportServices = ReportServices;
             _pageDialogService = pageDialogService;
 
-            _startDate = DateTime.Now;
-            _endDate = DateTime.Now;
+            _startDate = DateTime.Today;
+            _endDate = DateTime.Today;
             _startTime = new TimeSpan(0, 0, 0);
             _endTime = new TimeSpan(23, 59, 59);
             _tongTienText = "0 đ";
