@@ -4,11 +4,14 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
+using System.Net.Http.Json;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using AppBanVe.Host;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 using Prism.Navigation;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -24,6 +27,7 @@ namespace AppBanVe.Tests
     public class AppFixture : IAsyncLifetime
     {
         public const string Password = "BanVe@2024";
+        public const string Mobile = "0912000111";
         public WebApplication Backend { get; private set; }
         /// <summary>The backend stand-in's state (accounts, devices, tokens, files...).</summary>
         public AppBanVe.Backend.State State => Backend.Services.GetRequiredService<AppBanVe.Backend.State>();
@@ -125,6 +129,32 @@ namespace AppBanVe.Tests
         {
             await Login(user);
             await WaitUntil(() => Application.Current.MainPage is AppBanVe.Views.MainTabPage && Common.Helpers.Settings.Current.UserProfile?.TenNV != null);
+        }
+
+        /// <summary>A sale of n seats by the signed-in user at the backend (hold, save, issue when paid); its booking code.</summary>
+        public async Task<string> Sell(int n, bool pay)
+        {
+            var http = new HttpClient { BaseAddress = new Uri(Server) };
+            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Common.Helpers.Settings.Current.AccessToken);
+            async Task<JToken> Post(string path, object body)
+            {
+                var j = JObject.Parse(await (await http.PostAsJsonAsync(path, body)).Content.ReadAsStringAsync());
+                return (int)j["StatusCode"] == 0 ? j["Data"] : throw new Exception(path + ": " + j);
+            }
+            var tk = await Post("banve/api/MuaVe/TimKiemTau", new { MaGaDi = "HNO", MaGaDen = "DNA", NgayDi = DateTime.Today.AddDays(6) });
+            string code = (string)tk["BookingCode"];
+            int tau = (int)tk["ListTau"][0]["Id"];
+            var cho = await Post("banve/api/MuaVe/TimKiemChoByToaXe", new { BookingCode = code, DMTauId = tau, DMToaVLId = 2 });
+            var seats = cho["ChoChinhs"].Where(x => (int)x["Status"]["Status"] == 3).Take(n).ToList();
+            foreach (var x in seats)
+                await Post("banve/api/MuaVe/XinVe", new { TicketId = (long)x["TicketId"], BookingCode = code, DMTauId = tau, DMToaVLId = 2, DMChoVLId = (int)x["Id"] });
+            await Post("banve/api/MuaVe/SaveBookings", new
+            {
+                BookingPerson = new { BookingCode = code, HoTen = "Tran Van Binh", SoGiayTo = "012345678", Mobile },
+                HanhKhachs = seats.Select(x => new { TicketId = (long)x["TicketId"], DMTauId = tau, MaPT = 1, HoTen = "Le Thi Hoa", SoGiayTo = "0123" }),
+            });
+            if (pay) await Post("banveold/api/BanVe/XuatVeWeb", new { BookingCode = code, HinhThucThanhToan = 1 });
+            return code;
         }
     }
 }

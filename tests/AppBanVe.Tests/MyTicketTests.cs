@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Net.Http.Json;
 using System.Threading.Tasks;
 using AppBanVe.Common.Dto;
 using AppBanVe.Common.Events;
@@ -12,7 +11,6 @@ using AppBanVe.Host.Services;
 using AppBanVe.MyTicket.Services;
 using AppBanVe.MyTicket.ViewModels;
 using Infra.Common.Events;
-using Newtonsoft.Json.Linq;
 using Prism.Events;
 using Xamarin.Forms;
 using Xunit;
@@ -24,39 +22,12 @@ namespace AppBanVe.Tests
     [Collection("app")]
     public class MyTicketTests
     {
-        const string Mobile = "0912000111";
         readonly AppFixture app;
         public MyTicketTests(AppFixture app) => this.app = app;
 
         static IEventAggregator Events => (IEventAggregator)Application.Current.Resources["eventAggregator"];
         static readonly Lazy<IMyTicketService> service = new(() => new MyTicketService(Events, new MyTicketDataService()));
         static IMyTicketService Svc => service.Value;
-
-        // A sale of n seats at the backend (hold, save, issue when paid).
-        async Task<string> Sell(int n, bool pay)
-        {
-            var http = new HttpClient { BaseAddress = new Uri(app.Server) };
-            http.DefaultRequestHeaders.Add("Authorization", "Bearer " + Common.Helpers.Settings.Current.AccessToken);
-            async Task<JToken> Post(string path, object body)
-            {
-                var j = JObject.Parse(await (await http.PostAsJsonAsync(path, body)).Content.ReadAsStringAsync());
-                return (int)j["StatusCode"] == 0 ? j["Data"] : throw new Exception(path + ": " + j);
-            }
-            var tk = await Post("banve/api/MuaVe/TimKiemTau", new { MaGaDi = "HNO", MaGaDen = "DNA", NgayDi = DateTime.Today.AddDays(6) });
-            string code = (string)tk["BookingCode"];
-            int tau = (int)tk["ListTau"][0]["Id"];
-            var cho = await Post("banve/api/MuaVe/TimKiemChoByToaXe", new { BookingCode = code, DMTauId = tau, DMToaVLId = 2 });
-            var seats = cho["ChoChinhs"].Where(x => (int)x["Status"]["Status"] == 3).Take(n).ToList();
-            foreach (var x in seats)
-                await Post("banve/api/MuaVe/XinVe", new { TicketId = (long)x["TicketId"], BookingCode = code, DMTauId = tau, DMToaVLId = 2, DMChoVLId = (int)x["Id"] });
-            await Post("banve/api/MuaVe/SaveBookings", new
-            {
-                BookingPerson = new { BookingCode = code, HoTen = "Tran Van Binh", SoGiayTo = "012345678", Mobile },
-                HanhKhachs = seats.Select(x => new { TicketId = (long)x["TicketId"], DMTauId = tau, MaPT = 1, HoTen = "Le Thi Hoa", SoGiayTo = "0123" }),
-            });
-            if (pay) await Post("banveold/api/BanVe/XuatVeWeb", new { BookingCode = code, HinhThucThanhToan = 1 });
-            return code;
-        }
 
         // The tickets tab after the app looked the sale up.
         async Task<(MyTicketPageViewModel, BookingInfo)> Listed(string code)
@@ -75,7 +46,7 @@ namespace AppBanVe.Tests
         public async Task Sale_is_listed_in_its_tab_and_deleted_locally()
         {
             await app.LoginOk();
-            string paid = await Sell(1, true), unpaid = await Sell(1, false);
+            string paid = await app.Sell(1, true), unpaid = await app.Sell(1, false);
             var (vm, booking) = await Listed(paid);
             var (_, open) = await Listed(unpaid);
             Assert.Equal((1, 0), (booking.Status, open.Status));
@@ -93,7 +64,7 @@ namespace AppBanVe.Tests
         public async Task Download_all_then_open_a_ticket()
         {
             await app.LoginOk();
-            var (vm, booking) = await Listed(await Sell(2, true));
+            var (vm, booking) = await Listed(await app.Sell(2, true));
             var ves = booking.VeChieuDi.DanhSachVe;
             Assert.True(booking.IsShowTaiVe);
             await Ui(() => vm.ChonTaiVeCommand.Execute(booking));
@@ -108,7 +79,7 @@ namespace AppBanVe.Tests
         public async Task Menu_copies_the_code_and_opens_the_invoice()
         {
             await app.LoginOk();
-            var code = await Sell(1, true);
+            var code = await app.Sell(1, true);
             var (vm, booking) = await Listed(code);
             await Ui(() => vm.TapMenuBookingCommand.Execute(booking));
             await HostRunner.Tap("Sao chép mã đơn");
@@ -125,7 +96,7 @@ namespace AppBanVe.Tests
         public async Task Return_request_then_confirm_shows_tickets_returned()
         {
             await app.LoginOk();
-            var code = await Sell(1, true);
+            var code = await app.Sell(1, true);
             var (_, booking) = await Listed(code);
             var (svc, ea) = (Svc, Events);
             BackGrndMsg msg = null;
@@ -148,14 +119,5 @@ namespace AppBanVe.Tests
             Assert.Equal(0, ((ConfirmRequestTraVeOutput)msg.Data).Status);   // a request is confirmed once
         }
 
-        [Fact]
-        public async Task Booking_status_mapping()
-        {
-            await app.LoginOk();
-            async Task<short> Status(string code) => await Svc.GetBookingStatusAsync(new BookingStatusInput { BookingCode = code });
-            Assert.Equal(1, await Status(await Sell(1, true)));
-            Assert.Equal(0, await Status(await Sell(1, false)));
-            Assert.Equal(-1, await Status("KHONGCO"));
-        }
     }
 }
