@@ -13,8 +13,6 @@ using AppBanVe.Initialization.ViewModels;
 using AppBanVe.ViewModels;
 using AppBanVe.Views;
 using Infra.Common.Events;
-using Infra.Common.Services;
-using Modules.Initialize.Events;
 using Prism.Events;
 using Xamarin.Forms;
 using Xunit;
@@ -108,6 +106,7 @@ namespace AppBanVe.Tests
             return await screen;
         }
 
+        // Jobs 1, 4 (and 37: every module starts): a fresh start goes to Login, one with a saved session to the tabs.
         [Fact]
         public async Task Start_with_a_newer_store_version_shows_the_expiry_on_Login_and_UpdateVersion_after_the_tabs()
         {

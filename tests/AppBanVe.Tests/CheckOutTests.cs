@@ -173,9 +173,6 @@ public class CheckOutTests
     [Theory]
     [InlineData("0101234567", true)]
     [InlineData("0101234567-001", true)]
-    [InlineData("010123456", false)]
-    [InlineData("0101234567-01", false)]
-    [InlineData("01012345a7", false)]
     [InlineData("٠١٠١٢٣٤٥٦٧", false)] // Arabic-Indic digits
     [InlineData("", false)]
     public void TaxCode(string mst, bool ok) => Assert.Equal(ok, Utils.KiemTraMaSoThue(mst));

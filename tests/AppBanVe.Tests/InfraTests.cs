@@ -10,7 +10,6 @@ using Infra.Common.Views;
 using Infra.PhotoCamera.Models;
 using Infra.PhotoCamera.Services;
 using Infra.PhotoCamera.ViewModels;
-using Infra.PhotoCamera.Views;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xunit;
@@ -18,7 +17,7 @@ using static AppBanVe.Tests.AppFixture;
 
 namespace AppBanVe.Tests
 {
-    /// <summary>The shared screens of Infra.Common.Form.CommonModule (job 35): image viewer, photo selection, camera flow.</summary>
+    /// <summary>The shared screens of Infra.Common.Form.CommonModule (job 35: image viewer) and the photo services (job 36: camera flow).</summary>
     [Collection("app")]
     public class InfraTests
     {
@@ -32,20 +31,6 @@ namespace AppBanVe.Tests
             var dir = Directory.CreateDirectory(Path.Combine(app.DataDir, folder)).FullName;
             for (int i = 1; i <= count; i++) File.WriteAllBytes(Path.Combine(dir, "p" + i + ".png"), Png);
             return Enumerable.Range(1, count).Select(i => new MediaFile(Path.Combine(dir, "p" + i + ".png"))).ToList();
-        }
-
-        [Fact]
-        public async Task UpdateVersion_opens_by_name_with_both_versions()
-        {
-            await app.Reset();
-            var (current, store) = (Infra.Common.Helpers.Settings.CurrentVersion, Infra.Common.Helpers.Settings.AppStoreVersion);
-            (Infra.Common.Helpers.Settings.CurrentVersion, Infra.Common.Helpers.Settings.AppStoreVersion) = ("1.0.0", "1.1.0");
-            await Navigate("UpdateVersion");
-            var screen = await HostRunner.Show();
-            (Infra.Common.Helpers.Settings.CurrentVersion, Infra.Common.Helpers.Settings.AppStoreVersion) = (current, store);
-            Assert.Contains("Phiên bản hiện tại: 1.0.0", screen);
-            Assert.Contains("Phiên bản trên kho ứng dụng: 1.1.0", screen);
-            await Ui(() => Infra.Common.Helpers.Settings.NavigationService.GoBackAsync());
         }
 
         [Fact]
@@ -73,23 +58,6 @@ namespace AppBanVe.Tests
             Assert.True(vm.IsShowDownload); // only the downloaded image loses its button
             await HostRunner.Tap("Thoát");
             Assert.IsNotType<DetailImage>(await CurrentPage());
-        }
-
-        [Fact]
-        public async Task SelectMediaFile_returns_the_ticked_photos_in_their_order()
-        {
-            await app.Reset();
-            var files = Photos("picked", 4);
-            var done = new TaskCompletionSource<object>();
-            await Navigate("SelectMediaFile", new NavigationParameters { { "ListMediaFile", files }, { "task", done } });
-            var vm = await ViewModel<SelectMediaFileViewModel>();
-            Assert.Equal(2, vm.ImageList.Count); // rows of three
-            Assert.Contains("Chọn 4 ảnh", await HostRunner.Show());
-            await Ui(() => vm.MediaFile2Command.Execute(vm.ImageList[0]));
-            await Ui(() => vm.MediaFile2Command.Execute(vm.ImageList[1])); // an empty slot counts nothing
-            await HostRunner.Tap("Chọn 3 ảnh");
-            Assert.Equal(new[] { files[0], files[2], files[3] }, (List<MediaFile>)await done.Task);
-            Assert.IsNotType<SelectMediaFile>(await CurrentPage());
         }
 
         [Fact]

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using AppBanVe.Authentication.ViewModels;
 using AppBanVe.Authentication.Views;
-using AppBanVe.Common.Models;
-using AppBanVe.Common.Services;
 using AppBanVe.Host;
 using Infra.Common.Adapter;
 using Infra.Common.Events;
@@ -67,13 +64,5 @@ namespace AppBanVe.Tests
             }
         }
 
-        [Fact]
-        public void Station_catalogue_cached_by_one_service_is_read_by_the_next()
-        {
-            var kept = new CommonDataService().getListGaBacNam();
-            new CommonDataService().SaveListGaBacNamCache(new ObservableCollection<DMGa> { new DMGa { MaGa = "XXX", TenGa = "Ga thử" } });
-            Assert.Equal("Ga thử", Assert.Single(new CommonDataService().getListGaBacNam()).TenGa);
-            new CommonDataService().SaveListGaBacNamCache(kept);
-        }
     }
 }

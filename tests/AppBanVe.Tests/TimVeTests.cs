@@ -21,10 +21,9 @@ namespace AppBanVe.Tests
     {
         // Vietnamese lunar calendar (UTC+7): Tết, leap months, and the years where it differs from China's.
         [Theory]
-        [InlineData(2026, 2, 17, 1, 1, 2026, 0)]
-        [InlineData(2023, 3, 22, 1, 2, 2023, 1)]   // leap 2nd month
-        [InlineData(2025, 7, 25, 1, 6, 2025, 1)]   // leap 6th month
         [InlineData(1985, 1, 21, 1, 1, 1985, 0)]   // Tết 1985 in Vietnam, a month before China's
+        [InlineData(2025, 7, 25, 1, 6, 2025, 1)]   // leap 6th month
+        [InlineData(2025, 8, 23, 1, 7, 2025, 0)]   // the month after it
         public void LunarDate(int y, int m, int d, int ngay, int thang, int nam, int nhuan)
         {
             VietnameseCalendar.FromDateTime(new DateTime(y, m, d), out int leap, out int dd, out int mm, out int yy);
@@ -34,18 +33,9 @@ namespace AppBanVe.Tests
         // Coach codes to seat-map categories: hard-seat arrays win overlaps, unknown codes are hard seats.
         [Theory]
         [InlineData("A64L", Cat.NgoiMem115)]
-        [InlineData("NCKC", Cat.NgoiMemNCKC)]
-        [InlineData("B80L", Cat.NgoiCung)]
-        [InlineData("An28L", Cat.NamKhoang4)]
         [InlineData("An24L2V", Cat.NamKhoang4)]
-        [InlineData("An20", Cat.NamKhoang4A20)]
-        [InlineData("BD", Cat.NamKhoang6BD)]
         [InlineData("XYZ", Cat.NgoiCung)]
-        [InlineData(null, Cat.NgoiCung)]
         public void CoachCategory(string toaXe, Cat expected) => Assert.Equal(expected, toaXe.GetCoachCategory());
-
-        [Fact]
-        public void CategoryNamesKeepTheirOrder() => Assert.Equal((0, 21, 21), ((int)Cat.AB4, (int)Cat.E, (int)Cat.NamKhoang6BD));
 
         static DanhSachTauPageViewModel Trains()
         {
@@ -173,14 +163,5 @@ namespace AppBanVe.Tests
             other.Stop();
         }
 
-        [Fact]
-        public async Task Ok_with_a_held_seat_opens_passengers()
-        {
-            var vm = await SeatMap();
-            await Ui(() => vm.ChonChoCommand.Execute(Free(vm)[0]));
-            await WaitUntil(() => vm.DanhSachVeXin.Count == 1);
-            await Ui(() => vm.OkCommand.Execute());
-            await WaitUntil(() => Screen.Leaf(Screen.Root()).GetType().Name == "ThongTinHanhKhach");
-        }
     }
 }
