@@ -1356,7 +1356,9 @@ namespace AppBanVe.TimVe.ViewModels
             _datasource = new ObservableCollection<object>();
 
             // A new timer is stored in the shared Settings every time this view model is built.
-            // Any earlier timer is not stopped here.
+            // The earlier timer is stopped first, so one countdown runs at a time.
+            if (Settings.TimerDuration != null)
+                Settings.TimerDuration.Stop();
             Settings.TimerDuration = new System.Timers.Timer();
             Settings.TimerDuration.Elapsed += new System.Timers.ElapsedEventHandler(timer_Tick);
             Settings.TimerDuration.Interval = 1000;
