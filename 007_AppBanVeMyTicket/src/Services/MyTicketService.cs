@@ -162,17 +162,16 @@ namespace AppBanVe.MyTicket.Services
             {
                 if (!string.IsNullOrEmpty(ve.PDFUrl))
                 {
-                    // Each call adds new handlers to the downloader from DependencyService. If
-                    // that instance is shared, earlier tickets' handlers fire again on later
-                    // downloads.
-                    var _downloader = DependencyService.Get<IDownloader>(DependencyFetchTarget.NewInstance);
-                    if (_downloader != null)
+                    // Each call takes its own downloader from DependencyService, so a ticket's
+                    // handlers fire only for that ticket's download.
+                    var downloader = DependencyService.Get<IDownloader>(DependencyFetchTarget.NewInstance);
+                    if (downloader != null)
                     {
-                        _downloader.OnFileDownloaded += (s, e) => FinishDownLoadPDFFile(s, e, ve,isDownLoadAll);
-                        _downloader.OnFileDownloadedProgress += ( s, e) => FinishFileDownloadedProgress(s, e, ve);           //lang nge tien trinh tai file
+                        downloader.OnFileDownloaded += (s, e) => FinishDownLoadPDFFile(s, e, ve,isDownLoadAll);
+                        downloader.OnFileDownloadedProgress += ( s, e) => FinishFileDownloadedProgress(s, e, ve);           //lang nge tien trinh tai file
                         // The ticket id is the file name, so a later download of the same ticket
                         // writes the same file.
-                        _downloader.DownloadFileToAlbum(ve.PDFUrl, $"{ve.TicketId}");
+                        downloader.DownloadFileToAlbum(ve.PDFUrl, $"{ve.TicketId}");
                     }
                 }
                 else
@@ -247,7 +246,7 @@ namespace AppBanVe.MyTicket.Services
             }
 
             // Polls every second until every ticket is marked downloaded, then publishes success.
-            // A new call replaces the field, but the old timer keeps running.
+            // A new call replaces the field; each timer stops itself when its batch is done.
             _timer = new Timer();
             _timer.Elapsed += (s, e) => timer_Tick(s, e, bookingPerson.BookingCode, dsVe);
             _timer.Interval = 1000;
@@ -369,7 +368,7 @@ namespace AppBanVe.MyTicket.Services
             {
                 _eventAggregator.GetEvent<FinishDownLoadPDFAllEvent>().Publish(
                       new BackGrndMsg("SUCCESS", $"Các vé trong mã đặt chỗ {bookingCode} đã tải về thành công. Nhấn vào vé để xem chi tiết.", sourceRequest: bookingCode));
-                _timer.Stop();
+                ((Timer)sender).Stop();
             }
         }
     }
