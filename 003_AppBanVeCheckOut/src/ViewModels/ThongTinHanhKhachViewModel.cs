@@ -953,6 +953,8 @@ namespace AppBanVe.CheckOut.ViewModels
             }
             else
             {
+                ve.KhuyenMaiApDung = null;
+                ve.ListKhuyenMaiApDung = null;
                 ve.ListKhuyenMai = new List<HanhKhachKhuyenMai>();
                 ve.GiamGiaTG = 0;
                 ve.GiamGiaPT = GetDiscountByPassenger(ve);
