@@ -144,9 +144,16 @@ namespace AppBanVe.CheckOut.ViewModels
                         // A new buyer gets a fresh Guid Id so later edits and deletes can find it
                         // by Id.
                         _nguoiDatVe.Id = Guid.NewGuid().ToString();
-                        // The same object as _nguoiDatVe is added, so later copies into
-                        // _nguoiDatVe also change this list entry.
-                        _dsNguoiBanVe.Add(_nguoiDatVe);
+                        // A copy of _nguoiDatVe is added, so later copies into _nguoiDatVe
+                        // leave this list entry as it is.
+                        _dsNguoiBanVe.Add(new BookingPerson
+                        {
+                            Id = _nguoiDatVe.Id,
+                            HoTen = _nguoiDatVe.HoTen,
+                            SoGiayTo = _nguoiDatVe.SoGiayTo,
+                            Mobile = _nguoiDatVe.Mobile,
+                            Email = _nguoiDatVe.Email
+                        });
                     }
                 }
                 // Once the result of the detail page is applied, this page closes too and goes
@@ -168,8 +175,8 @@ namespace AppBanVe.CheckOut.ViewModels
                 // one is marked.
                 _dsNguoiBanVe.Where(x => x.IsActive == true).Select(c => { c.IsActive = false; c.RaisePropertyChange(nameof(BookingPerson.BackGroundColor)); return c; }).ToList();
 
-                // Id is not copied here, so _nguoiDatVe keeps its own Id while taking the chosen
-                // entry's details.
+                // Id is copied too, so the sale updates the chosen entry and no other.
+                _nguoiDatVe.Id = nguoiDatVe.Id;
                 _nguoiDatVe.HoTen = nguoiDatVe.HoTen;
                 _nguoiDatVe.SoGiayTo= nguoiDatVe.SoGiayTo;
                 _nguoiDatVe.Email = nguoiDatVe.Email;
