@@ -480,6 +480,46 @@ namespace AppBanVe.TimVe.Views
             };
             eventToCommandBehavior.SetBinding(EventToCommandBehavior.CommandProperty, "ItemSelectedCommand");
             listView.Behaviors.Add(eventToCommandBehavior);
+            listView.ItemTemplate = new DataTemplate(() =>
+            {
+                var itemGrid = new Grid
+                {
+                    RowSpacing = 2,
+                    BackgroundColor = Color.FromRgb(210, 241, 255)
+                };
+                itemGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+                itemGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(90) });
+                itemGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+                var gioDiLabel = new Label
+                {
+                    BackgroundColor = Color.Transparent,
+                    FontAttributes = FontAttributes.Bold,
+                    FontSize = 16,
+                    HorizontalTextAlignment = TextAlignment.Start,
+                    Style = (Style)Application.Current.Resources["LargeBlack"]
+                };
+                gioDiLabel.SetBinding(Label.TextProperty, "GioDi");
+                Grid.SetRow(gioDiLabel, 0);
+                Grid.SetColumn(gioDiLabel, 0);
+                itemGrid.Children.Add(gioDiLabel);
+
+                var gioDenLabel = new Label
+                {
+                    BackgroundColor = Color.Transparent,
+                    FontSize = 16,
+                    FontAttributes = FontAttributes.Bold,
+                    HorizontalTextAlignment = TextAlignment.End,
+                    Style = (Style)Application.Current.Resources["LargeBlack"]
+                };
+                gioDenLabel.SetBinding(Label.TextProperty, "GioDen");
+                Grid.SetRow(gioDenLabel, 0);
+                Grid.SetColumn(gioDenLabel, 1);
+                itemGrid.Children.Add(gioDenLabel);
+
+                return new ViewCell { View = itemGrid };
+            });
+            // The fuller row (train code, dates, travel time, seats left, stations) is the one shown.
             listView.ItemTemplate = new DataTemplate(new TauCellTemplate().LoadDataTemplate);
             stackLayout.Children.Add(listView);
 
