@@ -139,14 +139,17 @@ namespace AppBanVe.Host
 
         static bool Same(string a, string b) => a != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
 
-        /// <summary>Finds an element on the screen: by x:Name, then visible text, then placeholder, then (loose) text containing the target. "list#3" is row 3 of a list.</summary>
+        /// <summary>Finds an element on the screen: by x:Name, then visible text, then placeholder, then (loose) text containing the target. "list#3" is row 3 of a list, "DatePicker#1" the second date picker.</summary>
         static ScreenItem Find(Screen s, string target, Func<ScreenItem, bool> filter = null, bool loose = true)
         {
+            target = target.Replace("\\n", "\n"); // a line break as the screen prints it
             var items = s.Items.Where(filter ?? (_ => true)).ToList();
             int hash = target.LastIndexOf('#');
             if (hash > 0 && int.TryParse(target.Substring(hash + 1), out int row))
             {
                 var name = target.Substring(0, hash);
+                if (Same(name, "DatePicker") || Same(name, "TimePicker"))
+                    return items.Where(i => Same(name, "DatePicker") ? i.Element is DatePicker : i.Element is TimePicker).ElementAtOrDefault(row);
                 return items.FirstOrDefault(i => i.IsRow && i.Row == row && Same(i.List.StyleId, name));
             }
             var byScope = ByName(s.Page, target);

@@ -149,6 +149,10 @@ namespace AppBanVe.Host
         static bool Tappable(Element e) => e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
             || e is Label l && l.FormattedText?.Spans.Any(sp => sp.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) == true;
 
+        /// <summary>An image as the user knows it: its source's file name.</summary>
+        static string FileName(ImageSource src) => src is FileImageSource f ? System.IO.Path.GetFileName(f.File)
+            : src is UriImageSource u && u.Uri != null ? System.IO.Path.GetFileName(u.Uri.AbsolutePath) : null;
+
         static string LabelText(Label l) => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(sp => sp.Text)) : l.Text;
 
         void Add(Element e, string token, string text, string placeholder, List<string> sink, int depth)
@@ -177,10 +181,10 @@ namespace AppBanVe.Host
                     Add(e, "Button" + name + " " + Quote(b.Text) + off, b.Text, null, sink, depth);
                     return;
                 case ImageButton ib:
-                    Add(e, "ImageButton" + name + " " + ib.Source + off, null, null, sink, depth);
+                    Add(e, "ImageButton" + name + " " + FileName(ib.Source) + off, FileName(ib.Source), null, sink, depth);
                     return;
                 case Image im:
-                    if (tap != "" || name != "") Add(e, "Image" + name + " " + im.Source + tap, null, null, sink, depth);
+                    if (tap != "" || name != "" || FileName(im.Source) != null) Add(e, "Image" + name + " " + FileName(im.Source) + tap, FileName(im.Source), null, sink, depth);
                     return;
                 case Switch sw:
                     Add(e, "Switch" + name + (sw.IsToggled ? " on" : " off") + off, null, null, sink, depth);
@@ -196,10 +200,13 @@ namespace AppBanVe.Host
                         + " items: " + string.Join(" | ", pk.Items.Select((x, i) => i + ":" + x)) + off, pk.Title, pk.Title, sink, depth);
                     return;
                 case DatePicker dp:
-                    Add(e, "DatePicker" + name + " = " + dp.Date.ToString(string.IsNullOrEmpty(dp.Format) ? "dd/MM/yyyy" : dp.Format) + off, null, null, sink, depth);
+                    // the default format "d" is the phone's short date, dd/MM/yyyy in Vietnamese
+                    var date = dp.Date.ToString(string.IsNullOrEmpty(dp.Format) || dp.Format == "d" ? "dd/MM/yyyy" : dp.Format);
+                    Add(e, "DatePicker" + (name != "" ? name : "#" + Items.Count(i => i.Element is DatePicker)) + " = " + date + off, date, null, sink, depth);
                     return;
                 case TimePicker tpk:
-                    Add(e, "TimePicker" + name + " = " + tpk.Time.ToString(@"hh\:mm") + off, null, null, sink, depth);
+                    var time = tpk.Time.ToString(@"hh\:mm");
+                    Add(e, "TimePicker" + (name != "" ? name : "#" + Items.Count(i => i.Element is TimePicker)) + " = " + time + off, time, null, sink, depth);
                     return;
                 case ActivityIndicator ai:
                     if (ai.IsRunning) sink.Add(new string(' ', depth * 2) + "(loading)");
