@@ -26,7 +26,7 @@ namespace AppBanVe.Host.Services
             : Directory.GetFiles(folder).Where(f => kinds.Contains(Path.GetExtension(f).ToLowerInvariant())).OrderBy(f => f, StringComparer.Ordinal).ToList();
     }
 
-    /// <summary>The gallery: picking gives every photo of the gallery folder (none when it is unset or empty).</summary>
+    /// <summary>The gallery: picking gives every photo of the gallery folder; with none (unset or empty) nothing is picked (null), as on the phone.</summary>
     public class MediaPickerService : IMediaPickerService
     {
         public event EventHandler<MediaFile> OnMediaPicked;
@@ -35,6 +35,7 @@ namespace AppBanVe.Host.Services
         public Task<IList<MediaFile>> PickPhotosAsync()
         {
             IList<MediaFile> picked = Photos.In(HostStorage.Gallery).Select(f => new MediaFile(f)).ToList();
+            if (picked.Count == 0) return Task.FromResult<IList<MediaFile>>(null);
             foreach (var m in picked) OnMediaPicked?.Invoke(this, m);
             OnMediaPickedCompleted?.Invoke(this, picked);
             return Task.FromResult(picked);
