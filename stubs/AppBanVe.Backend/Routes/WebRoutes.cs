@@ -9,9 +9,9 @@ public static class WebRoutes
 {
     public static void Map(WebApplication app, State s)
     {
-        app.MapGet("/web", () => Results.Redirect("/web/"));
         // The app's links carry the page in the fragment; a line of script turns it into a path the server can read.
-        app.MapGet("/web/", () => Api.Page("Hướng dẫn bán vé",
+        // "/web" and "/web/" are one route; the page's relative links need the slash.
+        app.MapGet("/web/", (HttpRequest r) => !r.Path.Value.EndsWith('/') ? Results.Redirect("/web/") : Api.Page("Hướng dẫn bán vé",
             "<script>var h=location.hash;if(h.indexOf('#/thongtingiaodich')===0)location.replace('thongtingiaodich'+h.substring(18));</script>" +
             "<h2 id=\"huongdan\">Hướng dẫn</h2><ol><li>Chọn ga đi, ga đến và ngày đi, bấm Tìm kiếm.</li><li>Chọn tàu, chọn toa và chạm vào chỗ trống để giữ chỗ (tối đa 4 chỗ, giữ trong thời gian quy định).</li>" +
             "<li>Nhập thông tin hành khách và người mua, chọn khuyến mại nếu có.</li><li>Thu đủ tiền của khách rồi xác nhận để hệ thống xuất vé.</li>" +
