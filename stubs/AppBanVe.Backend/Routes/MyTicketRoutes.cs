@@ -1,6 +1,5 @@
 // Backend stand-in for the railway's servers: booking look-up (api/MuaVe/GetBookingInfos), the e-ticket PDFs,
 // the invoice sites (hoadonhn / hoadonsg) and online ticket return (api/TraVeOnline).
-using System.Globalization;
 using System.Text;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -94,7 +93,7 @@ public static class MyTicketRoutes
         {
             lock (s.Sync)
             {
-                if (!file.EndsWith(".pdf") || !long.TryParse(file[..^4], out var id) || !s.Tickets.TryGetValue(id, out var t) || t.Status != 1)
+                if (!file.EndsWith(".pdf") || !long.TryParse(file[..^4], out var id) || !s.Tickets.TryGetValue(id, out var t) || t.Status != 1 && t.Status != 3)
                     return Results.NotFound();
                 return Results.File(Pdf(TicketLines(s, t)), "application/pdf", $"{id}.pdf");
             }
@@ -182,7 +181,12 @@ public static class MyTicketRoutes
         $"Hanh khach: {t.HoTen}   Giay to: {t.SoGiayTo}   Doi tuong: {t.TenDoiTuong}",
         $"Gia ve: {t.GiaVe * 1000:N0} d   Giam: {(t.GiamGiaPT + t.GiamGiaTG) * 1000:N0} d   Bao hiem: {t.BaoHiem * 1000:N0} d",
         $"Thanh tien: {t.TienThu * 1000:N0} d   Ngay ban: {t.NgayBan:dd/MM/yyyy HH:mm}",
-    };
+        t.Status == 3 ? $"Da tra ve: {t.NgayTra:dd/MM/yyyy HH:mm}   Tien tra: {t.TienTra * 1000:N0} d" : null,
+    }.Where(l => l != null);
+
+    // Vietnamese letters and their plain letters, one for one (normalisation is not to be had with InvariantGlobalization).
+    const string Accented = "àáảãạâầấẩẫậăằắẳẵặèéẻẽẹêềếểễệìíỉĩịòóỏõọôồốổỗộơờớởỡợùúủũụưừứửữựỳýỷỹỵđ";
+    const string Plain = "aaaaaaaaaaaaaaaaaeeeeeeeeeeeiiiiiooooooooooooooooouuuuuuuuuuuyyyyyd";
 
     /// <summary>A one-page PDF (Helvetica, text without diacritics).</summary>
     public static byte[] Pdf(IEnumerable<string> lines)
@@ -190,8 +194,12 @@ public static class MyTicketRoutes
         static string Ascii(string x)
         {
             var sb = new StringBuilder();
-            foreach (var ch in (x ?? "").Replace('đ', 'd').Replace('Đ', 'D').Normalize(NormalizationForm.FormD))
-                if (CharUnicodeInfo.GetUnicodeCategory(ch) != UnicodeCategory.NonSpacingMark && ch < 128) sb.Append(ch is '(' or ')' or '\\' ? "\\" + ch : ch.ToString());
+            foreach (var c in x ?? "")
+            {
+                int k = Accented.IndexOf(char.ToLowerInvariant(c));
+                var ch = k < 0 ? c : char.IsUpper(c) ? char.ToUpperInvariant(Plain[k]) : Plain[k];
+                if (ch < 128) sb.Append(ch is '(' or ')' or '\\' ? "\\" + ch : ch.ToString());
+            }
             return sb.ToString();
         }
         var content = "BT /F1 11 Tf 40 540 Td 16 TL " + string.Concat(lines.Select(l => $"({Ascii(l)}) Tj T* ")) + "ET";
