@@ -3,7 +3,7 @@ using System;
 namespace AppBanVe.Common.Models
 {
     /// <summary>
-    /// A sold ticket as known to the return and receipt services. Amounts are in dong.
+    /// A sold ticket as known to the return and receipt services. Amounts are in thousands of dong, as the servers send them.
     /// </summary>
     public class VeBan
     {
@@ -25,17 +25,17 @@ namespace AppBanVe.Common.Models
 
         public string TienThuText
         {
-            get { return TienThu.ToString("#,###,##0") + " đ"; }
+            get { return (TienThu * 1000).ToString("#,###,##0") + " đ"; }
         }
 
         public string LePhiText
         {
-            get { return LePhi.ToString("#,###,##0") + " đ"; }
+            get { return (LePhi * 1000).ToString("#,###,##0") + " đ"; }
         }
 
         public string TienTraText
         {
-            get { return TienTra.ToString("#,###,##0") + " đ"; }
+            get { return (TienTra * 1000).ToString("#,###,##0") + " đ"; }
         }
 
         public long InvoiceMasterId { get; set; }
