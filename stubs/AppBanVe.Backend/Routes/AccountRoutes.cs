@@ -67,8 +67,7 @@ public static class AccountRoutes
             if (d == null) s.Data.Devices.Add(d = new Device { DeviceKey = c.In.DeviceKey, Status = 3 });
             d.Manufacturer = c.In.Manufacturer; d.Model = c.In.Model; d.Platform = c.In.Platform; d.PlatformVersion = c.In.PlatformVersion;
             d.SerialNumber = c.In.SerialNumber; d.IMEI = c.In.IMEI;
-            var name = string.Join(" ", new[] { c.In.Manufacturer, c.In.Model }.Where(x => !string.IsNullOrWhiteSpace(x)));
-            d.DeviceName ??= name.Length > 0 ? name : c.In.DeviceKey;
+            d.DeviceName ??= c.In.DeviceKey;
             return Api.Ok(new { d.DeviceKey, d.DeviceName, d.Status, d.Manufacturer, d.Model, d.Platform, d.PlatformVersion }, "Đã ghi nhận thông tin thiết bị");
         });
 
