@@ -9,6 +9,7 @@ public class Store
 {
     public int TokenLifetimeSeconds = 3600;
     public string StoreVersion = "1.0";
+    public bool FilesInstalled = true, FilesMaintenance;   // the file server's status
     public SystemSettings Settings = new();
     public List<Company> Companies = new();
     public List<Gate> Gates = new();
@@ -94,7 +95,7 @@ public class Ticket
 {
     public long TicketId, PaymentId, InvoiceMasterId, RefTicketID;
     public string BookingCode, PDFUrl, MaCT, MacTau, GioDi, GioDen, MaGaDi, MaGaDen, TenGaDi, TenGaDen, ToaSo, ToaXe, LoaiCho,
-        TenLoaiCho, HoTen, SoGiayTo, TenDoiTuong, NguoiBan, Signature;
+        TenLoaiCho, HoTen, SoGiayTo, TenDoiTuong, NguoiBan, Signature, CongTT;
     public int Status;            // 5 = waiting to be issued, 1 = issued, 3 = returned
     public int DMTauId, DMTauVLId, DMToaVLId, DMChoVLId, MaPT, GiaVe, GiamGiaPT, GiamGiaTG, BaoHiem, TienThu, LePhi, TienTra;
     public short ChoSo;

@@ -70,7 +70,7 @@ public static class CheckOutRoutes
             {
                 var hist = s.Tickets.Values.Where(t => string.Equals(t.BookingCode, c.In.BookingCode, StringComparison.OrdinalIgnoreCase)).ToList();
                 if (hist.Count == 0) return Api.Err("Không tìm thấy mã đặt chỗ");
-                return Api.Ok(new { BookingCode = c.In.BookingCode, hist[0].PaymentId, PaymentStatus = hist.All(t => t.Status == 3) ? 3 : hist.Any(t => t.Status == 3) ? 2 : 1, CongTT = "PAYLATER" });
+                return Api.Ok(new { BookingCode = c.In.BookingCode, hist[0].PaymentId, PaymentStatus = hist.All(t => t.Status == 3) ? 3 : hist.Any(t => t.Status == 3) ? 2 : 1, hist[0].CongTT });
             }
             return Api.Ok(new { b.BookingCode, b.PaymentId, b.PaymentStatus, b.CongTT, ThoiHanThanhToan = b.ExpiresAt });
         });

@@ -11,7 +11,7 @@ public static class FilesRoutes
 
     public static void Map(WebApplication app, State s)
     {
-        app.MapGet("/files/api/files/status", () => Api.Ok(new { Installed = true, Maintenance = false }));
+        app.MapGet("/files/api/files/status", () => Api.Ok(new { Installed = s.Data.FilesInstalled, Maintenance = s.Data.FilesMaintenance }));
 
         // multipart/form-data, field "file" (optional field "path"); headers MaCT and ApiKey.
         app.MapPost("/files/api/files/upload", async (HttpRequest r) =>
