@@ -1,6 +1,6 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
 // The platform initializer handed to App (Android's AndroidInitializer): the platform's services
-// through DependencyService, and the photo services into the container.
+// through DependencyService, and the gallery into the container (CommonModule registers MediaService on it).
 using AppBanVe.Host.Services;
 using Infra.PhotoCamera.Services;
 using Prism;
@@ -19,7 +19,6 @@ namespace AppBanVe.Host
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             containerRegistry.RegisterSingleton<IMediaPickerService, MediaPickerService>();
-            containerRegistry.Register<IMediaService, MediaService>();
         }
     }
 }

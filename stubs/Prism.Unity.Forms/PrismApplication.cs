@@ -15,8 +15,8 @@ namespace Prism.Unity
     {
         /// <summary>
         /// Start-up order: container and Prism services; initializer.RegisterTypes; RegisterTypes;
-        /// ConfigureModuleCatalog; every WhenAvailable module's RegisterTypes, then every one's OnInitialized (catalog
-        /// order); OnInitialized.
+        /// ConfigureModuleCatalog; module by module in catalog order, each WhenAvailable module's RegisterTypes then
+        /// its OnInitialized; OnInitialized.
         /// </summary>
         protected PrismApplication(IPlatformInitializer initializer = null)
         {
@@ -37,15 +37,12 @@ namespace Prism.Unity
 
             var catalog = (ModuleCatalog)container.Resolve<IModuleCatalog>();
             ConfigureModuleCatalog(catalog);
-            var modules = catalog.Modules.Where(m => m.Value == InitializationMode.WhenAvailable).Select(m => m.Key).ToList();
-            var instances = new IModule[modules.Count];
-            for (int i = 0; i < modules.Count; i++)
+            foreach (var type in catalog.Modules.Where(m => m.Value == InitializationMode.WhenAvailable).Select(m => m.Key).ToList())
             {
-                instances[i] = (IModule)container.Resolve(modules[i]);
-                instances[i].RegisterTypes(container);
-            }
-            foreach (var module in instances)
+                var module = (IModule)container.Resolve(type);
+                module.RegisterTypes(container);
                 module.OnInitialized(container);
+            }
 
             NavigationService = container.Resolve<INavigationService>();
             ModalPopped += (sender, e) => PageNavigationService.OnModalPopped(e.Modal);

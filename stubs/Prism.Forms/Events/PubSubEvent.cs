@@ -1,4 +1,4 @@
-// Stand-in for Prism.Forms: Prism.Events (event aggregator, PubSubEvent / PubSubEvent<T>, thread options, tokens).
+// Stand-in for Prism.Forms: Prism.Events (event aggregator, PubSubEvent / PubSubEvent<T>, thread options).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,11 +15,6 @@ namespace Prism.Events
         UIThread,
         /// <summary>The subscriber runs on a thread-pool thread.</summary>
         BackgroundThread
-    }
-
-    /// <summary>Identifies one subscription.</summary>
-    public sealed class SubscriptionToken
-    {
     }
 
     public interface IEventAggregator
@@ -54,7 +49,6 @@ namespace Prism.Events
     {
         private sealed class Subscription
         {
-            public SubscriptionToken Token;
             public ThreadOption Option;
             public Delegate Strong;
             public WeakReference Target;
@@ -79,18 +73,17 @@ namespace Prism.Events
 
         private readonly List<Subscription> _subscriptions = new List<Subscription>();
 
-        protected SubscriptionToken Add(Delegate action, ThreadOption option, bool keepAlive)
+        protected void Add(Delegate action, ThreadOption option, bool keepAlive)
         {
             if (action == null)
                 throw new ArgumentNullException(nameof(action));
-            var s = new Subscription { Token = new SubscriptionToken(), Option = option, Method = action.GetMethodInfo(), DelegateType = action.GetType() };
+            var s = new Subscription { Option = option, Method = action.GetMethodInfo(), DelegateType = action.GetType() };
             if (keepAlive || action.Target == null)
                 s.Strong = action;
             else
                 s.Target = new WeakReference(action.Target);
             lock (_subscriptions)
                 _subscriptions.Add(s);
-            return s.Token;
         }
 
         protected void Remove(Delegate action)
@@ -99,12 +92,6 @@ namespace Prism.Events
                 return;
             lock (_subscriptions)
                 _subscriptions.RemoveAll(s => s.Matches(action));
-        }
-
-        public void Unsubscribe(SubscriptionToken token)
-        {
-            lock (_subscriptions)
-                _subscriptions.RemoveAll(s => s.Token == token);
         }
 
         /// <summary>Live subscribers at the moment of publishing; collected ones are removed.</summary>
@@ -144,17 +131,11 @@ namespace Prism.Events
 
     public class PubSubEvent : EventBase
     {
-        public SubscriptionToken Subscribe(Action action) => Subscribe(action, ThreadOption.PublisherThread, false);
+        public void Subscribe(Action action) => Add(action, ThreadOption.PublisherThread, false);
 
-        public SubscriptionToken Subscribe(Action action, ThreadOption threadOption) => Subscribe(action, threadOption, false);
+        public void Subscribe(Action action, ThreadOption threadOption) => Add(action, threadOption, false);
 
-        public SubscriptionToken Subscribe(Action action, bool keepSubscriberReferenceAlive) => Subscribe(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive);
-
-        public virtual SubscriptionToken Subscribe(Action action, ThreadOption threadOption, bool keepSubscriberReferenceAlive) => Add(action, threadOption, keepSubscriberReferenceAlive);
-
-        public virtual void Unsubscribe(Action subscriber) => Remove(subscriber);
-
-        public virtual void Publish()
+        public void Publish()
         {
             foreach (var s in Snapshot())
             {
@@ -166,17 +147,13 @@ namespace Prism.Events
 
     public class PubSubEvent<TPayload> : EventBase
     {
-        public SubscriptionToken Subscribe(Action<TPayload> action) => Subscribe(action, ThreadOption.PublisherThread, false);
+        public void Subscribe(Action<TPayload> action, ThreadOption threadOption) => Add(action, threadOption, false);
 
-        public SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption) => Subscribe(action, threadOption, false);
+        public void Subscribe(Action<TPayload> action, bool keepSubscriberReferenceAlive) => Add(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive);
 
-        public SubscriptionToken Subscribe(Action<TPayload> action, bool keepSubscriberReferenceAlive) => Subscribe(action, ThreadOption.PublisherThread, keepSubscriberReferenceAlive);
+        public void Unsubscribe(Action<TPayload> subscriber) => Remove(subscriber);
 
-        public virtual SubscriptionToken Subscribe(Action<TPayload> action, ThreadOption threadOption, bool keepSubscriberReferenceAlive) => Add(action, threadOption, keepSubscriberReferenceAlive);
-
-        public virtual void Unsubscribe(Action<TPayload> subscriber) => Remove(subscriber);
-
-        public virtual void Publish(TPayload payload)
+        public void Publish(TPayload payload)
         {
             foreach (var s in Snapshot())
             {

@@ -20,8 +20,6 @@ namespace Prism.Mvvm
 
         public static bool GetAutowireViewModel(BindableObject bindable) => (bool)bindable.GetValue(AutowireViewModelProperty);
 
-        public static void SetAutowireViewModel(BindableObject bindable, bool value) => bindable.SetValue(AutowireViewModelProperty, value);
-
         /// <summary>Whether navigation may wire the view: not when it said AutowireViewModel="False" or is wired already.</summary>
         internal static bool MayAutowire(BindableObject view)
         {
