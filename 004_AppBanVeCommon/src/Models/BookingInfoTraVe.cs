@@ -4,7 +4,7 @@ using System.Linq;
 namespace AppBanVe.Common.Models
 {
     /// <summary>
-    /// A booking seen for an online return, with the totals of the tickets being returned.
+    /// A booking seen for an online return, with the totals of the tickets being returned (amounts in thousands of dong, as VeBan).
     /// </summary>
     public class BookingInfoTraVe
     {
@@ -26,17 +26,17 @@ namespace AppBanVe.Common.Models
 
         public string TongTienVeText
         {
-            get { return VeTra.Sum(x => x.TienThu).ToString("#,###,##0") + " đ"; }
+            get { return (VeTra.Sum(x => x.TienThu) * 1000).ToString("#,###,##0") + " đ"; }
         }
 
         public string TongLePhiText
         {
-            get { return VeTra.Sum(x => x.LePhi).ToString("#,###,##0") + " đ"; }
+            get { return (VeTra.Sum(x => x.LePhi) * 1000).ToString("#,###,##0") + " đ"; }
         }
 
         public string TongTienTraText
         {
-            get { return VeTra.Sum(x => x.TienTra).ToString("#,###,##0") + " đ"; }
+            get { return (VeTra.Sum(x => x.TienTra) * 1000).ToString("#,###,##0") + " đ"; }
         }
     }
 }

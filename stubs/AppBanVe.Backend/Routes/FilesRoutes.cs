@@ -13,7 +13,7 @@ public static class FilesRoutes
     {
         app.MapGet("/files/api/files/status", () => Api.Ok(new { Installed = s.Data.FilesInstalled, Maintenance = s.Data.FilesMaintenance }));
 
-        // multipart/form-data, field "file" (optional field "path"); headers MaCT and ApiKey.
+        // multipart/form-data, field "file" (optional field "folder"); headers MaCT and ApiKey.
         app.MapPost("/files/api/files/upload", async (HttpRequest r) =>
         {
             string maCT = r.Headers["MaCT"], key = r.Headers["ApiKey"];
@@ -32,7 +32,7 @@ public static class FilesRoutes
                 ContentType = string.IsNullOrEmpty(f.ContentType) || f.ContentType == "application/octet-stream" ? Guess(name) : f.ContentType };
             lock (s.Sync) s.Files[file.Id] = file;
             var url = $"{r.Scheme}://{r.Host}/files/s/{file.Id}";
-            return Api.Ok(new { Url = url, file.Id, FileName = name, Path = $"{form["path"].FirstOrDefault() ?? "/" + co.MaCT.ToLowerInvariant()}/{name}", Size = file.Bytes.Length }, "Tải tệp lên thành công");
+            return Api.Ok(new { Url = url, file.Id, FileName = name, Path = $"{form["folder"].FirstOrDefault() ?? "/" + co.MaCT.ToLowerInvariant()}/{name}", Size = file.Bytes.Length }, "Tải tệp lên thành công");
         });
 
         app.MapGet("/files/s/{id}/{mode?}", (string id, string mode) =>
