@@ -180,7 +180,7 @@ namespace AppBanVe.Host
                     Add(e, "ImageButton" + name + " " + ib.Source + off, null, null, sink, depth);
                     return;
                 case Image im:
-                    if (tap != "" || name != "") Add(e, "Image" + name + " " + im.Source + tap, null, null, sink, depth);
+                    if (tap != "" || name != "") Add(e, "Image" + name + " " + im.Source + tap, im.Source?.ToString(), null, sink, depth);
                     return;
                 case Switch sw:
                     Add(e, "Switch" + name + (sw.IsToggled ? " on" : " off") + off, null, null, sink, depth);

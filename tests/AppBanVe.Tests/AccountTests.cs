@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -188,19 +189,25 @@ namespace AppBanVe.Tests
         }
 
         [Fact]
-        public async Task Logout_asks_then_runs_the_logout_clean_up()
+        public async Task Logout_asks_then_drops_the_session_and_ends_the_app()
         {
-            await app.LoginOk("nvhanoi");
-            var menu = await Menu();
-            await AppFixture.Ui(() => menu.LogoutCommand.Execute());
-            await AppFixture.Dialog();
-            await AppFixture.Answer("Hủy");
-            await Task.Delay(200);
-            Assert.False(Settings.FinishClearResourceForLogoutTask.Task.IsCompleted);
-            await AppFixture.Ui(() => menu.LogoutCommand.Execute());
-            await AppFixture.Dialog();
-            await AppFixture.Answer("Đồng ý");
-            Assert.True(await Settings.FinishClearResourceForLogoutTask.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+            // the app ends its own process, so it runs here as the program that a user starts
+            async Task<(int, string)> Run(string commands)
+            {
+                var start = new ProcessStartInfo("dotnet", "AppBanVe.Host.dll") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true };
+                start.Environment["APPBANVE_DATA"] = Path.Combine(app.DataDir, "logout");
+                using var p = Process.Start(start);
+                await p.StandardInput.WriteAsync(commands);
+                p.StandardInput.Close();
+                var output = await p.StandardOutput.ReadToEndAsync();
+                await p.WaitForExitAsync();
+                return (p.ExitCode, output);
+            }
+            var (code, output) = await Run("type \"Tài khoản ...\" nvhanoi\ntype \"Mật khẩu ...\" " + AppFixture.Password
+                + "\ntap ĐĂNG NHẬP\ntap Menu\ntap ic_logout\ntap Hủy\ntap ic_logout\ntap Đồng ý\n");
+            Assert.Contains("> tap Đồng ý", output);
+            Assert.NotEqual(0, code);
+            Assert.Contains("== Login", (await Run("")).Item2);
         }
     }
 }

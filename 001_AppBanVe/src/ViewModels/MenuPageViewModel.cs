@@ -149,6 +149,10 @@ namespace AppBanVe.ViewModels
             if (result == "Đồng ý")
             {
                 _eventAggregator.GetEvent<DoLogout>().Publish(true);
+                if (await Settings.FinishClearResourceForLogoutTask.Task)
+                {
+                    System.Diagnostics.Process.GetCurrentProcess().Kill();
+                }
             }
         }
 

@@ -205,13 +205,14 @@ namespace AppBanVe.Initialization.Services
             });
         }
         /// <summary>
-        /// Completes the logout task with kill_app. If SetResult throws because the task is already
-        /// done, the catch calls SetResult again.
+        /// Drops the saved session, then completes the logout task with kill_app. If SetResult throws
+        /// because the task is already done, the catch calls SetResult again.
         /// </summary>
         private void CleanResourceForLogout(bool kill_app)
         {
             try
             {
+                _dataService.CleanSettings();
                 Common.Helpers.Settings.FinishClearResourceForLogoutTask.SetResult(kill_app);
             }
             catch
