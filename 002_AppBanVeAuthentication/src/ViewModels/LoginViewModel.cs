@@ -354,6 +354,7 @@ namespace AppBanVe.Authentication.ViewModels
                             param.Add("status", CheckDevice.Data.Status);
 
                             await _navigationService.NavigateAsync("FirstTimeVerify", param);
+                            _dataService.CleanSettings();
                             return;
                         }
                         else
@@ -369,6 +370,7 @@ namespace AppBanVe.Authentication.ViewModels
                             else
                             {
                                 await _pageDialogService.DisplayAlertAsync("Thông báo", "Có lỗi khi lấy thông tin cửa vé. Vui lòng kiểm tra lại đường truyền", "Đóng thông báo");
+                                _dataService.CleanSettings();
                                 return;
                             }
                         }
@@ -376,12 +378,14 @@ namespace AppBanVe.Authentication.ViewModels
                     else
                     {
                         await _pageDialogService.DisplayAlertAsync("Thông báo", "Có lỗi khi kiểm tra thông tin thiết bị đăng ký. Vui lòng kiểm tra lại.", "Đóng thông báo");
+                        _dataService.CleanSettings();
                         return;
                     }
                 }
                 else
                 {
                     await _pageDialogService.DisplayAlertAsync("Thông báo", "Có lỗi khi kiểm tra thông tin thiết bị đăng ký. Vui lòng kiểm tra lại đường truyền.", "Đóng thông báo");
+                    _dataService.CleanSettings();
                     return;
                 }
 
