@@ -493,6 +493,10 @@ namespace AppBanVe.Authentication.ViewModels
         public override void Destroy()
         {
             this._eventAggregator.GetEvent<LoginErrorEvent>().Unsubscribe(onLoginErrorEvent);
+            // A renewal closed without signing in (back key) hands back no token, so the waiting
+            // requests end and the next expired one offers Login again.
+            DBApiAdapterBase.RenewTokenTask?.TrySetResult(null);
+            DBApiAdapterBase.RenewTokenTask = null;
 
         }
 
