@@ -50,9 +50,6 @@ namespace AppBanVe.Initialization.Services
             _eventAggregator.GetEvent<Start_InitApp>().Subscribe(InitAfterLogin);
             _eventAggregator.GetEvent<Common.Events.DoLogout>().Subscribe(CleanResourceForLogout, ThreadOption.BackgroundThread);
             _eventAggregator.GetEvent<SwitchModeDevEvent>().Subscribe(CleanCache, ThreadOption.PublisherThread);
-            // Loads the common cache when the service is built, passing false, before any sign-in
-            // event arrives.
-            _commonDataService.InitCacheData(false);
         }
         private async void InitAfterLogin()
         {
@@ -227,6 +224,9 @@ namespace AppBanVe.Initialization.Services
         /// </summary>
         public async void ReInitApp()
         {
+            // Runs after sign-in or the saved session's load, so the user profile is there and the
+            // common cache's save timer starts.
+            _commonDataService.InitCacheData(false);
             var setting = await DatabaseApiAdapter.GetSetingDataAsync(new Common.Dto.SettingInput
             {
                 ClientTime = DateTime.Now,
