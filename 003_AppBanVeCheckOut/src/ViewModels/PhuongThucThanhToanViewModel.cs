@@ -75,11 +75,13 @@ namespace AppBanVe.CheckOut.ViewModels
             });
             OkCommand = new DelegateCommand(OnOkCommandExecuted);
             _eventAggregator.GetEvent<FinishUpdatePaymentMethodEvent>().Subscribe(OnFinishUpdatePaymentMethod, ThreadOption.UIThread);
+            _eventAggregator.GetEvent<FinishGetBookingStatusEvent>().Subscribe(OnFinishGetBookingStatus, ThreadOption.UIThread);
         }
 
         public override void Destroy()
         {
             _eventAggregator.GetEvent<FinishUpdatePaymentMethodEvent>().Unsubscribe(OnFinishUpdatePaymentMethod);
+            _eventAggregator.GetEvent<FinishGetBookingStatusEvent>().Unsubscribe(OnFinishGetBookingStatus);
             base.Destroy();
         }
 
@@ -143,6 +145,15 @@ namespace AppBanVe.CheckOut.ViewModels
                     BookingCode = _bookingInfo.BookingPerson.BookingCode,
                     PaymentId = _bookingInfo.PaymentId ?? 0
                 });
+            else
+                await GoBackWith(PhuongThucDaChon);
+        }
+
+        /// <summary>The booking's status read again after the update is kept on it, then the page closes.</summary>
+        async void OnFinishGetBookingStatus(BackGrndMsg msg)
+        {
+            if (msg.Data is BookingStatusOutput status && status.BookingCode == _bookingInfo?.BookingPerson?.BookingCode)
+                _bookingInfo.Status = status.PaymentStatus;
             await GoBackWith(PhuongThucDaChon);
         }
 

@@ -12,5 +12,6 @@ namespace AppBanVe.Common.Dto
         public List<LoaiCho> ListLoaiCho { get; set; }
         public List<NhomCho> ListNhomCho { get; set; }
         public List<PThuc> ListDoiTuongKH { get; set; }
+        public List<PThucThanhToan> ListPhuongThucTT { get; set; }
     }
 }

@@ -137,7 +137,7 @@ public static class AccountRoutes
             ListLoaiCho = s.Data.SeatTypes.Select(t => new { t.MaLoaiCho, t.DienGiai, t.NhomCho }),
             ListNhomCho = s.Data.SeatGroups.Select(g => new { g.Code, g.Name }),
             ListDoiTuongKH = s.Data.PassengerTypes.Select(p => new { p.MaPT, p.TenPT, p.TenPTOnline, p.TyLe, p.MoTaDoiTuong, p.CanNgaySinh }),
-            ListPhuongThucTT = s.Data.PaymentMethods,
+            ListPhuongThucTT = s.Data.PaymentMethods.Select(p => new { MaPTTT = p.CongTT, p.TieuDe, p.MoTa, p.Icon }),
             s.Data.Settings.DataVersion,
         }));
     }

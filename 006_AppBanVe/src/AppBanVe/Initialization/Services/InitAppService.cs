@@ -300,6 +300,13 @@ namespace AppBanVe.Initialization.Services
                              _commonDataService.SaveListPhuongThucCache(new System.Collections.ObjectModel.ObservableCollection<Common.Models.PThuc>(danhmuc.Data.ListDoiTuongKH));
                          });
                     }
+                    if (danhmuc.Data.ListPhuongThucTT != null)
+                    {
+                        await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+                         {
+                             _commonDataService.SaveListPTTTCache(new System.Collections.ObjectModel.ObservableCollection<Common.Models.PThucThanhToan>(danhmuc.Data.ListPhuongThucTT));
+                         });
+                    }
                 }
                 // A success status with no data still returns true and leaves the old caches in
                 // place.
