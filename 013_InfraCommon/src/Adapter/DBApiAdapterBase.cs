@@ -46,7 +46,7 @@ namespace Infra.Common.Adapter
                 if (response.StatusCode >= 500)
                 {
                     Publish(AppEvent.ServerDisconnected, "Không kết nối được máy chủ");
-                    eventAggregator?.GetEvent<ErrorMessageEvent>().Publish(new AppEventData { Action = AppEvent.SystemError, Message = text });
+                    eventAggregator?.GetEvent<ErrorMessageEvent>().Publish(new AppEventData { Action = AppEvent.SystemError, Message = JsonConvert.DeserializeObject<ResponseDetail<object>>(text)?.Message });
                     return new ResponseDetail<T> { StatusCode = response.StatusCode, Message = "Lỗi máy chủ" };
                 }
                 if (lastFailed)
