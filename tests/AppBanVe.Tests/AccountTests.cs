@@ -94,16 +94,17 @@ namespace AppBanVe.Tests
             await AppFixture.WaitUntil(() => !(Screen.Leaf(Screen.Root()) is Login));
         }
 
-        // The app started as a program of its own on a data folder; its screen once it shows the text.
-        static async Task<string> Start(string data, string text)
+        // The app started as a program of its own on a data folder (the app may end its own process): exit code and screens.
+        static async Task<(int, string)> Run(string data, string commands)
         {
             var start = new ProcessStartInfo("dotnet", "AppBanVe.Host.dll") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
             start.Environment["APPBANVE_DATA"] = data;
             using var host = Process.Start(start);
-            await host.StandardInput.WriteAsync("wait " + text + "\nquit\n");
+            await host.StandardInput.WriteAsync(commands);
+            host.StandardInput.Close();
             var screen = host.StandardOutput.ReadToEndAsync();
             if (!host.WaitForExit(60000)) host.Kill(true);
-            return await screen;
+            return (host.ExitCode, await screen);
         }
 
         // Jobs 1, 4 (and 37: every module starts): a fresh start goes to Login, one with a saved session to the tabs.
@@ -118,8 +119,8 @@ namespace AppBanVe.Tests
             app.State.StoreVersion = "2.0";
             try
             {
-                Assert.Contains("Phiên bản ứng dụng hiện tại 1.0.0 đã hết hạn sử dụng", await Start(Path.Combine(app.DataDir, "new"), "hết hạn"));
-                Assert.Contains("Phiên bản trên kho ứng dụng: 2.0", await Start(saved, "kho ứng dụng"));
+                Assert.Contains("Phiên bản ứng dụng hiện tại 1.0.0 đã hết hạn sử dụng", (await Run(Path.Combine(app.DataDir, "new"), "wait hết hạn\nquit\n")).Item2);
+                Assert.Contains("Phiên bản trên kho ứng dụng: 2.0", (await Run(saved, "wait kho ứng dụng\nquit\n")).Item2);
             }
             finally { app.State.StoreVersion = shipped; }
         }
@@ -199,19 +200,14 @@ namespace AppBanVe.Tests
         }
 
         [Fact]
-        public async Task Logout_asks_then_runs_the_logout_clean_up()
+        public async Task Logout_asks_then_drops_the_session_and_ends_the_app()
         {
-            await app.LoginOk("nvhanoi");
-            var menu = await Menu();
-            await AppFixture.Ui(() => menu.LogoutCommand.Execute());
-            await AppFixture.Dialog();
-            await AppFixture.Answer("Hủy");
-            await Task.Delay(200);
-            Assert.False(Settings.FinishClearResourceForLogoutTask.Task.IsCompleted);
-            await AppFixture.Ui(() => menu.LogoutCommand.Execute());
-            await AppFixture.Dialog();
-            await AppFixture.Answer("Đồng ý");
-            Assert.True(await Settings.FinishClearResourceForLogoutTask.Task.WaitAsync(TimeSpan.FromSeconds(10)));
+            var logout = Path.Combine(app.DataDir, "logout");
+            var (code, output) = await Run(logout, "type \"Tài khoản ...\" nvhanoi\ntype \"Mật khẩu ...\" " + AppFixture.Password
+                + "\ntap ĐĂNG NHẬP\ntap Menu\ntap ic_logout\ntap Hủy\ntap ic_logout\ntap Đồng ý\n");
+            Assert.Contains("> tap Đồng ý", output);
+            Assert.NotEqual(0, code);
+            Assert.Contains("== Login", (await Run(logout, "")).Item2);
         }
     }
 }

@@ -50,9 +50,6 @@ namespace AppBanVe.Initialization.Services
             _eventAggregator.GetEvent<Start_InitApp>().Subscribe(InitAfterLogin);
             _eventAggregator.GetEvent<Common.Events.DoLogout>().Subscribe(CleanResourceForLogout, ThreadOption.BackgroundThread);
             _eventAggregator.GetEvent<SwitchModeDevEvent>().Subscribe(CleanCache, ThreadOption.PublisherThread);
-            // Loads the common cache when the service is built, passing false, before any sign-in
-            // event arrives.
-            _commonDataService.InitCacheData(false);
         }
         private async void InitAfterLogin()
         {
@@ -205,13 +202,14 @@ namespace AppBanVe.Initialization.Services
             });
         }
         /// <summary>
-        /// Completes the logout task with kill_app. If SetResult throws because the task is already
-        /// done, the catch calls SetResult again.
+        /// Drops the saved session, then completes the logout task with kill_app. If SetResult throws
+        /// because the task is already done, the catch calls SetResult again.
         /// </summary>
         private void CleanResourceForLogout(bool kill_app)
         {
             try
             {
+                _dataService.CleanSettings();
                 Common.Helpers.Settings.FinishClearResourceForLogoutTask.SetResult(kill_app);
             }
             catch
@@ -226,6 +224,9 @@ namespace AppBanVe.Initialization.Services
         /// </summary>
         public async void ReInitApp()
         {
+            // Runs after sign-in or the saved session's load, so the user profile is there and the
+            // common cache's save timer starts.
+            _commonDataService.InitCacheData(false);
             var setting = await DatabaseApiAdapter.GetSetingDataAsync(new Common.Dto.SettingInput
             {
                 ClientTime = DateTime.Now,
@@ -297,6 +298,13 @@ namespace AppBanVe.Initialization.Services
                         await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
                          {
                              _commonDataService.SaveListPhuongThucCache(new System.Collections.ObjectModel.ObservableCollection<Common.Models.PThuc>(danhmuc.Data.ListDoiTuongKH));
+                         });
+                    }
+                    if (danhmuc.Data.ListPhuongThucTT != null)
+                    {
+                        await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
+                         {
+                             _commonDataService.SaveListPTTTCache(new System.Collections.ObjectModel.ObservableCollection<Common.Models.PThucThanhToan>(danhmuc.Data.ListPhuongThucTT));
                          });
                     }
                 }
