@@ -49,7 +49,7 @@ namespace Prism.Unity
             OnInitialized();
         }
 
-        protected IContainerProvider Container { get; }
+        public IContainerProvider Container { get; }
 
         /// <summary>Acts from the page the user sees; "/Name" replaces the main page.</summary>
         protected INavigationService NavigationService { get; set; }

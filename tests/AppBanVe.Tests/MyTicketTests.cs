@@ -26,8 +26,8 @@ namespace AppBanVe.Tests
         public MyTicketTests(AppFixture app) => this.app = app;
 
         static IEventAggregator Events => (IEventAggregator)Application.Current.Resources["eventAggregator"];
-        static readonly Lazy<IMyTicketService> service = new(() => new MyTicketService(Events, new MyTicketDataService()));
-        static IMyTicketService Svc => service.Value;
+        // the service as MyTicketModule registers it in the app's container
+        static IMyTicketService Svc => ((Prism.Unity.PrismApplication)Application.Current).Container.Resolve<IMyTicketService>();
 
         // The tickets tab after the app looked the sale up.
         async Task<(MyTicketPageViewModel, BookingInfo)> Listed(string code)

@@ -139,20 +139,18 @@ namespace AppBanVe.CheckOut.ViewModels
                 await _pageDialogService.DisplayAlertAsync("Thông báo lỗi", msg.Message, "Đóng thông báo");
                 return;
             }
-            if (_bookingInfo?.BookingPerson != null)
-                await _checkOutService.GetBookingStatusAsync(new BookingStatusInput
-                {
-                    BookingCode = _bookingInfo.BookingPerson.BookingCode,
-                    PaymentId = _bookingInfo.PaymentId ?? 0
-                });
-            else
-                await GoBackWith(PhuongThucDaChon);
+            // only sent for a booking (OnOkCommandExecuted): its status is read again, then the page closes
+            await _checkOutService.GetBookingStatusAsync(new BookingStatusInput
+            {
+                BookingCode = _bookingInfo.BookingPerson.BookingCode,
+                PaymentId = _bookingInfo.PaymentId ?? 0
+            });
         }
 
         /// <summary>The booking's status read again after the update is kept on it, then the page closes.</summary>
         async void OnFinishGetBookingStatus(BackGrndMsg msg)
         {
-            if (msg.Data is BookingStatusOutput status && status.BookingCode == _bookingInfo?.BookingPerson?.BookingCode)
+            if (msg.Data is BookingStatusOutput status)
                 _bookingInfo.Status = status.PaymentStatus;
             await GoBackWith(PhuongThucDaChon);
         }
