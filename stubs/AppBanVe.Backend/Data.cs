@@ -34,8 +34,8 @@ public class SystemSettings
 {
     public int DataVersion;                  // catalogue version; the app reloads catalogues when it changes
     public int ThoiGianGiuVe = 600;          // seconds a seat stays held (XinVe)
-    public int ThoiGianGiuVeOnline = 900;    // seconds an online-paid booking waits for payment
-    public int ThoiGianGiuVeTraSau = 1800;   // seconds an unpaid (pay later) booking keeps its seats
+    public int ThoiGianGiuVeOnline = 15;     // minutes an online-paid booking waits for payment
+    public int ThoiGianGiuVeTraSau = 24;     // hours an unpaid (pay later) booking keeps its seats
     public int GiaBaoHiem = 1000;            // insurance per ticket, VND
     public int ChanBanTruocGio = 30;         // minutes before departure when holding stops
     public int SoChoToiDa = 4;               // seats one booking may hold per train

@@ -189,7 +189,16 @@ namespace AppBanVe.Host
             if (it.Element is ToolbarItem ti) { ((IMenuItemController)ti).Activate(); return; }
             for (var e = it.Element; e != null && !(e is Page); e = e.Parent)
             {
-                if (e is VisualElement ve && !ve.IsEnabled) throw new InvalidOperationException("'" + target + "' is disabled");
+                if (e is VisualElement ve && !ve.IsEnabled)
+                {
+                    // a disabled view takes no touch, as on a phone: the list row under it takes the tap, and so does
+                    // the parent of a disabled label; a disabled control outside a row refuses it
+                    var row = e.Parent;
+                    while (row != null && !(row is Cell) && !(row is Page)) row = row.Parent;
+                    if (row is Cell cell && cell.IsEnabled && cell.Parent is ListView list) { TapRow(list, cell); return; }
+                    if (e is Label label && label.GestureRecognizers.Count == 0) continue;
+                    throw new InvalidOperationException("'" + target + "' is disabled");
+                }
                 switch (e)
                 {
                     case Button b: b.SendPressed(); b.SendReleased(); b.SendClicked(); return;

@@ -167,7 +167,8 @@ public class CheckOutTests
         await Tap("Xác nhận");
         await WaitUntil(() => vm.PhuongThucThanhToan?.MaPTTT == "PAYLATER" && !vm.IsShowChonPTTTText);
         await Ui(() => vm.ChonPhuongThucThanhToanCommand.Execute());
-        Assert.True((await ViewModel<PhuongThucThanhToanViewModel>()).PhuongThucTTTraSau.IsSelected); // comes in ticked
+        var page = await ViewModel<PhuongThucThanhToanViewModel>();
+        Assert.Equal((true, 24), (page.PhuongThucTTTraSau.IsSelected, page.Look_TS)); // comes in ticked; the pay-later hours of the system settings
     }
 
     [Theory]

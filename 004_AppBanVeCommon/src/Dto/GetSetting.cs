@@ -23,5 +23,13 @@ namespace AppBanVe.Common.Dto
         /// Insurance price per ticket, in dong.
         /// </summary>
         public decimal GiaBaoHiem { get; set; }
+        /// <summary>
+        /// Hours an unpaid (pay later) booking waits for payment.
+        /// </summary>
+        public int ThoiGianGiuVeTraSau { get; set; }
+        /// <summary>
+        /// Minutes an online-paid booking waits for payment.
+        /// </summary>
+        public int ThoiGianGiuVeOnline { get; set; }
     }
 }

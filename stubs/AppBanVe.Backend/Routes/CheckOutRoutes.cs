@@ -59,7 +59,7 @@ public static class CheckOutRoutes
             if (pm == null) return Api.Ok(new { Status = 0, ErrorMsg = "Phương thức thanh toán không hợp lệ" });
             b.CongTT = pm.CongTT;
             b.PaymentId = 9000000 + s.NextId();
-            b.ExpiresAt = DateTime.Now.AddSeconds(pm.TraSau ? s.Data.Settings.ThoiGianGiuVeTraSau : s.Data.Settings.ThoiGianGiuVeOnline);
+            b.ExpiresAt = pm.TraSau ? DateTime.Now.AddHours(s.Data.Settings.ThoiGianGiuVeTraSau) : DateTime.Now.AddMinutes(s.Data.Settings.ThoiGianGiuVeOnline);
             foreach (var t in TicketsOf(s, b)) t.PaymentId = b.PaymentId;
             return Api.Ok(new { Status = 1, ErrorMsg = (string)null, b.BookingCode, b.CongTT, b.PaymentId, b.PaymentStatus, ThoiHanThanhToan = b.ExpiresAt, TongTien = Total(s, b) });
         });
@@ -163,7 +163,7 @@ public static class CheckOutRoutes
         booking = new Booking
         {
             BookingCode = p.BookingCode, Person = p, CongTT = pm?.CongTT ?? "PAYLATER", Seller = c.User.UserName, PaymentId = 9000000 + s.NextId(), CreatedAt = now,
-            ExpiresAt = now.AddSeconds(pm?.TraSau == false ? s.Data.Settings.ThoiGianGiuVeOnline : s.Data.Settings.ThoiGianGiuVeTraSau),
+            ExpiresAt = pm?.TraSau == false ? now.AddMinutes(s.Data.Settings.ThoiGianGiuVeOnline) : now.AddHours(s.Data.Settings.ThoiGianGiuVeTraSau),
         };
         foreach (var t in tickets)
         {

@@ -236,6 +236,8 @@ namespace AppBanVe.Initialization.Services
             }, Common.Helpers.Settings.Current.AccessToken);
             if (setting.StatusCode == 0 && setting.Data != null)
             {
+                Common.Helpers.Settings.ThoiGianGiuVeTraSau = setting.Data.ThoiGianGiuVeTraSau;
+                Common.Helpers.Settings.ThoiGianGiuVeOnline = setting.Data.ThoiGianGiuVeOnline;
                 // The settings are saved before the catalog fetch, so a failed fetch still leaves
                 // the new DataVersion. Because of that, the next run will not fetch again.
                 if (_commonDataService.GetSettings().DataVersion != setting.Data.DataVersion)
