@@ -142,6 +142,9 @@ namespace AppBanVe.Tests
             Assert.Contains("6 ký tự", await Ok(AppFixture.Password, "abc", "abc"));
             await AppFixture.Answer("Đồng ý");
             Assert.Contains("Tiếp tục", await Ok(AppFixture.Password, "MoiMoi1", "MoiMoi1"));
+            await AppFixture.Answer(null);
+            Assert.Equal(AppFixture.Password, app.State.Account("nvsaigon").Password);
+            Assert.Contains("Tiếp tục", await Ok(AppFixture.Password, "MoiMoi1", "MoiMoi1"));
             await AppFixture.Answer("Tiếp tục");
             Assert.Equal("Thay đổi mât khẩu thành công", (await AppFixture.Dialog()).Message);
             Assert.Equal("MoiMoi1", app.State.Account("nvsaigon").Password);

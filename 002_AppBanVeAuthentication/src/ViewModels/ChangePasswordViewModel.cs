@@ -123,9 +123,9 @@ namespace AppBanVe.Authentication.ViewModels
             if (ChangePassTask == null || (ChangePassTask != null && ChangePassTask.IsCompleted))
             {
                 var lstString = await _pageDialogService.DisplayActionSheetAsync("Thông báo", "Không", "Tiếp tục", "Bạn có chắc chắn muốn thay đổi mật khẩu không?");
-                // Only the "Không" answer cancels. Any other returned text goes on to send the
-                // request.
-                if (lstString == "Không") return;
+                // Only the "Tiếp tục" answer goes on to send the request. Any other returned text,
+                // or none, cancels.
+                if (lstString != "Tiếp tục") return;
 
                 // The task is kept only to block duplicate taps, not awaited. Success or failure
                 // is reported through the event.
