@@ -15,9 +15,12 @@ namespace AppBanVe.Authentication.Views
         /// <summary>
         /// The name must match the close button's Clicked attribute in the XAML, or loading fails.
         /// </summary>
-        void Button_Clicked(object sender, EventArgs e)
+        async void Button_Clicked(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.GetCurrentProcess().CloseMainWindow();
+            if (Navigation.ModalStack.Count > 0)
+                await Navigation.PopModalAsync();
+            else if (Navigation.NavigationStack.Count > 1)
+                await Navigation.PopAsync();
         }
     }
 }
