@@ -64,8 +64,10 @@ namespace AppBanVe.CheckOut.Controls.Popups
                     // Children can pick a birth date up to 10 years back from today. MaximumDate
                     // is set again after MinimumDate, so both limits hold once Focus opens the
                     // picker.
+                    dpNgaySinh.DateSelected -= dpNgaySinh_DateSelected;
                     dpNgaySinh.MinimumDate = DateTime.Now.AddYears(-10);
                     dpNgaySinh.MaximumDate = DateTime.Now;
+                    dpNgaySinh.DateSelected += dpNgaySinh_DateSelected;
                     dpNgaySinh.Focus();
                     break;
                 case 13:
