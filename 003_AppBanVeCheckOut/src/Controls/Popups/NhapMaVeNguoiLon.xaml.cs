@@ -57,9 +57,9 @@ namespace AppBanVe.CheckOut.Controls.Popups
 
             if (string.IsNullOrEmpty(txtMaVeNguoiLonChieuVe.Text) || (!string.IsNullOrEmpty(txtMaVeNguoiLonChieuVe.Text) && txtMaVeNguoiLonChieuVe.Text.Trim() == null))
             {
-                // An empty return field is rejected only on round trips; one-way trips go on
-                // without it.
-                if (Settings.IsKhuHoi)
+                // An empty return field is rejected only when the return row is shown; otherwise
+                // the check goes on without it.
+                if (StackChieuVe.IsVisible)
                 {
                     await _pageDialogService.DisplayAlertAsync("Thông báo", "Quý khách cần nhập mã vé người lớn chiều về. Kiểm tra lại!", "Đóng");
                     return;
@@ -76,9 +76,9 @@ namespace AppBanVe.CheckOut.Controls.Popups
                     // The catch below turns either case into the format message.
                     _inputCheckTreEm.AdultTicketID = long.Parse(txtMaVeNguoiLon.Text);
 
-                    if (Settings.IsKhuHoi)
+                    if (StackChieuVe.IsVisible)
                     {
-                        // The return ticket is parsed only on round trips.
+                        // The return ticket is parsed only when the return row is shown.
                         _inputCheckTreEm.ReturnAdultTicketID = long.Parse(txtMaVeNguoiLonChieuVe.Text);
                     }
 
