@@ -231,10 +231,9 @@ namespace AppBanVe.CheckOut.Services
 
         public void DeleteNguoiDatVeCacheByKey(string key)
         {
-            // Reloads from the cache and replaces the held list, so unsaved changes in memory are
-            // lost and the new list has no change handler; the removal is saved at once for that
-            // reason.
-            _listNguoiDatVeCache = TryGetCache<ObservableCollection<BookingPerson>>(_keyNguoiDatVeCache) ?? new ObservableCollection<BookingPerson>();
+            // Uses the held list, loading it with its change handler if needed; the removal is
+            // saved at once.
+            getListNguoiDatVeCache();
             if (_listNguoiDatVeCache != null)
             {
                 var nguoidatve = _listNguoiDatVeCache.Where(x => x.Id == key).FirstOrDefault();
