@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace AppBanVe.CheckOut.Services
@@ -93,10 +94,9 @@ namespace AppBanVe.CheckOut.Services
                 var response = await DatabaseApiAdapter.GetBookingInfosAsync(input, "");
                 if (response.StatusCode == 0 && response.Data != null)
                 {
-                    if(response.Data.BookingInfos != null)
+                    if(response.Data.BookingInfos != null && response.Data.BookingInfos.Any())
                     {
-                        // Only the first booking is checked; an empty list would throw here, since
-                        // only null is tested.
+                        // Only the first booking is checked; an empty list skips this check.
                         var item = response.Data.BookingInfos[0];
                         if(item != null)
                         {

@@ -409,7 +409,7 @@ namespace AppBanVe.MyTicket.ViewModels
                 var _bookingDS = (BookingInfoOutput)msg.Data;
                 if (_bookingDS != null)
                 {
-                    if (_bookingDS.BookingInfos != null)
+                    if (_bookingDS.BookingInfos != null && _bookingDS.BookingInfos.Any())
                     {
                         foreach (var item in _bookingDS.BookingInfos)
                         {
@@ -497,9 +497,8 @@ namespace AppBanVe.MyTicket.ViewModels
                             }
                         }
 
-                        // PaymentId is cast to long, so a null PaymentId (no ticket group, or a
-                        // null value from the server) makes this cast throw inside an async void
-                        // handler.
+                        // PaymentId is cast to long, so a null PaymentId from the server makes
+                        // this cast throw inside an async void handler.
                         _booking.Status = await _myTicketServices.GetBookingStatusAsync(new BookingStatusInput()
                         { BookingCode = _booking.BookingPerson.BookingCode, PaymentId = (long)_booking.PaymentId });
                         //kiếm tra booking đã có trên máy chưa
