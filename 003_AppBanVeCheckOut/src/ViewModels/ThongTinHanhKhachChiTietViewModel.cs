@@ -287,6 +287,7 @@ namespace AppBanVe.CheckOut.ViewModels
                 RaisePropertyChanged("DoiTuong");
                 RaisePropertyChanged("HoTen");
                 RaisePropertyChanged("SoGiayTo");
+                RaisePropertyChanged("IsEnabledSoGiayTo");
             }
 
         }
