@@ -258,7 +258,7 @@ namespace AppBanVe.CheckOut.ViewModels
                         thongTinHK.VeChieuDi = veChieuDi;
                         if (Settings.DanhSachHK != null)
                         {
-                            var hk = Settings.DanhSachHK.Where(x => x.VeChieuDi.TicketId == item.TicketId).FirstOrDefault();
+                            var hk = Settings.DanhSachHK.Where(x => x.VeChieuDi != null && x.VeChieuDi.TicketId == item.TicketId).FirstOrDefault();
                             if (hk != null)
                             {
                                 thongTinHK.DoiTuong = hk.DoiTuong ?? new AppBanVe.Common.Models.PThuc();
