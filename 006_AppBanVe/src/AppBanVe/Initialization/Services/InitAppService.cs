@@ -238,12 +238,16 @@ namespace AppBanVe.Initialization.Services
             {
                 Common.Helpers.Settings.ThoiGianGiuVeTraSau = setting.Data.ThoiGianGiuVeTraSau;
                 Common.Helpers.Settings.ThoiGianGiuVeOnline = setting.Data.ThoiGianGiuVeOnline;
-                // The settings are saved before the catalog fetch, so a failed fetch still leaves
-                // the new DataVersion. Because of that, the next run will not fetch again.
+                // The settings are saved only after the catalog fetch succeeds, so a failed fetch
+                // keeps the old DataVersion and the next run fetches again.
                 if (_commonDataService.GetSettings().DataVersion != setting.Data.DataVersion)
                 {
+                    if (!await GetAllDanhMucAsync())
+                    {
+                        Common.Helpers.Settings.FinishInitAppTask.SetResult(false);
+                        return;
+                    }
                     _commonDataService.SaveSettings(setting.Data);
-                    await GetAllDanhMucAsync();
                 }
             }
             else
@@ -341,8 +345,8 @@ namespace AppBanVe.Initialization.Services
             // reset state.
             if (setting.StatusCode == 0 && setting.Data != null)
             {
-                _commonDataService.SaveSettings(setting.Data);
-                await GetAllDanhMucAsync();
+                if (await GetAllDanhMucAsync())
+                    _commonDataService.SaveSettings(setting.Data);
             }
         }
     }
