@@ -159,6 +159,9 @@ namespace AppBanVe.Tests
             await app.LoginOk("nvhanoi");
             await AppFixture.Navigate("AccountDetail");
             var vm = await AppFixture.ViewModel<AccountDetailViewModel>();
+            await AppFixture.Ui(() => { vm.UserProfile.DienThoai = null; vm.SaveCommand.Execute(); });
+            Assert.Contains("Bạn có chắc chắn muốn cập nhật", (await AppFixture.Dialog()).Message);
+            await AppFixture.Answer("Thoát");
             await AppFixture.Ui(() => { vm.UserProfile.DienThoai = "09ab"; vm.SaveCommand.Execute(); });
             Assert.Contains("số điện thoại chưa đúng định dạng", (await AppFixture.Dialog()).Message);
             await AppFixture.Answer("Đồng ý");

@@ -36,10 +36,10 @@ namespace AppBanVe.Initialization.ViewModels
             SaveCommand = new DelegateCommand(OnSaveCommandExecuted);
             CancelCommand = new DelegateCommand(OnCancelCommandExecuted);
             PickPhotoCommand = new DelegateCommand(OnPickPhotoCommandExecuted);
-            // The handlers run on the publishing thread, which is a Task.Run worker for both
-            // events, so each handler is an async void that awaits the dialog service.
-            _eventAggregator.GetEvent<UpdateUserInfo>().Subscribe(onFinishUpdateUserInfoEvent, ThreadOption.PublisherThread);
-            _eventAggregator.GetEvent<UpdateUserAvatar>().Subscribe(onUpdateAvatarEvent, ThreadOption.PublisherThread);
+            // Both events are published from a Task.Run worker, so the handlers are dispatched to
+            // the UI thread; each handler is an async void that awaits the dialog service.
+            _eventAggregator.GetEvent<UpdateUserInfo>().Subscribe(onFinishUpdateUserInfoEvent, ThreadOption.UIThread);
+            _eventAggregator.GetEvent<UpdateUserAvatar>().Subscribe(onUpdateAvatarEvent, ThreadOption.UIThread);
         }
         public override void Destroy()
         {
@@ -111,9 +111,8 @@ namespace AppBanVe.Initialization.ViewModels
         public DelegateCommand SaveCommand { get; }
         private async void OnSaveCommandExecuted()
         {
-            // An empty or blank phone number skips the format check. A null DienThoai throws here
-            // because Trim is called on it.
-            if (UserProfile.DienThoai.Trim().Length > 0)
+            // An empty, blank or null phone number skips the format check.
+            if (!string.IsNullOrWhiteSpace(UserProfile.DienThoai))
             {
                 if (!AppBanVe.Common.Helpers.StringHelper.IsPhoneNumber(UserProfile.DienThoai))
                 {
@@ -153,9 +152,13 @@ namespace AppBanVe.Initialization.ViewModels
                 "Thư viện",
                 "Thoát"
             };
-            // Cancel and destruction are passed as empty strings. Any choice other than "Camera",
-            // including "Thoát", goes to the gallery picker inside UpdateAvata.
+            // Cancel and destruction are passed as empty strings. Any choice other than "Camera"
+            // or "Thư viện", including "Thoát" or dismissing the sheet, ends the operation.
             string source = await _pageDialogService.DisplayActionSheetAsync("Bạn chọn ảnh từ?", "", "", actions.ToArray());
+            if (source != "Camera" && source != "Thư viện")
+            {
+                return;
+            }
             UpdateAvatarTask = _staffProfileService.UpdateAvata(UserProfile, source);
         }
     }
