@@ -84,9 +84,9 @@ namespace AppBanVe.MyTicket.Controls.Popups
                     }
                     else if(item == "Tải lại vé")
                     {
-                        // The returned task is not awaited, so the message below is sent before
+                        // The returned task is awaited, so the message below is sent after
                         // this call completes.
-                        var result = _myTicketServices.GetBookingInfosAsync(new BookingInfoInput()
+                        await _myTicketServices.GetBookingInfosAsync(new BookingInfoInput()
                         {
                             bookingCode = _bookingInfo.BookingPerson.BookingCode,
                             mobile = _bookingInfo.BookingPerson.Mobile,
