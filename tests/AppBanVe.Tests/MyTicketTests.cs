@@ -58,6 +58,8 @@ namespace AppBanVe.Tests
             Assert.Equal("Bạn không có đơn chưa thanh toán nào", vm.ThongBaoText);
             await Ui(() => vm.TapAllCommand.Execute());
             Assert.True(Shown(vm, paid) && !Shown(vm, unpaid));
+            await Svc.GetBookingInfosAsync(new BookingInfoInput { bookingCode = unpaid, mobile = Mobile });
+            await WaitUntil(() => Shown(vm, unpaid));
         }
 
         [Fact]

@@ -542,9 +542,7 @@ namespace AppBanVe.MyTicket.ViewModels
                             _danhSachBookingBak.Insert(0, _booking);
                         }
 
-                        // Only the two filtered views are rebuilt here. With the "all" tab active,
-                        // DanhSachBooking may be the same instance as the backing list (after the
-                        // cache load), and then the Insert above already shows in it.
+                        // The shown list is rebuilt from the backing list for the active tab.
                         if (_bookingCodeChuaTT.IsActive)
                         {
                             _danhSachBooking = new ObservableCollection<BookingInfo>(_danhSachBookingBak.Where(x => x.Status == 0));
@@ -553,9 +551,13 @@ namespace AppBanVe.MyTicket.ViewModels
                         {
                             _danhSachBooking = new ObservableCollection<BookingInfo>(_danhSachBookingBak.Where(x => x.Status == 1));
                         }
+                        else if (!ReferenceEquals(_danhSachBooking, _danhSachBookingBak))
+                        {
+                            _danhSachBooking = new ObservableCollection<BookingInfo>(_danhSachBookingBak);
+                        }
 
                         //Xóa giá trị lưu bookingCode sau khi thanh toán.
-                        if (!String.IsNullOrEmpty(Settings.BookingCode))
+                        if (!String.IsNullOrEmpty(Settings.BookingCode) && Settings.BookingCode == _booking.BookingPerson.BookingCode)
                         {
                             Settings.BookingCode = null;
                             Settings.TauDi = null;
@@ -593,7 +595,7 @@ namespace AppBanVe.MyTicket.ViewModels
                 _danhSachBooking = _danhSachBookingBak;
                 
                 //kiem tra status 0 = 1 hay không
-                foreach (var _bookingInfo in _danhSachBooking)
+                foreach (var _bookingInfo in _danhSachBooking.ToList())
                 {
                     // && binds tighter than ||, so the test is (has a code and Status != 1) or
                     // (Status == 1 and not all downloaded). The code check does not guard the
@@ -603,8 +605,8 @@ namespace AppBanVe.MyTicket.ViewModels
                         )
                     {
                         // The requests run one after another because of the await. The results
-                        // arrive as events and may modify the backing list while this loop is
-                        // enumerating the same collection.
+                        // arrive as events and may modify the backing list; this loop enumerates
+                        // a snapshot of it.
                         await _myTicketServices.GetBookingInfosAsync(new BookingInfoInput()
                         {
                             bookingCode = _bookingInfo.BookingPerson.BookingCode,
