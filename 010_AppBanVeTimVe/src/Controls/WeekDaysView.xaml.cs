@@ -14,7 +14,7 @@ namespace AppBanVe.TimVe.Controls
             double cWidth = Application.Current.MainPage.Width / 7;
             var newCol = new ColumnDefinition
             {
-                Width = new GridLength(cWidth, GridUnitType.Absolute)
+                Width = cWidth > 0 ? new GridLength(cWidth, GridUnitType.Absolute) : new GridLength(1, GridUnitType.Star)
             };
 
             // One definition is added seven times, one for each DayView column 0 to 6, so a change

@@ -15,13 +15,13 @@ namespace AppBanVe.TimVe.Controls
             InitializeComponent();
 
             // Reads the page width once at construction; if layout hasn't run yet the width may
-            // still be unset, giving unusable columns. Example: a 350-wide page gives 50 per
-            // column.
+            // still be unset, and the columns then share the available width equally. Example: a
+            // 350-wide page gives 50 per column.
             var columnWith = (Application.Current.MainPage.Width / 7);
 
             var weekColumnDef = new ColumnDefinition()
             {
-                Width = new GridLength(columnWith, GridUnitType.Absolute),
+                Width = columnWith > 0 ? new GridLength(columnWith, GridUnitType.Absolute) : new GridLength(1, GridUnitType.Star),
             };
 
             // One definition object is shared by all seven columns.
