@@ -486,7 +486,7 @@ namespace AppBanVe.TimVe.Services
                             mes = new BackGrndMsg("Finish_XinVe", "Vé tết chưa mở bán.", cho);
                             break;
                         default:
-                            _eventAggregator.GetEvent<FinishXinVeEvent>().Publish(new BackGrndMsg("ERROR", null, cho));
+                            mes = new BackGrndMsg("ERROR", null, cho);
                             break;
                     }
 
