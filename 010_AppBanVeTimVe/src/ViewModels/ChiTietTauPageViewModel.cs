@@ -30,6 +30,7 @@ namespace AppBanVe.TimVe.ViewModels
         private HubConnection TicketHubConnection;
         private IHubProxy TickHubProxy;
         private bool _isConnected;
+        private System.Timers.Timer _timerDuration;
 
         [Obsolete]
         public bool IsConnected
@@ -1308,6 +1309,8 @@ namespace AppBanVe.TimVe.ViewModels
             _eventAggregator.GetEvent<FinishXinVeEvent>().Unsubscribe(onFinishXinVeEvent);
             _eventAggregator.GetEvent<FinishNhaVeListEvent>().Unsubscribe(onFinishNhaVeListEvent);
             _eventAggregator.GetEvent<FinishGetBangGiaVeByTauIdEvent>().Unsubscribe(onFinishGetBangGiaVeEvent);
+            _timerDuration.Elapsed -= timer_Tick;
+            _timerDuration.Stop();
         }
         #endregion
 
@@ -1359,7 +1362,7 @@ namespace AppBanVe.TimVe.ViewModels
             // The earlier timer is stopped first, so one countdown runs at a time.
             if (Settings.TimerDuration != null)
                 Settings.TimerDuration.Stop();
-            Settings.TimerDuration = new System.Timers.Timer();
+            Settings.TimerDuration = _timerDuration = new System.Timers.Timer();
             Settings.TimerDuration.Elapsed += new System.Timers.ElapsedEventHandler(timer_Tick);
             Settings.TimerDuration.Interval = 1000;
             Settings.TimerDuration.Enabled = true;
@@ -1671,9 +1674,9 @@ namespace AppBanVe.TimVe.ViewModels
                         // dropped.
                         if (toaxes[j].Id == data.DMToaVLId && toaxes[j].Chos != null && toaxes[j].Chos.Count > 0)
                         {
-                            // Main seats and extra seats are searched together. ChoPhus must not
-                            // be null here, because Union throws on a null argument.
-                            var chos = toaxes[j].Chos.Union(toaxes[j].ChoPhus).ToList();
+                            // Main seats and extra seats are searched together. A null ChoPhus
+                            // is treated as an empty list.
+                            var chos = toaxes[j].Chos.Union(toaxes[j].ChoPhus ?? Enumerable.Empty<DMLoaiChoVatLy>()).ToList();
                             for (int k = 0; k < chos.Count; k++)
                             {
                                 // The seat Id and the ticket id must both match, so a change for
