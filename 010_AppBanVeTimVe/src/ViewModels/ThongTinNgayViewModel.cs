@@ -474,9 +474,9 @@ namespace AppBanVe.TimVe.ViewModels
 
 				public Task UpdateBackgroundDateInRange()
 				{
-						// Runs on a background thread and is not awaited by callers; property
+						// Runs on the main thread and is not awaited by callers; property
 						// changes on the day models are raised from that thread.
-						return Task.Run(() =>
+						return Device.InvokeOnMainThreadAsync(() =>
 						{
 								if (_isKhuHoi)
 								{
