@@ -96,6 +96,10 @@ namespace AppBanVe.Tests
             await WaitUntil(() => vm.Data.Any(r => r.ID.ToString() == id));
             var row = vm.Data.Single(r => r.ID.ToString() == id);
             Assert.Equal((50000, "Thu", "BS" + id), (row.SoTien, row.LoaiThuChi, row.SoCT));
+            // the end date picked as today while the start keeps the time of opening
+            await Ui(() => { vm.NgayKetThuc = DateTime.Today; vm.TraTimCommand.Execute(); });
+            await R.Settle();
+            Assert.Empty(AppBanVe.Host.HostPlatform.Dialogs);
             await Ui(() => { vm.NgayBatDau = vm.NgayKetThuc = new DateTime(2024, 5, 20); vm.TraTimCommand.Execute(); });
             await WaitUntil(() => vm.IsNotShowDanhSach);
         }

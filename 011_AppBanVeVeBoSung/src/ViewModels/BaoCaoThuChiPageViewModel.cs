@@ -136,7 +136,7 @@ namespace AppBanVe.VeBoSung.ViewModels
         private async void OnTraTimCommandExecuted()
         {
             // A start date equal to the end date is accepted as a one-day range.
-            if(_ngayBatDau > _ngayKetThuc)
+            if(_ngayBatDau.Date > _ngayKetThuc.Date)
             {
                 await _pageDialogService.DisplayAlertAsync("Thông báo", "Ngày bắt đầu phải nhỏ hơn hoặc bằng ngày kết thúc. Vui lòng chọn lại giai đoạn. Xin cảm ơn!", "Đóng thông báo");
                 return;
