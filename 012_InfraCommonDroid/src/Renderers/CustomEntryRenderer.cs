@@ -29,9 +29,9 @@ namespace Infra.Common.Droid.Renderers
                 GradientDrawable gd = new GradientDrawable();
                 gd.SetColor(Android.Graphics.Color.Transparent.ToArgb());
                 Control.SetBackgroundDrawable(gd);
-                // Subtracts the RelativeLayoutDirection bit from the current gravity, which leaves
+                // Clears the RelativeLayoutDirection bit from the current gravity, which leaves
                 // the absolute horizontal flags in place.
-                Control.Gravity = Control.Gravity - (int)GravityFlags.RelativeLayoutDirection;
+                Control.Gravity = Control.Gravity & ~GravityFlags.RelativeLayoutDirection;
                 Control.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.Black));
                 // Padding is in raw pixels, so the 5 above and below is not scaled by screen
                 // density.
