@@ -44,10 +44,10 @@ namespace Infra.Common.Droid.Renderers
                 // 5 at density 2 gives 30 px.
                 Control.SetPadding((int)DpToPixels(this.Context, Convert.ToSingle(roundBorderDatePicker.PadingLeft + roundBorderDatePicker.LeftIconPading)), (int)DpToPixels(this.Context, Convert.ToSingle(roundBorderDatePicker.PadingTop)),
                     (int)DpToPixels(this.Context, Convert.ToSingle(roundBorderDatePicker.PadingRight + roundBorderDatePicker.RightIconPading)), (int)DpToPixels(this.Context, Convert.ToSingle(roundBorderDatePicker.PadingBottom)));
-                // Subtracting enum values does arithmetic, not a flag clear; the alignment
+                // The horizontal and vertical gravity bits are cleared first; the alignment
                 // branches below then OR in vertical centering plus the horizontal flag.
-                Control.Gravity -= GravityFlags.NoGravity;
-                Control.Gravity -= GravityFlags.CenterVertical;
+                Control.Gravity &= ~GravityFlags.RelativeHorizontalGravityMask;
+                Control.Gravity &= ~GravityFlags.VerticalGravityMask;
                 if (roundBorderDatePicker.HorizontalTextAlignment == Xamarin.Forms.TextAlignment.Start)
                 {
                     Control.Gravity |= GravityFlags.CenterVertical;
