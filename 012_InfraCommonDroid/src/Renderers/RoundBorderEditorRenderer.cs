@@ -84,7 +84,7 @@ namespace Infra.Common.Droid.Renderers
                 }
 
 
-                Control.InputType = Android.Text.InputTypes.TextFlagNoSuggestions;
+                Control.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagMultiLine | Android.Text.InputTypes.TextFlagNoSuggestions;
             }
         }
 
