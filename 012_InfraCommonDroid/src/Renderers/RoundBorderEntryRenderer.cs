@@ -107,7 +107,7 @@ namespace Infra.Common.Droid.Renderers
 
 				if (em.KeyboardType == KeyboardTypes.TextPassword)
 				{
-					Control.InputType = InputTypes.TextFlagNoSuggestions;
+					Control.InputType = InputTypes.ClassText | InputTypes.TextVariationPassword | InputTypes.TextFlagNoSuggestions;
 				}
 				else if (em.KeyboardType == KeyboardTypes.Numeric)
 				{
@@ -119,15 +119,15 @@ namespace Infra.Common.Droid.Renderers
 				}
 				else if (em.KeyboardType == KeyboardTypes.NumericPassword)
 				{
-					Control.InputType = InputTypes.TextVariationPassword;
+					Control.InputType = InputTypes.ClassNumber | InputTypes.NumberVariationPassword;
 				}
 				else if (em.KeyboardType == KeyboardTypes.Email)
 				{
-					Control.InputType = InputTypes.TextVariationEmailAddress;
+					Control.InputType = InputTypes.ClassText | InputTypes.TextVariationEmailAddress;
 				}
 				else if (em.KeyboardType == KeyboardTypes.Text)
 				{
-					Control.InputType = InputTypes.TextVariationUri;
+					Control.InputType = InputTypes.ClassText;
 				}
 				else if (em.KeyboardType == KeyboardTypes.Decimal)
 				{
@@ -335,8 +335,8 @@ namespace Infra.Common.Droid.Renderers
 			}
 
 			var drawable = new BitmapDrawable(Resources, Bitmap.CreateScaledBitmap(srcBimap, widthPixel, heightPixel, true));
-			// The bounds use the dp values as pixels, while the bitmap itself was made in pixels.
-			drawable.SetBounds(0, 0, width1, height);
+			// The bounds use the same pixel size as the bitmap.
+			drawable.SetBounds(0, 0, widthPixel, heightPixel);
 			return drawable;
 		}
 		/// <summary>
