@@ -42,8 +42,8 @@ namespace Infra.Common.Droid.Renderers
 
 				// These flags are removed before a horizontal flag is added, so the chosen
 				// alignment replaces the default rather than mixing with it.
-				Control.Gravity -= GravityFlags.RelativeLayoutDirection;
-				Control.Gravity -= GravityFlags.AxisPullBefore;
+				Control.Gravity &= ~GravityFlags.RelativeLayoutDirection;
+				Control.Gravity &= ~GravityFlags.AxisPullBefore;
 
 
 				// Alignment is OR-ed into the current gravity, so the vertical part of the default
