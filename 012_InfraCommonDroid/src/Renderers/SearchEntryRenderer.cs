@@ -34,7 +34,7 @@ namespace Infra.Common.Droid.Renderers
                 Control.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.White));
                 // Removes the RelativeLayoutDirection bit so that the Left and Right flag checks
                 // below compare against absolute sides.
-                Control.Gravity = Control.Gravity - (int)GravityFlags.RelativeLayoutDirection;
+                Control.Gravity = Control.Gravity & ~GravityFlags.RelativeLayoutDirection;
                 // Text aligned to the left loses its left padding, so it starts flush with the
                 // frame edge.
                 if (Control.Gravity.HasFlag(GravityFlags.Left))
