@@ -239,11 +239,14 @@ namespace Infra.Common.Droid.Renderers
                 //이전 값을 non selected 로 변경한다.
 
                 //Deselect 처리
-                ChildContentPage cpPre = (Element.Children[_PreviousPageIdx] as ChildContentPage);
-                cpPre.TabStatus = TabStatusValues.Normal;
-                if (cpPre.TabChangedEvent != null)
+                if (_PreviousPageIdx >= 0)
                 {
-                    cpPre.TabChangedEvent(this, TabActionValues.Unselected);
+                    ChildContentPage cpPre = (Element.Children[_PreviousPageIdx] as ChildContentPage);
+                    cpPre.TabStatus = TabStatusValues.Normal;
+                    if (cpPre.TabChangedEvent != null)
+                    {
+                        cpPre.TabChangedEvent(this, TabActionValues.Unselected);
+                    }
                 }
 
                 _PreviousPageIdx = item.ItemId;
