@@ -59,6 +59,7 @@ namespace Infra.Common.Droid.Services
 			string filename="img_"+DateTime.Now.ToString("ddMMyyyhhmmss") + ".jpg";
 			try
 			{
+				Directory.CreateDirectory(documentsPath);
 				WebClient webClient = new WebClient();
 				string pathToNewFile = Path.Combine(documentsPath, filename);
 				webClient.DownloadProgressChanged += (s, e) => {
