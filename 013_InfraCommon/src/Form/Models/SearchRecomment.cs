@@ -28,7 +28,7 @@ namespace Infra.Common.Form.Models
         public DateTime SearchTime { get; set; }
 
         [JsonIgnore]
-        public string DetailDescription => "Ngày: " + SearchTime.ToString("dd/MM hh:mm") + "=> SL: " + NumberResult.ToString() + " kết quả";
+        public string DetailDescription => "Ngày: " + SearchTime.ToString("dd/MM HH:mm") + "=> SL: " + NumberResult.ToString() + " kết quả";
 
         /// <summary>
         /// Splits SearchText around the first match for highlighting. A blank keyword keeps all the
