@@ -11,7 +11,7 @@ namespace Infra.Common.Form.Models
         public string CreateBy { get; set; }
         public int RefID { get; set; }
 
-        public string DateString => CreateDate.ToString("dd/MM hh:mm");
+        public string DateString => CreateDate.ToString("dd/MM HH:mm");
 
         /// <summary>
         /// A null CreateBy yields a leading ": ", since string concatenation treats null as empty.
