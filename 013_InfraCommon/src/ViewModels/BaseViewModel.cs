@@ -61,7 +61,8 @@ namespace Infra.Common.ViewModels
             _nav = null;
             // Completion source that NavigateModalAsync placed under "task". GoBackModalAsync
             // resolves it.
-            _task = parameters.GetValue<TaskCompletionSource<object>>("task");
+            if (parameters.ContainsKey("task"))
+                _task = parameters.GetValue<TaskCompletionSource<object>>("task");
             if (_navigationService != null)
             {
                 // This static always holds the service of the view model that most recently
