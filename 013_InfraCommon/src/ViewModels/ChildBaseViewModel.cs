@@ -150,8 +150,8 @@ namespace Infra.Common.ViewModels
         }
 
         /// <summary>
-        /// async void, so onAppEvent continues at the first await. IsShowStatusBar is false before
-        /// the delay, and its change notice is raised again after 5000 ms.
+        /// async void, so onAppEvent continues at the first await. IsShowStatusBar is true before
+        /// the delay, and the banner is hidden after 5000 ms unless another event replaced it.
         /// </summary>
         async void onNetworkUpEvent(string msg)
         {
@@ -161,8 +161,10 @@ namespace Infra.Common.ViewModels
             RaisePropertyChanged("StatusBarColor");
             RaisePropertyChanged("StatusBarText");
             RaisePropertyChanged("StatusBarTextColor");
-            IsShowStatusBar = false;
+            IsShowStatusBar = true;
             await Task.Delay(5000);
+            if (StatusBarText == msg)
+                IsShowStatusBar = false;
             RaisePropertyChanged("IsShowStatusBar");
         }
 
@@ -221,8 +223,10 @@ namespace Infra.Common.ViewModels
             RaisePropertyChanged("StatusBarColor");
             RaisePropertyChanged("StatusBarText");
             RaisePropertyChanged("StatusBarTextColor");
-            IsShowStatusBar = false;
+            IsShowStatusBar = true;
             await Task.Delay(5000);
+            if (StatusBarText == msg)
+                IsShowStatusBar = false;
             RaisePropertyChanged("IsShowStatusBar");
         }
 
