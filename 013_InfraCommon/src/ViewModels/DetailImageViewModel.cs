@@ -44,8 +44,8 @@ namespace Infra.Common.ViewModels
                     RaisePropertyChanged("PositionText");
                     RaisePropertyChanged("IsShowDownload");
 
-                    // ZoomPath is set only here. OnNavigatedTo writes _currentPosition directly,
-                    // so ZoomPath stays null until the position is set through this property.
+                    // ZoomPath is set only here. OnNavigatedTo also sets the position through
+                    // this property, so ZoomPath follows the opening index.
                     ZoomPath = _listImage[_currentPosition].url;
                     RaisePropertyChanged("ZoomPath");
                 }
@@ -98,9 +98,8 @@ namespace Infra.Common.ViewModels
             }
             RaisePropertyChanged("ListImage");
 
-            // "index" is zero-based. Writing the field skips the setter's range check and the
-            // ZoomPath update.
-            _currentPosition = parameters.GetValue<int>("index");
+            // "index" is zero-based. Setting it through the property also sets ZoomPath.
+            CurrentPosition = parameters.GetValue<int>("index");
             RaisePropertyChanged("CurrentPosition");
 
             RaisePropertyChanged("PositionText");
