@@ -1,5 +1,5 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// Starting AppBanVe as 005's MainActivity does (screen size in device-independent units,
+// Starting AppBanVe as AppBanVe.Droid's MainActivity does (screen size in device-independent units,
 // LoadApplication(new App(initializer)), soft input resize), and its back key handling.
 using System;
 using System.Threading.Tasks;

@@ -107,7 +107,7 @@ namespace AppBanVe.Tests
             return (host.ExitCode, await screen);
         }
 
-        // Jobs 1, 4 (and 37: every module starts): a fresh start goes to Login, one with a saved session to the tabs.
+        // A fresh start (every module starts) goes to Login, one with a saved session to the tabs.
         [Fact]
         public async Task Start_with_a_newer_store_version_shows_the_expiry_on_Login_and_UpdateVersion_after_the_tabs()
         {

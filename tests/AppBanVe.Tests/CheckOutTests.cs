@@ -13,7 +13,7 @@ using static AppBanVe.Tests.AppFixture;
 
 namespace AppBanVe.Tests;
 
-/// <summary>Checkout (003), jobs 18-24: seats held on ChiTietTau sold through ThongTinHanhKhach and its pages.</summary>
+/// <summary>Checkout (AppBanVe.CheckOut): seats held on ChiTietTau sold through ThongTinHanhKhach and its pages.</summary>
 [Collection("app")]
 public class CheckOutTests
 {

@@ -17,7 +17,7 @@ using static AppBanVe.Tests.AppFixture;
 
 namespace AppBanVe.Tests
 {
-    /// <summary>The shared screens of Infra.Common.Form.CommonModule (job 35: image viewer) and the photo services (job 36: camera flow).</summary>
+    /// <summary>The shared screens of Infra.Common.Form.CommonModule (image viewer) and the photo services (camera flow).</summary>
     [Collection("app")]
     public class InfraTests
     {

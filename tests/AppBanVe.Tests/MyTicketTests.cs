@@ -18,7 +18,7 @@ using static AppBanVe.Tests.AppFixture;
 
 namespace AppBanVe.Tests
 {
-    /// <summary>My tickets (007), jobs 25-28: list and tabs, e-tickets, booking menu, online return.</summary>
+    /// <summary>My tickets (AppBanVe.MyTicket): list and tabs, e-tickets, booking menu, online return.</summary>
     [Collection("app")]
     public class MyTicketTests
     {

@@ -12,7 +12,7 @@ using R = AppBanVe.Host.HostRunner;
 
 namespace AppBanVe.Tests
 {
-    // Sales reports (009), other receipts and payments (011): jobs 29-34.
+    // Sales reports (AppBanVe.Report), other receipts and payments (AppBanVe.VeBoSung).
     [Collection("app")]
     public class ReportsTests
     {

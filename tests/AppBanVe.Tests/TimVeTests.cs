@@ -16,7 +16,7 @@ using Cat = Infra.Common.Form.Helpers.ToaXeExtensions.CoachCategory;
 
 namespace AppBanVe.Tests
 {
-    /// <summary>Find a train and hold seats (010): the rules the jobs rest on.</summary>
+    /// <summary>Find a train and hold seats (AppBanVe.TimVe): the rules the jobs rest on.</summary>
     public class TimVeTests
     {
         // Vietnamese lunar calendar (UTC+7): Tết, leap months, and the years where it differs from China's.
@@ -73,7 +73,7 @@ namespace AppBanVe.Tests
         }
     }
 
-    /// <summary>Jobs 13-17 from the app's start: search form, stations, calendar, train list, seat map and holds.</summary>
+    /// <summary>From the app's start: search form, stations, calendar, train list, seat map and holds.</summary>
     [Collection("app")]
     public class TimVeJobTests
     {

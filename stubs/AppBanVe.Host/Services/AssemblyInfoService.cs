@@ -1,5 +1,5 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// Linux counterpart of 012's AssemblyInfoService: the app's version is its assembly's; the published
+// Linux counterpart of Infra.Common.Droid's AssemblyInfoService: the app's version is its assembly's; the published
 // version comes from the backend stand-in's store entry GET {APPBANVE_SERVER}store/version, compared as
 // the Android service compares the Play Store's, and answered once the app's first page is shown (as the
 // store lookup over the network answers on a phone).

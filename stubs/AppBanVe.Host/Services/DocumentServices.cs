@@ -1,5 +1,5 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// Linux counterparts of 012's PreviewDocumentsService (reports the PDF it would open in a viewer)
+// Linux counterparts of Infra.Common.Droid's PreviewDocumentsService (reports the PDF it would open in a viewer)
 // and ScreenshotService (writes the shown screen, as text, into Pictures/NewFolder).
 using System;
 using System.Collections.Generic;

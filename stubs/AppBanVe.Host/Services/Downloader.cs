@@ -1,5 +1,5 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// Linux counterpart of 012's AndroidDownloader: downloads over HTTP into the storage folders
+// Linux counterpart of Infra.Common.Droid's AndroidDownloader: downloads over HTTP into the storage folders
 // (Download = env APPBANVE_DOWNLOADS) and reports progress, then exactly one completion, on the
 // caller's thread (as WebClient's events do).
 using System;

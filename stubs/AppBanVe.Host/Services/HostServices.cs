@@ -1,6 +1,6 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// What 012's Initializer.InitService registers through DependencyService on Android, with this
-// machine's counterparts, plus the photo services that 014 looks up there.
+// What Infra.Common.Droid's Initializer.InitService registers through DependencyService on Android, with this
+// machine's counterparts, plus the photo services that Infra.PhotoCamera looks up there.
 using Xamarin.Forms;
 
 namespace AppBanVe.Host.Services

@@ -1,5 +1,5 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// Linux counterparts of 012's keyboard, clipboard and logger services. This device has no soft
+// Linux counterparts of Infra.Common.Droid's keyboard, clipboard and logger services. This device has no soft
 // keyboard, so the keyboard events never fire and dismissing does nothing.
 using System;
 using Infra.Common.Services;

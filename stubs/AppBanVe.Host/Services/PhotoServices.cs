@@ -1,5 +1,5 @@
 // Host stand-in: stands in for the Android device and Xamarin.Forms' Android platform.
-// The phone's photo side for 014: the gallery (the image files of env APPBANVE_GALLERY), the
+// The phone's photo side for Infra.PhotoCamera: the gallery (the image files of env APPBANVE_GALLERY), the
 // camera (completes CameraPage's capture with the next image file of env APPBANVE_CAMERA),
 // resizing for upload (ImageSharp) and HEIC files (only those that are not HEIC inside can be read).
 using System;
