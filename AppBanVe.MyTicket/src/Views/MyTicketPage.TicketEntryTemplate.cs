@@ -8,9 +8,9 @@ namespace AppBanVe.MyTicket.Views
 {
     public partial class MyTicketPage : ChildContentPage
     {
-        private sealed partial class b
+        private sealed partial class BookingItemTemplate
         {
-            internal sealed partial class d
+            internal sealed partial class TicketEntryTemplate
             {
                 internal object[] parentValues;
                 /// <summary>
