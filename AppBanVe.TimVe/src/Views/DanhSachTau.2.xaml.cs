@@ -43,17 +43,17 @@ namespace AppBanVe.TimVe.Views
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(100, GridUnitType.Star) });
 
-            var stackLayout1 = new StackLayout
+            var backButton = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Spacing = 0
             };
-            Grid.SetColumn(stackLayout1, 0);
-            Grid.SetRow(stackLayout1, 0);
+            Grid.SetColumn(backButton, 0);
+            Grid.SetRow(backButton, 0);
             var tapGestureRecognizer = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
             tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, "GoBackCommand");
-            stackLayout1.GestureRecognizers.Add(tapGestureRecognizer);
+            backButton.GestureRecognizers.Add(tapGestureRecognizer);
 
             var label = new Label
             {
@@ -66,43 +66,43 @@ namespace AppBanVe.TimVe.Views
                 VerticalTextAlignment = TextAlignment.Center,
                 HorizontalTextAlignment = TextAlignment.Center
             };
-            stackLayout1.Children.Add(label);
-            grid.Children.Add(stackLayout1);
+            backButton.Children.Add(label);
+            grid.Children.Add(backButton);
 
-            var stackLayout2 = new StackLayout
+            var titleBox = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.Start
             };
-            Grid.SetColumn(stackLayout2, 1);
-            Grid.SetRow(stackLayout2, 0);
-            var label1 = new Label
+            Grid.SetColumn(titleBox, 1);
+            Grid.SetRow(titleBox, 0);
+            var titleLabel = new Label
             {
                 Style = (Style)Application.Current.Resources["LargeBold"],
                 VerticalTextAlignment = TextAlignment.Center,
                 TextColor = Color.White,
                 BackgroundColor = Color.Transparent
             };
-            label1.SetBinding(Label.TextProperty, "TieuDeText");
-            stackLayout2.Children.Add(label1);
-            grid.Children.Add(stackLayout2);
+            titleLabel.SetBinding(Label.TextProperty, "TieuDeText");
+            titleBox.Children.Add(titleLabel);
+            grid.Children.Add(titleBox);
             stackLayout.Children.Add(grid);
 
             // Day selector
-            var grid1 = new Grid
+            var dateBar = new Grid
             {
                 Margin = new Thickness(0, 0, 0, 1),
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 BackgroundColor = Color.White
             };
-            grid1.RowDefinitions.Add(new RowDefinition { Height = new GridLength(50) });
-            grid1.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30) });
-            grid1.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            grid1.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            grid1.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            grid1.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30) });
+            dateBar.RowDefinitions.Add(new RowDefinition { Height = new GridLength(50) });
+            dateBar.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30) });
+            dateBar.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            dateBar.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            dateBar.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            dateBar.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30) });
 
-            var label2 = new Label
+            var prevDayButton = new Label
             {
                 Text = "\uf053",
                 FontSize = 18,
@@ -114,26 +114,26 @@ namespace AppBanVe.TimVe.Views
                 HorizontalTextAlignment = TextAlignment.Center,
                 Margin = new Thickness(5)
             };
-            Grid.SetColumn(label2, 0);
-            Grid.SetRow(label2, 0);
-            label2.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledGiam");
-            label2.SetBinding(VisualElement.OpacityProperty, "OpacityGiam");
-            var tapGestureRecognizer1 = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "giam" };
-            tapGestureRecognizer1.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
-            label2.GestureRecognizers.Add(tapGestureRecognizer1);
-            grid1.Children.Add(label2);
+            Grid.SetColumn(prevDayButton, 0);
+            Grid.SetRow(prevDayButton, 0);
+            prevDayButton.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledGiam");
+            prevDayButton.SetBinding(VisualElement.OpacityProperty, "OpacityGiam");
+            var prevDayButtonTap = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "giam" };
+            prevDayButtonTap.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
+            prevDayButton.GestureRecognizers.Add(prevDayButtonTap);
+            dateBar.Children.Add(prevDayButton);
 
-            var stackLayout3 = new StackLayout
+            var prevDayBox = new StackLayout
             {
                 Padding = new Thickness(5),
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.Center
             };
-            Grid.SetRow(stackLayout3, 0);
-            Grid.SetColumn(stackLayout3, 1);
-            stackLayout3.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledGiam");
-            stackLayout3.SetBinding(VisualElement.OpacityProperty, "OpacityGiam");
-            var label3 = new Label
+            Grid.SetRow(prevDayBox, 0);
+            Grid.SetColumn(prevDayBox, 1);
+            prevDayBox.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledGiam");
+            prevDayBox.SetBinding(VisualElement.OpacityProperty, "OpacityGiam");
+            var prevDayLabel = new Label
             {
                 HorizontalTextAlignment = TextAlignment.Center,
                 Style = (Style)Application.Current.Resources["SmallLight"]
@@ -143,71 +143,71 @@ namespace AppBanVe.TimVe.Views
             span.SetBinding(Span.TextProperty, "PreDate.DayofWeekText");
             formattedString.Spans.Add(span);
             formattedString.Spans.Add(new Span { Text = "\n" });
-            var span1 = new Span();
-            span1.SetBinding(Span.TextProperty, new Binding("PreDate.Date", stringFormat: " {0:dd/MM/yyyy}"));
-            formattedString.Spans.Add(span1);
-            label3.FormattedText = formattedString;
-            var tapGestureRecognizer2 = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "giam" };
-            tapGestureRecognizer2.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
-            label3.GestureRecognizers.Add(tapGestureRecognizer2);
-            stackLayout3.Children.Add(label3);
-            grid1.Children.Add(stackLayout3);
+            var prevDateSpan = new Span();
+            prevDateSpan.SetBinding(Span.TextProperty, new Binding("PreDate.Date", stringFormat: " {0:dd/MM/yyyy}"));
+            formattedString.Spans.Add(prevDateSpan);
+            prevDayLabel.FormattedText = formattedString;
+            var prevDayLabelTap = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "giam" };
+            prevDayLabelTap.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
+            prevDayLabel.GestureRecognizers.Add(prevDayLabelTap);
+            prevDayBox.Children.Add(prevDayLabel);
+            dateBar.Children.Add(prevDayBox);
 
-            var stackLayout4 = new StackLayout
+            var currentDayBox = new StackLayout
             {
                 Padding = new Thickness(5),
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.Center
             };
-            Grid.SetRow(stackLayout4, 0);
-            Grid.SetColumn(stackLayout4, 2);
-            var label4 = new Label
+            Grid.SetRow(currentDayBox, 0);
+            Grid.SetColumn(currentDayBox, 2);
+            var currentDayLabel = new Label
             {
                 HorizontalTextAlignment = TextAlignment.Center,
                 Style = (Style)Application.Current.Resources["SmallBold"]
             };
-            var formattedString1 = new FormattedString();
-            var span2 = new Span();
-            span2.SetBinding(Span.TextProperty, "CurrentDate.DayofWeekText");
-            formattedString1.Spans.Add(span2);
-            formattedString1.Spans.Add(new Span { Text = "\n" });
-            var span3 = new Span();
-            span3.SetBinding(Span.TextProperty, new Binding("CurrentDate.Date", stringFormat: " {0:dd/MM/yyyy}"));
-            formattedString1.Spans.Add(span3);
-            label4.FormattedText = formattedString1;
-            stackLayout4.Children.Add(label4);
-            grid1.Children.Add(stackLayout4);
+            var currentDayText = new FormattedString();
+            var currentWeekdaySpan = new Span();
+            currentWeekdaySpan.SetBinding(Span.TextProperty, "CurrentDate.DayofWeekText");
+            currentDayText.Spans.Add(currentWeekdaySpan);
+            currentDayText.Spans.Add(new Span { Text = "\n" });
+            var currentDateSpan = new Span();
+            currentDateSpan.SetBinding(Span.TextProperty, new Binding("CurrentDate.Date", stringFormat: " {0:dd/MM/yyyy}"));
+            currentDayText.Spans.Add(currentDateSpan);
+            currentDayLabel.FormattedText = currentDayText;
+            currentDayBox.Children.Add(currentDayLabel);
+            dateBar.Children.Add(currentDayBox);
 
-            var stackLayout5 = new StackLayout
+            var nextDayBox = new StackLayout
             {
                 Padding = new Thickness(5),
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 VerticalOptions = LayoutOptions.Center
             };
-            Grid.SetRow(stackLayout5, 0);
-            Grid.SetColumn(stackLayout5, 3);
-            stackLayout5.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledTang");
-            var label5 = new Label
+            Grid.SetRow(nextDayBox, 0);
+            Grid.SetColumn(nextDayBox, 3);
+            nextDayBox.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledTang");
+            var nextDayLabel = new Label
             {
                 HorizontalTextAlignment = TextAlignment.Center,
                 Style = (Style)Application.Current.Resources["SmallLight"]
             };
-            var formattedString2 = new FormattedString();
-            var span4 = new Span();
-            span4.SetBinding(Span.TextProperty, "NextDate.DayofWeekText");
-            formattedString2.Spans.Add(span4);
-            formattedString2.Spans.Add(new Span { Text = "\n" });
-            var span5 = new Span();
-            span5.SetBinding(Span.TextProperty, new Binding("NextDate.Date", stringFormat: " {0:dd/MM/yyyy}"));
-            formattedString2.Spans.Add(span5);
-            label5.FormattedText = formattedString2;
-            var tapGestureRecognizer3 = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "tang" };
-            tapGestureRecognizer3.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
-            label5.GestureRecognizers.Add(tapGestureRecognizer3);
-            stackLayout5.Children.Add(label5);
-            grid1.Children.Add(stackLayout5);
+            var nextDayText = new FormattedString();
+            var nextWeekdaySpan = new Span();
+            nextWeekdaySpan.SetBinding(Span.TextProperty, "NextDate.DayofWeekText");
+            nextDayText.Spans.Add(nextWeekdaySpan);
+            nextDayText.Spans.Add(new Span { Text = "\n" });
+            var nextDateSpan = new Span();
+            nextDateSpan.SetBinding(Span.TextProperty, new Binding("NextDate.Date", stringFormat: " {0:dd/MM/yyyy}"));
+            nextDayText.Spans.Add(nextDateSpan);
+            nextDayLabel.FormattedText = nextDayText;
+            var nextDayLabelTap = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "tang" };
+            nextDayLabelTap.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
+            nextDayLabel.GestureRecognizers.Add(nextDayLabelTap);
+            nextDayBox.Children.Add(nextDayLabel);
+            dateBar.Children.Add(nextDayBox);
 
-            var label6 = new Label
+            var nextDayButton = new Label
             {
                 Text = "\uf054",
                 FontSize = 18,
@@ -219,15 +219,15 @@ namespace AppBanVe.TimVe.Views
                 HorizontalTextAlignment = TextAlignment.Center,
                 Margin = new Thickness(5)
             };
-            Grid.SetColumn(label6, 4);
-            Grid.SetRow(label6, 0);
-            label6.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledTang");
-            label6.SetBinding(VisualElement.OpacityProperty, "OpacityTang");
-            var tapGestureRecognizer4 = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "tang" };
-            tapGestureRecognizer4.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
-            label6.GestureRecognizers.Add(tapGestureRecognizer4);
-            grid1.Children.Add(label6);
-            stackLayout.Children.Add(grid1);
+            Grid.SetColumn(nextDayButton, 4);
+            Grid.SetRow(nextDayButton, 0);
+            nextDayButton.SetBinding(VisualElement.IsEnabledProperty, "IsEnabledTang");
+            nextDayButton.SetBinding(VisualElement.OpacityProperty, "OpacityTang");
+            var nextDayButtonTap = new TapGestureRecognizer { NumberOfTapsRequired = 1, CommandParameter = "tang" };
+            nextDayButtonTap.SetBinding(TapGestureRecognizer.CommandProperty, "ThayDoiNgayDiCommand");
+            nextDayButton.GestureRecognizers.Add(nextDayButtonTap);
+            dateBar.Children.Add(nextDayButton);
+            stackLayout.Children.Add(dateBar);
 
             var boxView = new BoxView
             {
@@ -247,37 +247,37 @@ namespace AppBanVe.TimVe.Views
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 CornerRadius = 0
             };
-            var stackLayout6 = new StackLayout
+            var sortBarContent = new StackLayout
             {
                 Orientation = StackOrientation.Vertical,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Padding = new Thickness(10, 5, 10, 5),
                 BackgroundColor = Color.White
             };
-            var grid2 = new Grid
+            var sortGrid = new Grid
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            grid2.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(10) });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            grid2.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(10) });
+            sortGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(30) });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(10) });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(50) });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            sortGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(10) });
 
-            var stackLayout7 = new StackLayout { Orientation = StackOrientation.Horizontal };
-            Grid.SetRow(stackLayout7, 0);
-            Grid.SetColumn(stackLayout7, 0);
-            Grid.SetColumnSpan(stackLayout7, 2);
-            var tapGestureRecognizer5 = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tapGestureRecognizer5.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepChoConCommand");
-            stackLayout7.GestureRecognizers.Add(tapGestureRecognizer5);
-            var label7 = new Label
+            var choConSort = new StackLayout { Orientation = StackOrientation.Horizontal };
+            Grid.SetRow(choConSort, 0);
+            Grid.SetColumn(choConSort, 0);
+            Grid.SetColumnSpan(choConSort, 2);
+            var choConSortTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            choConSortTap.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepChoConCommand");
+            choConSort.GestureRecognizers.Add(choConSortTap);
+            var choConSortLabel = new Label
             {
                 Text = "Chỗ còn",
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -287,8 +287,8 @@ namespace AppBanVe.TimVe.Views
                 Style = (Style)Application.Current.Resources["MicroBold"],
                 FontSize = 11
             };
-            label7.SetBinding(VisualElement.OpacityProperty, "ChoConOrder.Opacity");
-            stackLayout7.Children.Add(label7);
+            choConSortLabel.SetBinding(VisualElement.OpacityProperty, "ChoConOrder.Opacity");
+            choConSort.Children.Add(choConSortLabel);
             var image = new Image
             {
                 HorizontalOptions = LayoutOptions.Start,
@@ -298,26 +298,26 @@ namespace AppBanVe.TimVe.Views
             image.SetBinding(Image.SourceProperty, "ChoConOrder.Icon");
             image.SetBinding(VisualElement.IsVisibleProperty, "ChoConOrder.IsActive");
             image.SetBinding(VisualElement.OpacityProperty, "ChoConOrder.Opacity");
-            stackLayout7.Children.Add(image);
-            grid2.Children.Add(stackLayout7);
+            choConSort.Children.Add(image);
+            sortGrid.Children.Add(choConSort);
 
-            var boxView1 = new BoxView
+            var choConDivider = new BoxView
             {
                 Color = separatorGray,
                 WidthRequest = 1,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            Grid.SetRow(boxView1, 0);
-            Grid.SetColumn(boxView1, 2);
-            grid2.Children.Add(boxView1);
+            Grid.SetRow(choConDivider, 0);
+            Grid.SetColumn(choConDivider, 2);
+            sortGrid.Children.Add(choConDivider);
 
-            var stackLayout8 = new StackLayout { Orientation = StackOrientation.Horizontal };
-            Grid.SetRow(stackLayout8, 0);
-            Grid.SetColumn(stackLayout8, 3);
-            var tapGestureRecognizer6 = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tapGestureRecognizer6.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepGioDiCommand");
-            stackLayout8.GestureRecognizers.Add(tapGestureRecognizer6);
-            var label8 = new Label
+            var gioDiSort = new StackLayout { Orientation = StackOrientation.Horizontal };
+            Grid.SetRow(gioDiSort, 0);
+            Grid.SetColumn(gioDiSort, 3);
+            var gioDiSortTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            gioDiSortTap.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepGioDiCommand");
+            gioDiSort.GestureRecognizers.Add(gioDiSortTap);
+            var gioDiSortLabel = new Label
             {
                 Text = "Giờ đi",
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -326,37 +326,37 @@ namespace AppBanVe.TimVe.Views
                 Style = (Style)Application.Current.Resources["MicroBold"],
                 FontSize = 11
             };
-            label8.SetBinding(VisualElement.OpacityProperty, "GioDiOrder.Opacity");
-            stackLayout8.Children.Add(label8);
-            var image1 = new Image
+            gioDiSortLabel.SetBinding(VisualElement.OpacityProperty, "GioDiOrder.Opacity");
+            gioDiSort.Children.Add(gioDiSortLabel);
+            var gioDiSortIcon = new Image
             {
                 HorizontalOptions = LayoutOptions.Start,
                 Margin = new Thickness(0, 0, 5, 0),
                 HeightRequest = 10
             };
-            image1.SetBinding(Image.SourceProperty, "GioDiOrder.Icon");
-            image1.SetBinding(VisualElement.IsVisibleProperty, "GioDiOrder.IsActive");
-            image1.SetBinding(VisualElement.OpacityProperty, "GioDiOrder.Opacity");
-            stackLayout8.Children.Add(image1);
-            grid2.Children.Add(stackLayout8);
+            gioDiSortIcon.SetBinding(Image.SourceProperty, "GioDiOrder.Icon");
+            gioDiSortIcon.SetBinding(VisualElement.IsVisibleProperty, "GioDiOrder.IsActive");
+            gioDiSortIcon.SetBinding(VisualElement.OpacityProperty, "GioDiOrder.Opacity");
+            gioDiSort.Children.Add(gioDiSortIcon);
+            sortGrid.Children.Add(gioDiSort);
 
-            var boxView2 = new BoxView
+            var gioDiDivider = new BoxView
             {
                 Color = separatorGray,
                 WidthRequest = 1,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            Grid.SetRow(boxView2, 0);
-            Grid.SetColumn(boxView2, 4);
-            grid2.Children.Add(boxView2);
+            Grid.SetRow(gioDiDivider, 0);
+            Grid.SetColumn(gioDiDivider, 4);
+            sortGrid.Children.Add(gioDiDivider);
 
-            var stackLayout9 = new StackLayout { Orientation = StackOrientation.Horizontal };
-            Grid.SetRow(stackLayout9, 0);
-            Grid.SetColumn(stackLayout9, 5);
-            var tapGestureRecognizer7 = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tapGestureRecognizer7.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepThoiGianCommand");
-            stackLayout9.GestureRecognizers.Add(tapGestureRecognizer7);
-            var label9 = new Label
+            var thoiGianSort = new StackLayout { Orientation = StackOrientation.Horizontal };
+            Grid.SetRow(thoiGianSort, 0);
+            Grid.SetColumn(thoiGianSort, 5);
+            var thoiGianSortTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            thoiGianSortTap.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepThoiGianCommand");
+            thoiGianSort.GestureRecognizers.Add(thoiGianSortTap);
+            var thoiGianSortLabel = new Label
             {
                 Text = "Thời gian chạy",
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -365,42 +365,42 @@ namespace AppBanVe.TimVe.Views
                 Style = (Style)Application.Current.Resources["MicroBold"],
                 FontSize = 11
             };
-            label9.SetBinding(VisualElement.OpacityProperty, "ThoiGianOrder.Opacity");
-            stackLayout9.Children.Add(label9);
-            var image2 = new Image
+            thoiGianSortLabel.SetBinding(VisualElement.OpacityProperty, "ThoiGianOrder.Opacity");
+            thoiGianSort.Children.Add(thoiGianSortLabel);
+            var thoiGianSortIcon = new Image
             {
                 HorizontalOptions = LayoutOptions.Start,
                 Margin = new Thickness(0, 0, 5, 0),
                 HeightRequest = 10
             };
-            image2.SetBinding(Image.SourceProperty, "ThoiGianOrder.Icon");
-            image2.SetBinding(VisualElement.IsVisibleProperty, "ThoiGianOrder.IsActive");
-            image2.SetBinding(VisualElement.OpacityProperty, "ThoiGianOrder.Opacity");
-            stackLayout9.Children.Add(image2);
-            grid2.Children.Add(stackLayout9);
+            thoiGianSortIcon.SetBinding(Image.SourceProperty, "ThoiGianOrder.Icon");
+            thoiGianSortIcon.SetBinding(VisualElement.IsVisibleProperty, "ThoiGianOrder.IsActive");
+            thoiGianSortIcon.SetBinding(VisualElement.OpacityProperty, "ThoiGianOrder.Opacity");
+            thoiGianSort.Children.Add(thoiGianSortIcon);
+            sortGrid.Children.Add(thoiGianSort);
 
-            var boxView3 = new BoxView
+            var thoiGianDivider = new BoxView
             {
                 Color = separatorGray,
                 WidthRequest = 1,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            Grid.SetRow(boxView3, 0);
-            Grid.SetColumn(boxView3, 6);
-            grid2.Children.Add(boxView3);
+            Grid.SetRow(thoiGianDivider, 0);
+            Grid.SetColumn(thoiGianDivider, 6);
+            sortGrid.Children.Add(thoiGianDivider);
 
-            var stackLayout10 = new StackLayout
+            var gioDenSort = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 Margin = new Thickness(0, 0, 10, 0)
             };
-            Grid.SetRow(stackLayout10, 0);
-            Grid.SetColumn(stackLayout10, 7);
-            Grid.SetColumnSpan(stackLayout10, 2);
-            var tapGestureRecognizer8 = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            tapGestureRecognizer8.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepGioDenCommand");
-            stackLayout10.GestureRecognizers.Add(tapGestureRecognizer8);
-            var label10 = new Label
+            Grid.SetRow(gioDenSort, 0);
+            Grid.SetColumn(gioDenSort, 7);
+            Grid.SetColumnSpan(gioDenSort, 2);
+            var gioDenSortTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            gioDenSortTap.SetBinding(TapGestureRecognizer.CommandProperty, "SapXepGioDenCommand");
+            gioDenSort.GestureRecognizers.Add(gioDenSortTap);
+            var gioDenSortLabel = new Label
             {
                 Text = "Giờ đến",
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -409,33 +409,33 @@ namespace AppBanVe.TimVe.Views
                 Style = (Style)Application.Current.Resources["MicroBold"],
                 FontSize = 11
             };
-            label10.SetBinding(VisualElement.OpacityProperty, "GioDenOrder.Opacity");
-            stackLayout10.Children.Add(label10);
-            var image3 = new Image
+            gioDenSortLabel.SetBinding(VisualElement.OpacityProperty, "GioDenOrder.Opacity");
+            gioDenSort.Children.Add(gioDenSortLabel);
+            var gioDenSortIcon = new Image
             {
                 HorizontalOptions = LayoutOptions.Start,
                 Margin = new Thickness(0, 0, 10, 0),
                 HeightRequest = 10
             };
-            image3.SetBinding(Image.SourceProperty, "GioDenOrder.Icon");
-            image3.SetBinding(VisualElement.IsVisibleProperty, "GioDenOrder.IsActive");
-            image3.SetBinding(VisualElement.OpacityProperty, "GioDenOrder.Opacity");
-            stackLayout10.Children.Add(image3);
-            grid2.Children.Add(stackLayout10);
+            gioDenSortIcon.SetBinding(Image.SourceProperty, "GioDenOrder.Icon");
+            gioDenSortIcon.SetBinding(VisualElement.IsVisibleProperty, "GioDenOrder.IsActive");
+            gioDenSortIcon.SetBinding(VisualElement.OpacityProperty, "GioDenOrder.Opacity");
+            gioDenSort.Children.Add(gioDenSortIcon);
+            sortGrid.Children.Add(gioDenSort);
 
-            stackLayout6.Children.Add(grid2);
-            frame.Content = stackLayout6;
+            sortBarContent.Children.Add(sortGrid);
+            frame.Content = sortBarContent;
             stackLayout.Children.Add(frame);
 
             // Empty list notice
-            var stackLayout11 = new StackLayout
+            var emptyState = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Margin = new Thickness(10, 150, 10, 5)
             };
-            stackLayout11.SetBinding(VisualElement.IsVisibleProperty, "IsNotShowDanhSach");
-            var image4 = new Image
+            emptyState.SetBinding(VisualElement.IsVisibleProperty, "IsNotShowDanhSach");
+            var emptyStateImage = new Image
             {
                 Source = "train_transparent",
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -443,11 +443,11 @@ namespace AppBanVe.TimVe.Views
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Aspect = Aspect.AspectFit
             };
-            Grid.SetRow(image4, 0);
-            Grid.SetColumn(image4, 0);
-            Grid.SetRowSpan(image4, 3);
-            stackLayout11.Children.Add(image4);
-            var label11 = new Label
+            Grid.SetRow(emptyStateImage, 0);
+            Grid.SetColumn(emptyStateImage, 0);
+            Grid.SetRowSpan(emptyStateImage, 3);
+            emptyState.Children.Add(emptyStateImage);
+            var emptyStateLabel = new Label
             {
                 Style = (Style)Application.Current.Resources["MedReg"],
                 TextColor = blue,
@@ -457,8 +457,8 @@ namespace AppBanVe.TimVe.Views
                 BackgroundColor = Color.Transparent,
                 Text = "Không có chuyến tàu nào."
             };
-            stackLayout11.Children.Add(label11);
-            stackLayout.Children.Add(stackLayout11);
+            emptyState.Children.Add(emptyStateLabel);
+            stackLayout.Children.Add(emptyState);
 
             // Train list
             var listView = new ListView
@@ -524,12 +524,12 @@ namespace AppBanVe.TimVe.Views
             stackLayout.Children.Add(listView);
 
             // Loading indicator
-            var stackLayout12 = new StackLayout
+            var loadingIndicator = new StackLayout
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            stackLayout12.SetBinding(VisualElement.IsVisibleProperty, "IsLoading");
+            loadingIndicator.SetBinding(VisualElement.IsVisibleProperty, "IsLoading");
             var cachedImage = new CachedImage
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
@@ -538,8 +538,8 @@ namespace AppBanVe.TimVe.Views
                 WidthRequest = 30
             };
             cachedImage.SetValue(CachedImage.SourceProperty, new FFImageLoading.Forms.ImageSourceConverter().ConvertFromInvariantString("ic_startup"));
-            stackLayout12.Children.Add(cachedImage);
-            stackLayout.Children.Add(stackLayout12);
+            loadingIndicator.Children.Add(cachedImage);
+            stackLayout.Children.Add(loadingIndicator);
 
             Content = stackLayout;
         }
