@@ -49,7 +49,7 @@ namespace AppBanVe.CheckOut.Services
                     // ErrorMsg.
                     if(response.Data.Status == 1)
                     {
-                        _eventAggregator.GetEvent<FinishSaveBookingEvent>().Publish(new BackGrndMsg("Finish_SaveBookings", "Lưu thông tin booking thành công", (object)response.Data));
+                        _eventAggregator.GetEvent<FinishSaveBookingEvent>().Publish(new BackGrndMsg("Finish_SaveBookings", "Lưu thông tin booking thành công", response.Data));
                     }
                     else
                     {
@@ -79,7 +79,7 @@ namespace AppBanVe.CheckOut.Services
                             calc.Id = Guid.NewGuid().ToString();
                         }
                     }
-                    _eventAggregator.GetEvent<FinishGetKhuyenMaiOnlyEvent>().Publish(new BackGrndMsg("Finish_GetKhuyenMaiOnly", "Lấy thông tin khuyến mại thành công", (object)response.Data));
+                    _eventAggregator.GetEvent<FinishGetKhuyenMaiOnlyEvent>().Publish(new BackGrndMsg("Finish_GetKhuyenMaiOnly", "Lấy thông tin khuyến mại thành công", response.Data));
                 }
                 else
                 {
@@ -117,7 +117,7 @@ namespace AppBanVe.CheckOut.Services
                             }
                         }
                     }
-                    _eventAggregator.GetEvent<Common.Events.FinishGetBookingsEvent>().Publish(new BackGrndMsg("Finish_GetBookingInfos", "Lấy thông tin booking thành công", (object)response.Data));
+                    _eventAggregator.GetEvent<Common.Events.FinishGetBookingsEvent>().Publish(new BackGrndMsg("Finish_GetBookingInfos", "Lấy thông tin booking thành công", response.Data));
                 }
                 else
                 {
@@ -133,7 +133,7 @@ namespace AppBanVe.CheckOut.Services
                 if (response.StatusCode == 0 && response.Data != null)
                 {
                     if (response.Data.Status == 1)
-                        _eventAggregator.GetEvent<Common.Events.FinishUpdatePaymentMethodEvent>().Publish(new BackGrndMsg("Finish_UpdatePaymentMethod", "Cập nhật trạng thái bookingcode thành công", (object)response.Data));
+                        _eventAggregator.GetEvent<Common.Events.FinishUpdatePaymentMethodEvent>().Publish(new BackGrndMsg("Finish_UpdatePaymentMethod", "Cập nhật trạng thái bookingcode thành công", response.Data));
                     else
                         _eventAggregator.GetEvent<Common.Events.FinishUpdatePaymentMethodEvent>().Publish(new BackGrndMsg("ERROR", response.Data.ErrorMsg, null));
                 }
@@ -153,7 +153,7 @@ namespace AppBanVe.CheckOut.Services
                     // The status payload does not hold the code, so the requested one is copied in
                     // for subscribers to match it.
                     response.Data.BookingCode = input.BookingCode;
-                    _eventAggregator.GetEvent<Common.Events.FinishGetBookingStatusEvent>().Publish(new BackGrndMsg("Finish_GetBookingStatus", "Lấy trạng thái booking thành công", (object)response.Data));
+                    _eventAggregator.GetEvent<Common.Events.FinishGetBookingStatusEvent>().Publish(new BackGrndMsg("Finish_GetBookingStatus", "Lấy trạng thái booking thành công", response.Data));
                 }
                 else
                 {
@@ -173,7 +173,7 @@ namespace AppBanVe.CheckOut.Services
                     if (response.Data.Status == 0)
                     {
                         //Success
-                        _eventAggregator.GetEvent<Common.Events.FinishCheckAdultTicketEvent>().Publish(new BackGrndMsg("Finish_CheckAdultTicketAsync", "Null", (object)response.Data));
+                        _eventAggregator.GetEvent<Common.Events.FinishCheckAdultTicketEvent>().Publish(new BackGrndMsg("Finish_CheckAdultTicketAsync", "Null", response.Data));
                     }
                     else
                     {

@@ -392,7 +392,7 @@ namespace AppBanVe.CheckOut.ViewModels
                 {
                     if ((_hanhKhach.VeChieuDi != null && _hanhKhach.VeChieuDi.TicketId == item.TicketID) || (_hanhKhach.VeChieuVe != null && _hanhKhach.VeChieuVe.TicketId == item.TicketID))
                     {
-                        item.MaPT = (int)_doiTuong.MaPT;
+                        item.MaPT = _doiTuong.MaPT;
                     }
                 }
                  // The promotion request is awaited before going back, so the previous page is

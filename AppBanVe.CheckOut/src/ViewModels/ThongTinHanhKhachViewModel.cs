@@ -455,8 +455,7 @@ namespace AppBanVe.CheckOut.ViewModels
                         }
                         else if (frompage == "thanhtoan")
                         {
-                            PThucThanhToan phuongThucThanhToan = parameters.GetValue<PThucThanhToan>("phuongthucthanhtoan");
-                            _phuongThucThanhToan = phuongThucThanhToan;
+                            _phuongThucThanhToan = parameters.GetValue<PThucThanhToan>("phuongthucthanhtoan");
                             RaisePropertyChanged(nameof(IsShowChonPTTTText));
                             RaisePropertyChanged(nameof(PhuongThucThanhToan));
                         }
@@ -1017,7 +1016,7 @@ namespace AppBanVe.CheckOut.ViewModels
         {
             if (ve != null)
             {
-                double tylegiam = (double)(1.0 - ve.LoaiKhach.TyLe / 100.0);
+                double tylegiam = 1.0 - ve.LoaiKhach.TyLe / 100.0;
                 var t1 = (long)Math.Round(ve.GiaVe * tylegiam - 0.0001);
 
                 return (int)t1;
@@ -1052,8 +1051,7 @@ namespace AppBanVe.CheckOut.ViewModels
             hanhKhach.TenGaDen = (isChieuDi == true) ? TauDi.TenGaDen : TauVe.TenGaDen;
             hanhKhach.IsVeChieuVe = !isChieuDi;
 
-            var thuHo = cho.GiaVe;
-            hanhKhach.TienThu = thuHo;
+            hanhKhach.TienThu = cho.GiaVe;
             hanhKhach.LoaiKhach = _commonDataServices.getListDoiTuongKH().Where(x => x.MaPT == 1).FirstOrDefault() ?? new AppBanVe.Common.Models.PThuc(); ;
 
             if (hanhKhach.IsVeChieuVe)

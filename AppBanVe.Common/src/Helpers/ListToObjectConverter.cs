@@ -19,9 +19,7 @@ namespace AppBanVe.Common.Helpers
             try
             {
                 int choSo = int.Parse(parameter.ToString());
-                var result = ((System.Collections.IEnumerable)value).Cast<DMLoaiChoVatLy>().ToList().Where(x => x.ChoSo == choSo).FirstOrDefault();
-
-                return result;
+                return ((System.Collections.IEnumerable)value).Cast<DMLoaiChoVatLy>().ToList().Where(x => x.ChoSo == choSo).FirstOrDefault();
             }
             catch (System.Exception)
             {

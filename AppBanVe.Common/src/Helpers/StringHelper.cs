@@ -83,7 +83,7 @@ namespace AppBanVe.Common.Helpers
                 result = result + " chẵn";
             // When the top group starts with "mười", the untrimmed result starts with " mười"
             // (five characters). That is replaced by a capitalized "Mười".
-            if ((result.ToString().Trim().Substring(0, 1) == "m") && (result.ToString().Trim().Substring(3, 1) == "i"))
+            if ((result.Trim().Substring(0, 1) == "m") && (result.Trim().Substring(3, 1) == "i"))
                 result = "Mười " + result.Remove(0, 5);
             if (result.Length != 4)
                 return result;

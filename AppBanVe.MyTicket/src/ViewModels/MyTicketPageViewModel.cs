@@ -684,7 +684,7 @@ namespace AppBanVe.MyTicket.ViewModels
                 var booking = _danhSachBookingBak.Where(x => x.BookingPerson.BookingCode == _bookingCode).FirstOrDefault();
                 if (booking != null)
                 {
-                    CrossToastPopUp.Current.ShowToastMessage((string)msg.Message, Plugin.Toast.Abstractions.ToastLength.Long);
+                    CrossToastPopUp.Current.ShowToastMessage(msg.Message, Plugin.Toast.Abstractions.ToastLength.Long);
 
                     if (booking.VeChieuDi != null && booking.VeChieuDi.DanhSachVe != null)
                     {
@@ -721,7 +721,7 @@ namespace AppBanVe.MyTicket.ViewModels
         {
             if (msg.Code == "ERROR")
             {
-                CrossToastPopUp.Current.ShowToastMessage((string)msg.Message, Plugin.Toast.Abstractions.ToastLength.Short);
+                CrossToastPopUp.Current.ShowToastMessage(msg.Message, Plugin.Toast.Abstractions.ToastLength.Short);
             }
 
         }

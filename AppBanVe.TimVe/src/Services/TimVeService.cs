@@ -401,7 +401,7 @@ namespace AppBanVe.TimVe.Services
 
                         // The carriage status comes from the main seats' status; it is set before
                         // the change is raised so the view reads the new value.
-                        toaxe.ToaXeStatus = (int)result.Data.ChoChinhStatus;
+                        toaxe.ToaXeStatus = result.Data.ChoChinhStatus;
                         toaxe.RaiseObjChange();
                         _eventAggregator.GetEvent<FinishTimKiemChoByToaXeEvent>().Publish(new BackGrndMsg("Finish_TimKiemChoByToaXe", " Tìm kiếm chỗ thành công", toaxe));
                     }

@@ -1608,7 +1608,7 @@ namespace AppBanVe.TimVe.ViewModels
                     seat.Status.Status = (short)SeatStatus.DaBan;
                 }
                 else
-                    seat.Status.Status = (short)data.Status;
+                    seat.Status.Status = data.Status;
             }
             else if (seat.Status.Status == (short)SeatStatus.DangXuLy)
             {
@@ -1623,7 +1623,7 @@ namespace AppBanVe.TimVe.ViewModels
                     seat.Status.Duration = data.Duration;
                 }
                 else
-                    seat.Status.Status = (short)data.Status;
+                    seat.Status.Status = data.Status;
             }
             else if (seat.Status.Status == (short)SeatStatus.Disable)
             {
@@ -1634,7 +1634,7 @@ namespace AppBanVe.TimVe.ViewModels
                     seat.Status.Duration = data.Duration;
                 }
                 else
-                    seat.Status.Status = (short)data.Status;
+                    seat.Status.Status = data.Status;
             }
 
             seat.RaiseObjChange();

@@ -75,7 +75,7 @@ namespace AppBanVe.Initialization.Services
                         {
                             // Only LoaiNV equal to 3 may use this app. A null value also fails,
                             // because null never equals 3.
-                            if ((int?)rs.Data?.LoaiNV != 3)
+                            if (rs.Data?.LoaiNV != 3)
                             {
                                 // Settings are reset before the error so the denied account does
                                 // not stay signed in.
@@ -261,8 +261,7 @@ namespace AppBanVe.Initialization.Services
         }
         public async Task<bool> GetAllDanhMucAsync()
         {
-            var rspDanhMuc = await DatabaseApiAdapter.GetAllDanhMucAsync(Common.Helpers.Settings.Current.AccessToken);
-            var danhmuc = rspDanhMuc;
+            var danhmuc = await DatabaseApiAdapter.GetAllDanhMucAsync(Common.Helpers.Settings.Current.AccessToken);
             // StatusCode is read before the null check on danhmuc, so a null response throws here
             // instead of being skipped.
             if (danhmuc.StatusCode == 0)
