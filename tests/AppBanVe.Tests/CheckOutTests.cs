@@ -165,7 +165,7 @@ public class CheckOutTests
         await Ui(() => vm.ChonPhuongThucThanhToanCommand.Execute());
         await Tap("Trả sau");
         await Tap("Xác nhận");
-        await WaitUntil(() => vm.PhuongThucThanhToan?.MaPTTT == "PAYLATER" && !vm.IsShowChonPTTTText);
+        await WaitUntil(() => vm.PhuongThucThanhToan?.MaPTTT == PhuongThucThanhToanViewModel.MaTraSau && !vm.IsShowChonPTTTText);
         await Ui(() => vm.ChonPhuongThucThanhToanCommand.Execute());
         var page = await ViewModel<PhuongThucThanhToanViewModel>();
         Assert.Equal((true, 24), (page.PhuongThucTTTraSau.IsSelected, page.Look_TS)); // comes in ticked; the pay-later hours of the system settings

@@ -1102,7 +1102,7 @@ namespace AppBanVe.CheckOut.ViewModels
             {
                 BookingPerson = _nguoiDatVe,
                 AppVersion = null,
-                CongTT = "PAYLATER",
+                CongTT = PhuongThucThanhToanViewModel.MaTraSau,
                 DataVersion = null,
                 HanhKhachs = new List<HanhKhachDto>()
             };

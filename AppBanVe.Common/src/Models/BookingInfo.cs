@@ -26,7 +26,7 @@ namespace AppBanVe.Common.Models
         /// </summary>
         public bool IsShowTaiVe
         {
-            get { return Status == 1 && !IsDownLoadedAll; }
+            get { return Status == (int)BookingStatus.ThanhToanThanhCong && !IsDownLoadedAll; }
         }
 
         /// <summary>

@@ -353,7 +353,7 @@ namespace AppBanVe.MyTicket.ViewModels
                 _bookingCodeChuaDi.RaisePropertyChange("IsActive");
                 _bookingCodeChuaTT.RaisePropertyChange("IsActive");
                 // Status 1 is shown under the "not yet travelled" tab.
-                _danhSachBooking = new ObservableCollection<BookingInfo>(_danhSachBookingBak.Where(x => x.Status == 1));
+                _danhSachBooking = new ObservableCollection<BookingInfo>(_danhSachBookingBak.Where(x => x.Status == (int)BookingStatus.ThanhToanThanhCong));
 
                 RaisePropertyChanged(nameof(DanhSachBooking));
                 RaisePropertyChanged(nameof(IsNotShowDanhSach));
@@ -549,7 +549,7 @@ namespace AppBanVe.MyTicket.ViewModels
                         }
                         else if (_bookingCodeChuaDi.IsActive)
                         {
-                            _danhSachBooking = new ObservableCollection<BookingInfo>(_danhSachBookingBak.Where(x => x.Status == 1));
+                            _danhSachBooking = new ObservableCollection<BookingInfo>(_danhSachBookingBak.Where(x => x.Status == (int)BookingStatus.ThanhToanThanhCong));
                         }
                         else if (!ReferenceEquals(_danhSachBooking, _danhSachBookingBak))
                         {
@@ -600,8 +600,8 @@ namespace AppBanVe.MyTicket.ViewModels
                     // && binds tighter than ||, so the test is (has a code and Status != 1) or
                     // (Status == 1 and not all downloaded). The code check does not guard the
                     // second half.
-                    if (!String.IsNullOrEmpty(_bookingInfo.BookingPerson.BookingCode) && _bookingInfo.Status != 1
-                        || (_bookingInfo.Status == 1 && !_bookingInfo.IsDownLoadedAll)
+                    if (!String.IsNullOrEmpty(_bookingInfo.BookingPerson.BookingCode) && _bookingInfo.Status != (int)BookingStatus.ThanhToanThanhCong
+                        || (_bookingInfo.Status == (int)BookingStatus.ThanhToanThanhCong && !_bookingInfo.IsDownLoadedAll)
                         )
                     {
                         // The requests run one after another because of the await. The results

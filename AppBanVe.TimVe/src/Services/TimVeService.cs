@@ -460,7 +460,7 @@ namespace AppBanVe.TimVe.Services
                     {
                         case 1:
                             //Thanh cong
-                            cho.Status.Status = 0;
+                            cho.Status.Status = (short)SeatStatus.DangGiu;
                             cho.Status.Duration = result.Data.Duration;
                             // The hold lasts the number of seconds the server grants; for example,
                             // a duration of 600 gives an expiry ten minutes from now.
@@ -469,12 +469,12 @@ namespace AppBanVe.TimVe.Services
                             break;
                         case 2:
                             //Ve ban roi.
-                            cho.Status.Status = 1;
+                            cho.Status.Status = (short)SeatStatus.DaBan;
                             mes = new BackGrndMsg("Finish_XinVe", "Vé đã bị bán", cho);
                             break;
                         case 3:
                             //Ve dang giao dich
-                            cho.Status.Status = 2;
+                            cho.Status.Status = (short)SeatStatus.DangXuLy;
                             mes = new BackGrndMsg("Finish_XinVe", "Vé đang giao dịch bởi người khác", cho);
                             break;
                         // Cases 8 and 9 leave the seat status unchanged and only carry a message.
