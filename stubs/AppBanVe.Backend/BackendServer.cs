@@ -51,7 +51,7 @@ public static partial class BackendServer
         return app;
     }
 
-    /// <summary>The ticket hub under /msg/ (written separately) implements this in its own file of this partial class;
+    /// <summary>The ticket hub under /msg/ (Hub/HubHook.cs) implements this in its own file of this partial class;
     /// it listens to SeatEvents.SeatChanged. Without an implementation the call compiles away.</summary>
     static partial void MapHub(WebApplication app, State state);
 }

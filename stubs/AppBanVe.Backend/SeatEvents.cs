@@ -1,5 +1,5 @@
 // Backend stand-in for the railway's servers: the hook through which seat holds and releases reach the ticket hub.
-// The hub (written elsewhere, under /msg/) subscribes to SeatChanged and pushes "UpdateStatusFromServer" with the
+// The hub (Hub/TicketHub.cs, under /msg/) subscribes to SeatChanged and pushes "UpdateStatusFromServer" with the
 // payload to the group the client joined with JoinGroupTauCount(DMTauVatLyId + DMToaVLId as text).
 namespace AppBanVe.Backend;
 

@@ -16,7 +16,7 @@ using Cat = Infra.Common.Form.Helpers.ToaXeExtensions.CoachCategory;
 
 namespace AppBanVe.Tests
 {
-    /// <summary>Find a train and hold seats (AppBanVe.TimVe): the rules the jobs rest on.</summary>
+    /// <summary>Find a train and hold seats (AppBanVe.TimVe): the rules its pages rest on.</summary>
     public class TimVeTests
     {
         // Vietnamese lunar calendar (UTC+7): Tết, leap months, and the years where it differs from China's.
@@ -75,10 +75,10 @@ namespace AppBanVe.Tests
 
     /// <summary>From the app's start: search form, stations, calendar, train list, seat map and holds.</summary>
     [Collection("app")]
-    public class TimVeJobTests
+    public class TimVeFlowTests
     {
         readonly AppFixture app;
-        public TimVeJobTests(AppFixture app) => this.app = app;
+        public TimVeFlowTests(AppFixture app) => this.app = app;
 
         [Fact]
         public async Task Search_form_stations_calendar_and_train_list()

@@ -1017,9 +1017,9 @@ namespace AppBanVe.CheckOut.ViewModels
             if (ve != null)
             {
                 double tylegiam = 1.0 - ve.LoaiKhach.TyLe / 100.0;
-                var t1 = (long)Math.Round(ve.GiaVe * tylegiam - 0.0001);
+                var giaSauGiam = (long)Math.Round(ve.GiaVe * tylegiam - 0.0001);
 
-                return (int)t1;
+                return (int)giaSauGiam;
             }
 
             return 0;

@@ -283,16 +283,16 @@ namespace AppBanVe.MyTicket.ViewModels
                 var _danhSachVe = new ObservableCollection<BookingInfoItem>();
                 if (_booking.VeChieuDi != null && _booking.VeChieuDi.DanhSachVe != null)
                 {
-                    foreach (var item1 in _booking.VeChieuDi.DanhSachVe)
+                    foreach (var ve in _booking.VeChieuDi.DanhSachVe)
                     {
-                        _danhSachVe.Add(item1);
+                        _danhSachVe.Add(ve);
                     }
                 }
                 if (_booking.VeChieuVe != null && _booking.VeChieuVe.DanhSachVe != null)
                 {
-                    foreach (var item1 in _booking.VeChieuVe.DanhSachVe)
+                    foreach (var ve in _booking.VeChieuVe.DanhSachVe)
                     {
-                        _danhSachVe.Add(item1);
+                        _danhSachVe.Add(ve);
                     }
                 }
                 if (_danhSachVe.Count > 0)

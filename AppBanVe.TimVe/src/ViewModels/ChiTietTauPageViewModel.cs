@@ -1130,17 +1130,17 @@ namespace AppBanVe.TimVe.ViewModels
         private void onFinishNhaVeEvent(BackGrndMsg msg)
         {
             var cho = (DMLoaiChoVatLy)msg.Data;
-            var v = Settings.DanhSachVeXinChieuDi.Where(x => x.Id == cho.Id).FirstOrDefault();
-            if (v != null)
+            var veXin = Settings.DanhSachVeXinChieuDi.Where(x => x.Id == cho.Id).FirstOrDefault();
+            if (veXin != null)
             {
-                Settings.DanhSachVeXinChieuDi.Remove(v);
+                Settings.DanhSachVeXinChieuDi.Remove(veXin);
             }
             else
             {
-                v = Settings.DanhSachVeXinChieuVe.Where(x => x.Id == cho.Id).FirstOrDefault();
-                if (v != null)
+                veXin = Settings.DanhSachVeXinChieuVe.Where(x => x.Id == cho.Id).FirstOrDefault();
+                if (veXin != null)
                 {
-                    Settings.DanhSachVeXinChieuVe.Remove(v);
+                    Settings.DanhSachVeXinChieuVe.Remove(veXin);
                 }
             }
             cho.Status.Status = (short)SeatStatus.Empty;

@@ -96,9 +96,9 @@ namespace AppBanVe.TimVe.ViewModels
 								var cungchangCaches = _commonDataService.getListCungChangCache().OrderByDescending(x => x.NgayTimKiem).Take(5);
 								if (cungchangCaches.Count() > 0)
 								{
-										var c = cungchangCaches.FirstOrDefault();
-										_gaDi = c.GaDi;
-										_gaDen = c.GaDen;
+										var cungChang = cungchangCaches.FirstOrDefault();
+										_gaDi = cungChang.GaDi;
+										_gaDen = cungChang.GaDen;
 										RaisePropertyChanged(nameof(GaDi));
 										RaisePropertyChanged(nameof(GaDen));
 								}
