@@ -47,6 +47,19 @@ namespace AppBanVe.Tests
             await AppFixture.WaitUntil(() => ((TabbedPage)Application.Current.MainPage).CurrentPage is AppBanVe.MyTicket.Views.MyTicketPage);
             await AppFixture.Ui(() => Events.GetEvent<ErrorMessageEvent>().Publish(new AppEventData { Action = 99, Message = "Lỗi thử" }));
             Assert.Equal("Lỗi thử", (await AppFixture.Dialog()).Message);
+
+            // a seller with no ticket gate is told so and can sign in again
+            var account = app.State.Account("nvhanoi");
+            var maCV = account.MaCV;
+            account.MaCV = "KHONG-CO";
+            try
+            {
+                await app.Login("nvhanoi");
+                Assert.Contains("cửa vé", (await AppFixture.Dialog()).Message);
+                await AppFixture.Answer("Đóng thông báo");
+                Assert.True((await AppFixture.ViewModel<LoginViewModel>()).IsShowLogin);
+            }
+            finally { account.MaCV = maCV; }
         }
 
         [Theory]

@@ -75,6 +75,27 @@ namespace AppBanVe.Tests
             Assert.All(files, f => Assert.StartsWith("%PDF", File.ReadAllText(f)));
             await Ui(() => vm.TapVeDienTuCommand.Execute(ves[1]));
             Assert.Equal(files[1], PreviewDocumentsService.LastOpened);
+
+            // a paid ticket whose e-ticket is not out yet ends its batch with an error; once out, its own download finds it
+            var code = await app.Sell(1, true);
+            var ticket = app.State.Tickets[app.State.Bookings[code].TicketIds[0]];
+            var pdf = ticket.PDFUrl;
+            ticket.PDFUrl = null;
+            var (_, waiting) = await Listed(code);
+            BackGrndMsg batch = null;
+            var all = Events.GetEvent<FinishDownLoadPDFAllEvent>();
+            Action<BackGrndMsg> keep = m => batch = m;
+            all.Subscribe(keep, true);
+            await Ui(() => vm.ChonTaiVeCommand.Execute(waiting));
+            Assert.StartsWith("Đang chờ xuất vé", (await Dialog()).Message);
+            await Answer("Đóng thông báo");
+            all.Unsubscribe(keep);
+            Assert.Equal("ERROR", batch?.Code);
+            ticket.PDFUrl = pdf;
+            var ve = waiting.VeChieuDi.DanhSachVe[0];
+            await Ui(() => vm.TapVeDienTuCommand.Execute(ve));
+            await WaitUntil(() => ve.IsDownloadedPDF);
+            Assert.Equal(Path.Combine(app.DataDir, "storage", "Download", ve.TicketId + ".pdf"), PreviewDocumentsService.LastOpened);
         }
 
         [Fact]

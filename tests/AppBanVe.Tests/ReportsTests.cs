@@ -69,6 +69,20 @@ namespace AppBanVe.Tests
             var saved = app.State.VeBoSung[long.Parse(id)];
             Assert.Equal((1161301012L, 5000001L, 50, "Phạm Văn Dũng"), (saved.TicketID, saved.InvoiceMasterIDGoc, saved.TienThu, saved.NguoiMua));
             Assert.Contains("Năm mươi nghìn đồng chẵn", await R.Show());
+
+            // the next receipt, with no ticket, has no original invoice
+            await R.Tap("THOÁT");
+            await R.Tap("Mác tàu, ngày xuất phát");   // the train box that the ticket ticked
+            await R.Type("txtTienThu", "20");
+            await R.Type("txtSoVe", "1");
+            await R.Type("txtNguoiMua", "Nguyễn Văn Cường");
+            await R.Type("txtLyDo", "Thu thêm");
+            await R.Tap("Đồng ý");
+            await Answer("Đã thu/chi đủ tiền");
+            var next = (await Dialog()).Message.Split("ID thu/chi khác: ")[1].TrimEnd(')');
+            await Answer("Tiếp tục");
+            var nextSaved = app.State.VeBoSung[long.Parse(next)];
+            Assert.Equal(((long?)null, 0L), (nextSaved.TicketID, nextSaved.InvoiceMasterIDGoc));
         }
 
         [Fact]

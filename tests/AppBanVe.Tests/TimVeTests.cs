@@ -33,7 +33,7 @@ namespace AppBanVe.Tests
         // Coach codes to seat-map categories: hard-seat arrays win overlaps, unknown codes are hard seats.
         [Theory]
         [InlineData("A64L", Cat.NgoiMem115)]
-        [InlineData("An24L2V", Cat.NamKhoang4)]
+        [InlineData("An24L2V", Cat.NamKhoang4A24L2V)]
         [InlineData("XYZ", Cat.NgoiCung)]
         public void CoachCategory(string toaXe, Cat expected) => Assert.Equal(expected, toaXe.GetCoachCategory());
 
@@ -110,6 +110,45 @@ namespace AppBanVe.Tests
             Assert.All(list.DanhSachTau, t => Assert.Equal(day, t.NgayDi.Date));
             await Ui(() => list.ThayDoiNgayDiCommand.Execute("tang"));
             await WaitUntil(() => list.DanhSachTau?.Count > 0 && list.DanhSachTau[0].NgayDi.Date == day.AddDays(1));
+        }
+
+        [Fact]
+        public async Task Round_trip_back_to_the_outbound_list_and_a_failed_search()
+        {
+            await app.LoginOk();
+            Settings.IsKhuHoi = true; Settings.NgayDi = DateTime.Today.AddDays(4); Settings.NgayVe = DateTime.Today.AddDays(6);
+            Settings.GaDi = new DMGa { Id = 1, MaGa = "HNO", TenGa = "Hà Nội" }; Settings.GaDen = new DMGa { Id = 3, MaGa = "VIN", TenGa = "Vinh" };
+            NavigationParameters Input(string maGaDen) => new NavigationParameters { { "input", new AppBanVe.Common.Dto.TimKiemTauInput { MaGaDi = "HNO", MaGaDen = maGaDen, NgayDi = Settings.NgayDi } } };
+
+            // a search that the server refuses is reported and ends the loading
+            await Navigate("DanhSachTau", Input("HNO"));
+            var failed = await ViewModel<DanhSachTauPageViewModel>();
+            Assert.Equal("Tìm kiếm tàu lỗi", (await Dialog()).Message);
+            await Answer("Đóng thông báo");
+            Assert.False(failed.IsLoading);
+            await Ui(() => failed.GoBackCommand.Execute());
+
+            await Navigate("DanhSachTau", Input("VIN"));
+            var list = await ViewModel<DanhSachTauPageViewModel>();
+            await WaitUntil(() => list.DanhSachTau?.Count > 0);
+            var results = 0;
+            var found = ((IEventAggregator)Xamarin.Forms.Application.Current.Resources["eventAggregator"]).GetEvent<AppBanVe.TimVe.Events.FinishTimKiemTauEvent>();
+            Action<Infra.Common.Events.BackGrndMsg> count = _ => results++;
+            found.Subscribe(count, true);
+            try
+            {
+                // Back before the return list has come: that list is not taken for the outbound one
+                await Ui(() => { list.ItemSelectedCommand.Execute(list.DanhSachTau.First(t => t.IsEnabled)); list.GoBackCommand.Execute(); });
+                await WaitUntil(() => results == 1);
+                await AppBanVe.Host.HostRunner.Settle();
+                Assert.False(list.IsLoading);
+                Assert.All(list.DanhSachTau, t => Assert.Equal("HNO", t.MaGaDi));
+                // the outbound date steps on the outbound route
+                await Ui(() => list.ThayDoiNgayDiCommand.Execute("tang"));
+                await WaitUntil(() => results == 2 && !list.IsLoading);
+                Assert.All(list.DanhSachTau, t => Assert.Equal(("HNO", Settings.NgayDi.AddDays(1)), (t.MaGaDi, t.NgayDi.Date)));
+            }
+            finally { found.Unsubscribe(count); }
         }
 
         async Task<ChiTietTauPageViewModel> SeatMap()

@@ -353,6 +353,7 @@ namespace AppBanVe.Authentication.ViewModels
                             NavigationParameters param = new NavigationParameters();
                             param.Add("status", CheckDevice.Data.Status);
 
+                            IsLoading = false;
                             await _navigationService.NavigateAsync("FirstTimeVerify", param);
                             _dataService.CleanSettings();
                             return;
@@ -369,6 +370,7 @@ namespace AppBanVe.Authentication.ViewModels
                             }
                             else
                             {
+                                IsLoading = false;
                                 await _pageDialogService.DisplayAlertAsync("Thông báo", "Có lỗi khi lấy thông tin cửa vé. Vui lòng kiểm tra lại đường truyền", "Đóng thông báo");
                                 _dataService.CleanSettings();
                                 return;
@@ -377,6 +379,7 @@ namespace AppBanVe.Authentication.ViewModels
                     }
                     else
                     {
+                        IsLoading = false;
                         await _pageDialogService.DisplayAlertAsync("Thông báo", "Có lỗi khi kiểm tra thông tin thiết bị đăng ký. Vui lòng kiểm tra lại.", "Đóng thông báo");
                         _dataService.CleanSettings();
                         return;
@@ -384,6 +387,7 @@ namespace AppBanVe.Authentication.ViewModels
                 }
                 else
                 {
+                    IsLoading = false;
                     await _pageDialogService.DisplayAlertAsync("Thông báo", "Có lỗi khi kiểm tra thông tin thiết bị đăng ký. Vui lòng kiểm tra lại đường truyền.", "Đóng thông báo");
                     _dataService.CleanSettings();
                     return;

@@ -134,10 +134,8 @@ namespace AppBanVe.MyTicket.Services
                 }
                 else
                 {
-                    // A failed call publishes on the get-bookings event, not the payment-method
-                    // event, so payment-method listeners get nothing in this case.
-                    _eventAggregator.GetEvent<FinishGetBookingsEvent>()
-                       .Publish(new BackGrndMsg("ERROR", "Lấy thông tin booking lỗi!"));
+                    _eventAggregator.GetEvent<FinishUpdatePaymentMethodEvent>()
+                       .Publish(new BackGrndMsg("ERROR", "Cập nhật phương thức thanh toán lỗi!"));
                 }
             });
         }
@@ -177,7 +175,8 @@ namespace AppBanVe.MyTicket.Services
                 else
                 {
                     // With no PDF address, this fetches the booking again to find one. A found
-                    // address is only stored on the ticket; nothing is downloaded in this pass.
+                    // address is stored on the ticket and downloaded; without one, the download
+                    // (or the batch it belongs to) ends with an error.
                     ResponseDetail<BookingInfoOutput> res = await DatabaseApiAdapter.GetBookingInfosAsync(new BookingInfoInput
                     {
                         bookingCode = bookingPerson.BookingCode,
@@ -191,17 +190,40 @@ namespace AppBanVe.MyTicket.Services
                         if (item != null && !string.IsNullOrEmpty(item.PDFUrl))
                         {
                             ve.PDFUrl = item.PDFUrl; 
+                            await DownloadPDFFile(ve, isDownLoadAll, bookingPerson);
+                        }
+                        else
+                        {
+                            ve.IsShowProgressBar = false;
+                            ve.RaiseObjChange();
+                            if (isDownLoadAll)
+                            {
+                                _timer.Stop();
+                                _eventAggregator.GetEvent<FinishDownLoadPDFAllEvent>().Publish(
+                                    new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
+                            }
+                            else
+                            {
+                                _eventAggregator.GetEvent<FinishDownLoadPDFEvent>().Publish(
+                                    new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
+                            }
+                        }
+                    }
+                    else
+                    {
+                        ve.IsShowProgressBar = false;
+                        ve.RaiseObjChange();
+                        if (isDownLoadAll)
+                        {
+                            _timer.Stop();
+                            _eventAggregator.GetEvent<FinishDownLoadPDFAllEvent>().Publish(
+                                new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
                         }
                         else
                         {
                             _eventAggregator.GetEvent<FinishDownLoadPDFEvent>().Publish(
                                 new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
                         }
-                    }
-                    else
-                    {
-                        _eventAggregator.GetEvent<FinishDownLoadPDFEvent>().Publish(
-                            new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
                     }
                 }
             });

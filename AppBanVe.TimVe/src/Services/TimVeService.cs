@@ -87,7 +87,7 @@ namespace AppBanVe.TimVe.Services
                     _eventAggregator.GetEvent<FinishTimKiemTauEvent>().Publish(new BackGrndMsg("Finish_TimKiemTau", " Tìm kiếm tàu thành công", dsTau));
                 }
                 else
-                    _eventAggregator.GetEvent<FinishTimKiemTauEvent>().Publish(new BackGrndMsg("ERROR", null, null));
+                    _eventAggregator.GetEvent<FinishTimKiemTauEvent>().Publish(new BackGrndMsg("ERROR", "Tìm kiếm tàu lỗi", null));
             });
         }
 

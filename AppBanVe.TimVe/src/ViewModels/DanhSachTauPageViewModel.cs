@@ -284,16 +284,20 @@ namespace AppBanVe.TimVe.ViewModels
         public DelegateCommand GoBackCommand { get; }
         /// <summary>
         /// On the return leg of a round trip, Back returns to the outbound list for the original
-        /// outbound date instead of leaving the page. The list reuses the outbound results already
-        /// loaded and does no new search.
+        /// outbound date and route instead of leaving the page. The list reuses the outbound
+        /// results already loaded and does no new search; a return-leg search still running is
+        /// no longer waited for.
         /// </summary>
         async void OnBackCommandExecuted()
         {
             if(!_isChieuDi && Settings.IsKhuHoi)
             {
                 _isChieuDi = true;
+                _isLoading = false;
                 _currentDate.Date = Settings.NgayDi;
                 _input.NgayDi = Settings.NgayDi;
+                _input.MaGaDi = Settings.GaDi.MaGa;
+                _input.MaGaDen = Settings.GaDen.MaGa;
 
                 // This list is newest-first, while the sort flags still keep their return-leg
                 // state.
@@ -693,11 +697,15 @@ namespace AppBanVe.TimVe.ViewModels
             // handler replaces bound collections and raises property changes.
             if (msg.Code != "ERROR")
             {
+                // A list for another route than the one now searched (the return leg's, when Back
+                // was pressed before it came) belongs to no leg shown and is dropped.
+                var dsTau = (ObservableCollection<DMTau>)msg.Data;
+                if (dsTau != null && dsTau.Count > 0 && dsTau[0].MaGaDi != _input.MaGaDi) return;
                 _isLoading = false;
                 _isNotShowDanhSach = false;
                 if(_isChieuDi)
                 {
-                    DanhSachTauDi = (ObservableCollection<DMTau>)msg.Data;
+                    DanhSachTauDi = dsTau;
                     if (DanhSachTauDi != null && DanhSachTauDi.Count > 0)
                     {
                         _danhSachTau = new ObservableCollection<DMTau>(DanhSachTauDi.OrderBy(x => x.NgayDi));
@@ -712,7 +720,7 @@ namespace AppBanVe.TimVe.ViewModels
                 }
                 else
                 {
-                    DanhSachTauVe = (ObservableCollection<DMTau>)msg.Data;
+                    DanhSachTauVe = dsTau;
                     // A return train is disabled when it leaves before the chosen outbound train
                     // arrives. For example, if the outbound train arrives at 14:00, a return train
                     // leaving at 13:30 is disabled and one leaving at 14:00 stays enabled.
@@ -752,8 +760,9 @@ namespace AppBanVe.TimVe.ViewModels
             }
             else
             {
-                // Errors with no message are dropped silently, and the loading flag stays as it
-                // was.
+                // The search has ended, so the loading view gives way to the list again.
+                _isLoading = false;
+                this.RaiseChanged();
                 if (!string.IsNullOrEmpty(msg.Message))
                     await _pageDialogService.DisplayAlertAsync("Thông báo lỗi", msg.Message, "Đóng thông báo");
             }

@@ -582,6 +582,7 @@ namespace AppBanVe.VeBoSung.ViewModels
                             // selected type and its name are kept as the default reason.
                             _veBoSung = new VeBoSungItem() { NgayXP = System.DateTime.Now };
                             _isValidTicketID = false;
+                            _invoiceMasterIDGoc = 0;
                             if (_loaiVeBoSung != null)
                             {
                                 _veBoSung.LoaiThuChi = _loaiVeBoSung.MaLoai;

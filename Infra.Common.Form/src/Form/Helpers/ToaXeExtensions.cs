@@ -163,7 +163,7 @@ namespace Infra.Common.Form.Helpers
         };
 
         /// <summary>
-        /// An24L2V is also in Bed4Codes, which is checked earlier, so it resolves to Bed4Code.
+        /// An24L2V is also in Bed4Codes. It resolves here because this array is checked first.
         /// </summary>
         public static readonly CoachType[] Bed24L2VCodes = new CoachType[]
         {
@@ -214,11 +214,11 @@ namespace Infra.Common.Form.Helpers
             if (ChairSoftA2TTLCodes.Contains(enumtoaxe)) { return CoachCategory.ChairSoftA2TTLCode; }
             if (ChairSoftA44LCodes.Contains(enumtoaxe)) { return CoachCategory.ChairSoftA44LCode; }
             if (ChairSoftCDCodes.Contains(enumtoaxe)) { return CoachCategory.ChairSoftCDCode; }
+            if (Bed24L2VCodes.Contains(enumtoaxe)) { return CoachCategory.Bed24L2VCode; }
             if (Bed4Codes.Contains(enumtoaxe)) { return CoachCategory.Bed4Code; }
             if (Bed20Codes.Contains(enumtoaxe)) { return CoachCategory.Bed20Code; }
             if (Bed22LCodes.Contains(enumtoaxe)) { return CoachCategory.Bed22LCode; }
             if (Bed22LGCodes.Contains(enumtoaxe)) { return CoachCategory.Bed22LGCode; }
-            if (Bed24L2VCodes.Contains(enumtoaxe)) { return CoachCategory.Bed24L2VCode; }
             if (Bed6Codes.Contains(enumtoaxe)) { return CoachCategory.Bed6Code; }
             if (Bed6BDCodes.Contains(enumtoaxe)) { return CoachCategory.Bed6BDCode; }
             // Only a value in none of the arrays reaches here, such as an undefined numeric parse
