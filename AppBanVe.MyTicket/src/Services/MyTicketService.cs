@@ -175,8 +175,8 @@ namespace AppBanVe.MyTicket.Services
                 else
                 {
                     // With no PDF address, this fetches the booking again to find one. A found
-                    // address is stored on the ticket and downloaded; without one, the download
-                    // (or the batch it belongs to) ends with an error.
+                    // address is stored on the ticket and downloaded; without one, this ends as a
+                    // failed download, with the reason where the downloader puts its error.
                     ResponseDetail<BookingInfoOutput> res = await DatabaseApiAdapter.GetBookingInfosAsync(new BookingInfoInput
                     {
                         bookingCode = bookingPerson.BookingCode,
@@ -194,36 +194,12 @@ namespace AppBanVe.MyTicket.Services
                         }
                         else
                         {
-                            ve.IsShowProgressBar = false;
-                            ve.RaiseObjChange();
-                            if (isDownLoadAll)
-                            {
-                                _timer.Stop();
-                                _eventAggregator.GetEvent<FinishDownLoadPDFAllEvent>().Publish(
-                                    new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
-                            }
-                            else
-                            {
-                                _eventAggregator.GetEvent<FinishDownLoadPDFEvent>().Publish(
-                                    new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
-                            }
+                            FinishDownLoadPDFFile(this, new FileDownloadEventArgs(false, "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ", null), ve, isDownLoadAll);
                         }
                     }
                     else
                     {
-                        ve.IsShowProgressBar = false;
-                        ve.RaiseObjChange();
-                        if (isDownLoadAll)
-                        {
-                            _timer.Stop();
-                            _eventAggregator.GetEvent<FinishDownLoadPDFAllEvent>().Publish(
-                                new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
-                        }
-                        else
-                        {
-                            _eventAggregator.GetEvent<FinishDownLoadPDFEvent>().Publish(
-                                new BackGrndMsg("ERROR", "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ"));
-                        }
+                        FinishDownLoadPDFFile(this, new FileDownloadEventArgs(false, "Đang chờ xuất vé, Qúy khách vui lòng chờ tải lại vé (5 phút), hoặc liên hệ tới tổng đài để được hỗ trợ", null), ve, isDownLoadAll);
                     }
                 }
             });
